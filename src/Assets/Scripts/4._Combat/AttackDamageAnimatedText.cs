@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AttackDamageAnimatedText : MonoBehaviour {
+
+    public void onAnimationEnded() {
+        GameObject.Destroy(gameObject);
+    }
+}

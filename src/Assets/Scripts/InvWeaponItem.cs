@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class InvWeaponItem : InvItem
+{
+	public virtual bool use()
+	{
+		return false;
+	}
+}

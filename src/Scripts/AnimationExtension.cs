@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AnimationExtension : MonoBehaviour {
+	public void destroyAnimation(){
+		Destroy(transform.parent.gameObject);
+	}
+}
