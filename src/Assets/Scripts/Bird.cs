@@ -6,7 +6,7 @@ using Spine;
 public class Bird : BaseInteractiveComponent {
 	private SkeletonAnimation anim;
 
-	public override void configurate(Daedalic.Dbtool.Client.DbObject dbObject_in, bool isKnownRoom) {
+	public override void configurate(DbObject dbObject_in, bool isKnownRoom) {
 		base.configurate(dbObject_in, isKnownRoom);
 		
 		transform.localPosition += new Vector3(0f, 0f, -0.01f);

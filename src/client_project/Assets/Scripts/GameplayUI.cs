@@ -11,6 +11,7 @@ public class GameplayUI : MonoBehaviour
 
 	void Awake ()
     {
+		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) configurateMobile(); else configuratePC();
     }
 
     private void configurateMobile()
