@@ -1,0 +1,86 @@
+// The host: does Unity's part for the scripts (loads the scene asked for, runs frames, passes the player's clicks and keys)
+// and prints what the player would see. Typed commands: click <object path>, key <KeyCode>, wait <seconds>, quit.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	static string scene;
+	static string stats;
+
+	public static void Main(string[] args)
+	{
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("SKYHILL_DATA")))
+			Environment.SetEnvironmentVariable("SKYHILL_DATA", Path.GetFullPath(args.Length > 0 ? args[0] : "skyhill-data"));
+		Directory.CreateDirectory(Environment.GetEnvironmentVariable("SKYHILL_DATA"));
+		Console.WriteLine("save folder: " + Environment.GetEnvironmentVariable("SKYHILL_DATA"));
+		Scenes.RegisterPrefabs();
+		Load("start");
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] cmd = line.Trim().Split(new[] { ' ' }, 2);
+			if (cmd[0] == "" || cmd[0].StartsWith("#")) continue;
+			Console.WriteLine("> " + line.Trim());
+			if (cmd[0] == "quit") break;
+			else if (cmd[0] == "click") Click(cmd.Length > 1 ? cmd[1] : "");
+			else if (cmd[0] == "key") { Headless.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), cmd[1], true)); Frame(); }
+			else if (cmd[0] == "wait") { float end = Time.time + float.Parse(cmd[1], System.Globalization.CultureInfo.InvariantCulture); while (Time.time < end - 1e-4f) Frame(); }
+			else Console.WriteLine("commands: click <object path>, key <KeyCode>, wait <seconds>, quit");
+		}
+		Headless.ClearScene();
+		Console.WriteLine("bye");
+	}
+
+	static void Load(string level)
+	{
+		Headless.ClearScene();
+		scene = level;
+		Console.WriteLine("[scene " + level + "]");
+		System.Reflection.MethodInfo build = typeof(Scenes).GetMethod(level);
+		if (build == null) Console.WriteLine("(the host has no scene " + level + ")");
+		else build.Invoke(null, null);
+	}
+
+	static void Frame()
+	{
+		NotificationCenter.getI.addCallback("uiTalkingTextShow", Talk);
+		Headless.RunFrames(1);
+		Scenes.Triggers();
+		Stats();
+		string level = Headless.LastLevelRequested;
+		Headless.LastLevelRequested = null;
+		if (level != null) Load(level);
+	}
+
+	static void Talk(UnityEngine.Object sender)
+	{
+		Console.WriteLine("hero says: " + (sender as Talker).currentText);
+	}
+
+	// The hero's health and food, printed when they change.
+	static void Stats()
+	{
+		Character hero = scene == "load_house_scene" ? Character.getInstance() : null;
+		if (hero == null) return;
+		string now = "health " + hero.model.health + "/" + hero.model.maxHealth + ", food " + hero.model.food + "/" + hero.model.maxFood;
+		if (now != stats) Console.WriteLine("hero: " + now);
+		stats = now;
+	}
+
+	// A path of object names from a scene object ("UI/Modal/Inventory"); "name#2" is the third child of that name.
+	static void Click(string path)
+	{
+		GameObject target = Scenes.Find(path);
+		if (target == null) { Console.WriteLine("nothing at " + path); Frame(); return; }
+		tk2dUIItem item = target.GetComponent<tk2dUIItem>();
+		if (item != null) item.SimulateClick();
+		else
+		{
+			target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+		}
+		Frame();
+	}
+}

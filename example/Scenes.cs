@@ -1,0 +1,495 @@
+// The host's part that Unity's scene and prefab files hold: the objects the scripts look up, built in code (no art, no layout).
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+	// The child at "a/b/c" under root, made where missing.
+	public static GameObject Obj(GameObject root, string path)
+	{
+		foreach (string n in path.Split('/'))
+		{
+			Transform t = root.transform.Find(n);
+			if (t == null)
+			{
+				GameObject g = new GameObject(n);
+				g.transform.parent = root.transform;
+				t = g.transform;
+			}
+			root = t.gameObject;
+		}
+		return root;
+	}
+
+	// The component T of the child at path (path "" is root itself), added where missing.
+	public static T C<T>(GameObject root, string path = "") where T : Component
+	{
+		GameObject g = path == "" ? root : Obj(root, path);
+		T c = g.GetComponent<T>();
+		return c != null ? c : g.AddComponent<T>();
+	}
+
+	static GameObject Root(string name)
+	{
+		GameObject g = new GameObject(name);
+		g.SetActive(false);
+		roots.Add(g);
+		return g;
+	}
+
+	static List<GameObject> roots = new List<GameObject>();
+
+	// Activates the roots built so far, as a loaded scene wakes up.
+	static void Wake()
+	{
+		foreach (GameObject g in roots) g.SetActive(true);
+		roots.Clear();
+	}
+
+	static GameObject Prefab(string path)
+	{
+		GameObject g = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+		Headless.RegisterPrefab(path, g);
+		return g;
+	}
+
+	// A skeleton that has these animations (the art), each "name:seconds" or "name:seconds:event@time".
+	public static SkeletonAnimation Skeleton(GameObject g, string skeletonName, params string[] animations)
+	{
+		SkeletonAnimation s = C<SkeletonAnimation>(g);
+		Spine.SkeletonData data = s.skeletonDataAsset.GetSkeletonData(false);
+		data.Name = skeletonName;
+		foreach (string a in animations)
+		{
+			string[] p = a.Split(':');
+			Spine.Animation anim = new Spine.Animation(p[0], Num(p[1]));
+			for (int i = 2; i < p.Length; i++)
+				anim.Events.Add(new Spine.Event(Num(p[i].Split('@')[1]), new Spine.EventData(p[i].Split('@')[0])));
+			data.Animations.Add(anim);
+		}
+		return s;
+	}
+
+	static float Num(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+
+	static BaseSkeletonAnimation Animated(GameObject g, string skeletonName, params string[] animations)
+	{
+		Skeleton(g, skeletonName, animations);
+		return C<BaseSkeletonAnimation>(g);
+	}
+
+	static tk2dUIItem Button(GameObject root, string path) { return C<tk2dUIItem>(root, path); }
+	static tk2dTextMesh Text(GameObject root, string path) { return C<tk2dTextMesh>(root, path); }
+	static tk2dSprite Sprite(GameObject root, string path) { return C<tk2dSprite>(root, path); }
+
+	static WayPoint Point(GameObject root, string path, float x, float y, int slots)
+	{
+		WayPoint w = C<WayPoint>(root, path);
+		w.transform.localPosition = new Vector3(x, y, 0);
+		w.connectedPoints = new GameObject[slots];
+		return w;
+	}
+
+	static void Link(WayPoint a, int slotA, WayPoint b, int slotB)
+	{
+		a.connectedPoints[slotA] = b.gameObject;
+		b.connectedPoints[slotB] = a.gameObject;
+	}
+
+	// A room the hero can be in: AreaObjects, AreaClick, a waypoint and the containers its objects go to.
+	static WayPoint Room(GameObject room, float x, int slots)
+	{
+		room.transform.localPosition = new Vector3(x, 0, 0);
+		C<AreaObjects>(room);
+		C<BoxCollider>(room);
+		C<EventSounds>(room);
+		AreaClick click = C<AreaClick>(room);
+		click.hoverDetector = Button(room, "hover");
+		click.inactiveLayer = Sprite(room, "inactive");
+		click.unknownLayer = Sprite(room, "unknown");
+		Obj(room, "unknown/hover").SetActive(false);
+		foreach (string type in RoomObjectTypes) Obj(room, type);
+		return Point(room, "waypoint", 0, 0, slots);
+	}
+
+	// The containers that GameData puts room objects in, by their object_storage type.
+	public static string[] RoomObjectTypes = { "enemies", "items", "decor" };
+
+	// A RoomTrigger whose box the hero's position enters and leaves (see Headless physics in Program/Triggers).
+	static RoomTrigger Trigger(GameObject floor, string name, GameObject room, float width)
+	{
+		RoomTrigger t = C<RoomTrigger>(floor, name);
+		t.linkedRoom = room;
+		t.transform.localPosition = room.transform.localPosition;
+		C<BoxCollider>(t.gameObject).size = new Vector3(width, 150, 10000);
+		return t;
+	}
+
+	static Lift LiftIn(GameObject parent, float x)
+	{
+		GameObject g = Obj(parent, "lift");
+		g.transform.localPosition = new Vector3(x, 0, 0);
+		Lift lift = C<Lift>(g);
+		C<tk2dUIItem>(g);
+		C<BoxCollider>(g);
+		C<EventSounds>(g);
+		lift.clickZone = C<UI_PC_ClickZone>(g);
+		lift.graphix = Skeleton(Obj(g, "graphix"), "lift", "open:0.5", "close:0.5");
+		lift.brokenImage = Obj(g, "broken");
+		lift.brokenImage.SetActive(false);
+		lift.hoverImage = Obj(g, "hover");
+		return lift;
+	}
+
+	// The object at a path of names from a scene object; "name#2" is the third child of that name.
+	public static GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		GameObject g = GameObject.Find(names[0]);
+		for (int i = 1; i < names.Length && g != null; i++)
+		{
+			string[] n = names[i].Split('#');
+			int skip = n.Length > 1 ? int.Parse(n[1]) : 0;
+			GameObject found = null;
+			foreach (Transform k in g.transform)
+				if (k.name == n[0] && skip-- == 0) { found = k.gameObject; break; }
+			g = found;
+		}
+		return g;
+	}
+
+	// Unity's physics for the room triggers: OnTriggerEnter/Stay/Exit as the hero's position enters, stays in and leaves their boxes.
+	static System.Collections.Generic.HashSet<RoomTrigger> entered = new System.Collections.Generic.HashSet<RoomTrigger>();
+	public static void Triggers()
+	{
+		GameObject level = GameObject.Find("Level");
+		Character hero = level == null ? null : Character.getInstance();
+		if (hero == null || hero.collider == null || !hero.collider.enabled) { entered.Clear(); return; }
+		Vector3 p = hero.transform.position;
+		foreach (Transform floor in level.transform)
+			foreach (string name in new[] { "left_trigger", "right_trigger", "hall_trigger", "home_trigger" })
+			{
+				Transform t = floor.Find(name);
+				BoxCollider box = t == null ? null : t.GetComponent<BoxCollider>();
+				if (box == null) continue;
+				RoomTrigger trigger = t.GetComponent<RoomTrigger>();
+				Vector3 c = t.position + box.center;
+				bool inside = Mathf.Abs(p.x - c.x) <= box.size.x / 2 && Mathf.Abs(p.y - c.y) <= box.size.y / 2;
+				if (inside) t.SendMessage(entered.Add(trigger) ? "OnTriggerEnter" : "OnTriggerStay", hero.collider, SendMessageOptions.DontRequireReceiver);
+				else if (entered.Remove(trigger)) t.SendMessage("OnTriggerExit", hero.collider, SendMessageOptions.DontRequireReceiver);
+			}
+	}
+
+	// ---- scenes ----
+
+	public static void start()
+	{
+		Test test = C<Test>(Root("Test"));
+		test.publisherLogo = Sprite(test.gameObject, "publisher_logo");
+		test.developerLogo = Sprite(test.gameObject, "developer_logo");
+		test.publisherLogo.color = test.developerLogo.color = new Color(1, 1, 1, 0);
+		test.publisherLogo.gameObject.SetActive(false);
+		test.developerLogo.gameObject.SetActive(false);
+		Wake();
+	}
+
+	public static void load_main_menu_scene() { Loader("main_menu"); }
+
+	static void Loader(string sceneName)
+	{
+		C<LoaderOfScenes>(Root("Loader")).sceneName = sceneName;
+		Wake();
+	}
+
+	public static void main_menu()
+	{
+		Camera();
+		Wake();
+	}
+
+	public static void load_cutscenes_showcase_scene()
+	{
+		Camera();
+		GameObject g = Root("CutscenesShowcase");
+		CutscenesShowcase show = C<CutscenesShowcase>(g);
+		C<EventSounds>(g);
+		string[] names = { "start_1", "end_1", "end_2", "end_3", "end_4", "start_1_phone", "end_1_phone", "end_2_phone", "end_3_phone" };
+		SkeletonAnimation[] anims = new SkeletonAnimation[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			GameObject a = Obj(g, names[i]);
+			anims[i] = Skeleton(a, names[i], "animation:5");
+			anims[i].AnimationName = "animation";
+			anims[i].loop = false;
+			a.SetActive(false);
+		}
+		show.startOne = anims[0]; show.endOne = anims[1]; show.endTwo = anims[2]; show.endThree = anims[3]; show.endFour = anims[4];
+		show.startOnePhone = anims[5]; show.endOnePhone = anims[6]; show.endTwoPhone = anims[7]; show.endThreePhone = anims[8];
+		Wake();
+	}
+
+	static void Camera()
+	{
+		GameObject cam = Root("tk2dCamera");
+		C<tk2dCamera>(cam);
+		foreach (string anchor in new[] { "top_left", "top_center", "top_right", "middle_center" }) Obj(cam, anchor);
+	}
+
+	public static void load_house_scene()
+	{
+		Camera();
+		C<BoxCollider>(Root("LevelViewer"));
+		C<LevelViewer>(GameObject.Find("LevelViewer") ?? roots[roots.Count - 1]);
+		GameObject level = Root("Level");
+		Obj(level, "Character_container");
+		HomeRoom(Obj(level, "Home"));
+		FirstFloor(Obj(level, "first_floor"));
+		FloorTemplate(Obj(level, "Floor"));
+		C<GameData>(Root("GameData"));
+		C<GameplayUI>(Root("THE_GAME"));
+		Wake();
+	}
+
+	static void HomeRoom(GameObject home)
+	{
+		home.transform.localPosition = new Vector3(45, 235, -20);
+		WayPoint inside = Room(home, 45, 2);
+		home.transform.localPosition = new Vector3(45, 235, -20);
+		Home h = C<Home>(home);
+		h.door = Sprite(home, "door");
+		h.table = Sprite(home, "table");
+		h.bed = Sprite(home, "bed");
+		h.kitchen = Sprite(home, "kitchen");
+		h.vase = Sprite(home, "vase");
+		WayPoint outside = Point(home, "waypoint_out", 400, -100, 2);
+		Link(inside, 0, outside, 0);
+		Trigger(home, "home_trigger", home, 600).transform.localPosition = Vector3.zero;
+		LiftIn(home, 300);
+	}
+
+	static void FirstFloor(GameObject floor)
+	{
+		C<Floor>(floor).isFirstFloor = true;
+		WayPoint inside = Room(floor, 0, 2);
+		WayPoint outside = Point(floor, "waypoint_out", 400, 100, 2);
+		Link(inside, 0, outside, 0);
+	}
+
+	// The template GameData copies for floors 99..2.
+	static void FloorTemplate(GameObject floor)
+	{
+		Floor f = C<Floor>(floor);
+		GameObject left = Obj(floor, "room_left"), center = Obj(floor, "room_center"), right = Obj(floor, "room_right");
+		WayPoint hall = Room(center, 0, 5);
+		WayPoint l = Room(left, -380, 1);
+		WayPoint r = Room(right, 380, 1);
+		Sprite(left, "door"); Sprite(right, "door");
+		foreach (GameObject room in new[] { left, center, right }) Sprite(room, "room_background");
+		f.leftWaypoint = l.gameObject; f.rightWaypoint = r.gameObject; f.centerWaypoint = hall.gameObject;
+		WayPoint top = Point(floor, "other_waypoints/point_hall_top", 250, 100, 2);
+		WayPoint down = Point(floor, "other_waypoints/point_hall_out_down", 250, -100, 2);
+		Link(hall, 0, top, 0);
+		Link(hall, 1, down, 0);
+		Link(hall, 2, l, 0);
+		Link(hall, 3, r, 0);
+		Trigger(floor, "left_trigger", left, 300);
+		Trigger(floor, "right_trigger", right, 300);
+		Trigger(floor, "hall_trigger", center, 300);
+		Text(floor, "hall_floor_number");
+		LiftIn(floor, 150);
+	}
+
+	public static void Death()
+	{
+		GameObject g = Root("DeathMenu");
+		UI_PC_DeathMenu menu = C<UI_PC_DeathMenu>(g);
+		menu.toMainMenuButton = Button(g, "to_main_menu");
+		menu.floor = Text(g, "floor");
+		menu.perksContainer = Obj(g, "perks").transform;
+		menu.perk = Sprite(g, "perks/perk").gameObject;
+		menu.newPerksText = Obj(g, "new_perks_text");
+		Wake();
+	}
+
+	// ---- prefabs ----
+
+	public static void RegisterPrefabs()
+	{
+		Hero();
+		GameUI_PC();
+		GameObject noPower = Prefab("Floor/no_electricity");
+		Text(noPower, "floor_num");
+		Skeleton(Obj(noPower, "warning"), "warning", "animation:1", "no_animation:1");
+		GameObject loot = Prefab("LootItem");
+		Sprite(loot, ""); C<LootItem>(loot);
+		Sprite(Prefab("UI/action_icon"), "");
+		foreach (string p in new[] { "UI/attack/damage_text", "UI/ui_pc_info_text", "UI/ui_pc_poison_text" }) Text(Prefab(p), "text");
+		Sprite(Prefab("UI/lost_item"), "item");
+		Text(Prefab("UI/ui_pc_inventory_category_name"), "");
+		InventoryIcon();
+		EnemyStats();
+		RoomObjects();
+	}
+
+	static void Hero()
+	{
+		GameObject g = Prefab("Character");
+		C<BoxCollider>(g);
+		C<CharacterData>(g);
+		C<WeaponsControl>(g);
+		C<FightingManager>(g);
+		C<Pathfinder>(g);
+		C<Talker>(g);
+		C<EventSounds>(g);
+		string[] anims = HeroAnimations();
+		BaseSkeletonAnimation main = Animated(Obj(g, "main"), "hero", anims);
+		main.connectedAnimation = Animated(Obj(g, "shadow"), "hero_shadow", anims);
+		main.isTrackPosition = true;
+		C<CharacterEffectsManager>(g, "effects");
+		Obj(g, "effects/blood_in_fight_1").SetActive(false);
+		foreach (string m in new[] { "left_room_mask", "right_room_mask", "center_room_mask" }) Obj(g, "shadow_masks/" + m).SetActive(false);
+		C<Character>(g);
+	}
+
+	// The hero's animations that the scripts start and wait for: walking, and per weapon type pick, hide, idle, hit (with its hit event) and hurt.
+	static string[] HeroAnimations()
+	{
+		List<string> a = new List<string> { "idle:1", "walk:1", "walk_stairs_up:1", "walk_stairs_down:1", "hurt:0.5", "death_hungry:1", "death_battle:1" };
+		foreach (string type in WeaponTypes)
+			a.AddRange(new[] { type + "_pick:0.3", type + "_hide:0.3", type + "_idle:1", type + "_hurt:0.5", type + "_hit:0.6:hit@0.3" });
+		return a.ToArray();
+	}
+
+	// The weapon types of the game_items records (read from the Db resource, as the art has an animation set for each).
+	public static IEnumerable<string> WeaponTypes
+	{
+		get
+		{
+			HashSet<string> types = new HashSet<string>();
+			System.Xml.XmlDocument db = new System.Xml.XmlDocument();
+			db.LoadXml(Resources.Load<TextAsset>("Db").text);
+			foreach (System.Xml.XmlElement r in db.SelectNodes("//game_items/record"))
+				if (r.GetAttribute("weapon_type") != "") types.Add(r.GetAttribute("weapon_type"));
+			return types;
+		}
+	}
+
+	static void GameUI_PC()
+	{
+		GameObject ui = Prefab("UI/GameUI_PC");
+		C<GameUI_PC>(ui);
+		GameObject bag = Obj(ui, "CharacterInfo/Bag");
+		C<tk2dUIItem>(bag);
+		C<NotificationButton>(bag).notifyMessage = NotificationButton.NotifyMessage.ShowInventory;
+		Obj(ui, "enemies");
+		GameObject modal = Obj(ui, "Modal");
+		modal.SetActive(false);
+		foreach (string m in new[] { "SleepMenu", "phone", "lift_menu", "DeathMenu", "journal_showcase", "elevator_dialog", "elevator_sure", "slotMachine_sure", "SystemMenu" })
+			Obj(modal, m).SetActive(false);
+		Tutorial(Obj(modal, "Tutorial"));
+		Inventory(Obj(modal, "Inventory"));
+		AttackZones(Obj(modal, "attack_zones"));
+	}
+
+	static void Tutorial(GameObject g)
+	{
+		g.SetActive(false);
+		UI_PC_Tutorial t = C<UI_PC_Tutorial>(g);
+		t.attack = Obj(g, "attack"); t.hunger = Obj(g, "hunger"); t.craft = Obj(g, "craft"); t.markers = Obj(g, "markers");
+		t.okButton = Button(g, "ok");
+	}
+
+	static void Inventory(GameObject g)
+	{
+		g.SetActive(false);
+		UI_InventoryMain main = C<UI_InventoryMain>(g);
+		main.closeButton = main.closeBtn = Button(g, "close");
+		main.characterInfoBtn = Button(g, "character_info_button");
+		main.inventoryBtn = Button(g, "inventory_button");
+		main.journalBtn = Button(g, "journal_button");
+		main.dictaphoneBtn = Button(g, "dictaphone_button");
+		main.craftBtn = Button(g, "craft_button");
+		foreach (tk2dUIItem b in new[] { main.characterInfoBtn, main.inventoryBtn, main.journalBtn, main.dictaphoneBtn, main.craftBtn }) Sprite(b.gameObject, "icon");
+		Obj(g, "journal_button/new_messages");
+		main.characterInfo = C<UI_PC_CharacterSpecifications>(g, "character_info");
+		main.craft = C<UI_PC_Craft>(g, "craft");
+		main.journal = C<UI_PC_Journal>(g, "journal");
+		main.dictaphone = C<UI_Dictaphone>(g, "dictaphone");
+		foreach (Component c in new Component[] { main.characterInfo, main.craft, main.journal, main.dictaphone }) c.gameObject.SetActive(false);
+		GameObject list = Obj(g, "inventory");
+		list.SetActive(false);
+		UI_PC_Inventory inv = C<UI_PC_Inventory>(list);
+		main.inventory = inv;
+		C<EventSounds>(list);
+		C<tk2dUIScrollableArea>(list, "ScrollableArea");
+		Obj(list, "ScrollableArea/Content/ITEMS");
+		inv.trashButton = Button(list, "trash");
+		inv.itemInfo = Obj(list, "item_info");
+		inv.descriptionItemName = Text(inv.itemInfo, "name_txt");
+		inv.descriptionItemParam = Text(inv.itemInfo, "item_param");
+		inv.descriptionItemSkills = Text(inv.itemInfo, "item_skills");
+		inv.descriptionDescription = Text(inv.itemInfo, "item_description");
+		Obj(inv.itemInfo, "bonus"); Text(inv.itemInfo, "bonus/TextMesh0"); Obj(inv.itemInfo, "half_damage");
+	}
+
+	static void InventoryIcon()
+	{
+		GameObject g = Prefab("UI/ui_pc_inventory_icon");
+		UI_PC_InventoryItem item = C<UI_PC_InventoryItem>(g);
+		C<tk2dUIItem>(g);
+		item.icon = Sprite(g, "icon");
+		item.selected = Sprite(g, "selected");
+		item.counter = Text(g, "counter");
+	}
+
+	static void EnemyStats()
+	{
+		GameObject g = Prefab("UI/ui_pc_enemy_stats");
+		C<tk2dUIProgressBar>(g, "health_info/bar");
+		Text(g, "health_info/text_info");
+		Text(g, "health_info/action_info");
+		Sprite(g, "avatar"); Button(g, "avatar");
+		C<UI_PC_EnemyStats>(g);
+	}
+
+	// One zone set per enemy type of the enemies table, a zone per hit percent, as UI_PC_AttackZones reads them.
+	static void AttackZones(GameObject g)
+	{
+		g.SetActive(false);
+		C<UI_PC_AttackZones>(g);
+		System.Xml.XmlDocument db = new System.Xml.XmlDocument();
+		db.LoadXml(Resources.Load<TextAsset>("Db").text);
+		foreach (System.Xml.XmlElement r in db.SelectNodes("//enemies/record"))
+		{
+			string type = r.GetAttribute("enemy_type");
+			if (g.transform.Find(type) != null) continue;
+			int zones = r.GetAttribute("zones_percents").Split(';').Length;
+			for (int i = 0; i < zones; i++)
+			{
+				GameObject zone = Obj(g, type + "/zones/zone_" + i);
+				C<tk2dUIItem>(zone);
+				Text(zone, "damage_num");
+				Text(zone, "percents_num");
+			}
+		}
+	}
+
+	// The Object_prefabs/ that object_storage names: a sprite with RoomObject; with drop for searchable ones; a skeleton for enemies.
+	static void RoomObjects()
+	{
+		System.Xml.XmlDocument db = new System.Xml.XmlDocument();
+		db.LoadXml(Resources.Load<TextAsset>("Db").text);
+		HashSet<string> names = new HashSet<string> { "StaticDecor" };
+		foreach (System.Xml.XmlElement r in db.SelectNodes("//object_storage/record")) names.Add(r.GetAttribute("prefab"));
+		foreach (string name in names)
+		{
+			GameObject g = Prefab("Object_prefabs/" + name);
+			Sprite(g, "");
+			C<RoomObject>(g);
+			if (name == "StaticDecor") continue;
+			C<DropGeneragor>(g);
+			C<EventSounds>(g);
+			Animated(Obj(g, "main"), name, "idle:1", "hit:0.6:hit@0.3", "hurt:0.5", "dead:0.5", "attack:0.6:hit@0.3");
+		}
+	}
+}

@@ -1,0 +1,18 @@
+public class GooglePlayAchievementsDictionary
+{
+	private static GooglePlayAchievementsDictionary mgr = new GooglePlayAchievementsDictionary();
+	public static GooglePlayAchievementsDictionary getI
+	{
+		get
+		{
+			return mgr;
+		}
+	}
+
+	//the platform id kept beside the achievement in the achievements table
+	public string getAchievementName(string id)
+	{
+		DbObject achievement = DbManager.instance.getDataFromTable("achievements", "id", id);
+		return achievement != null ? achievement.getDataValue("gp_id") : string.Empty;
+	}
+}
