@@ -74,8 +74,9 @@ public static class Scenes
 
 	static BaseSkeletonAnimation Animated(GameObject g, string skeletonName, params string[] animations)
 	{
-		Skeleton(g, skeletonName, animations);
-		return C<BaseSkeletonAnimation>(g);
+		BaseSkeletonAnimation b = C<BaseSkeletonAnimation>(g);
+		b.skeletonAnimation = Skeleton(g, skeletonName, animations);
+		return b;
 	}
 
 	static tk2dUIItem Button(GameObject root, string path) { return C<tk2dUIItem>(root, path); }
@@ -204,6 +205,27 @@ public static class Scenes
 	public static void main_menu()
 	{
 		Camera();
+		GameObject g = Root("MainMenu");
+		foreach (string b in new[] { "new_game", "continue", "cutscenes", "prefs" }) Button(g, "buttons/" + b);
+		GameObject d = Obj(g, "difficulty_menu");
+		UI_PC_DifficultyLevelMenu difficulty = C<UI_PC_DifficultyLevelMenu>(d);
+		difficulty.levelEasyButton = Button(d, "level_1"); difficulty.levelNormalButton = Button(d, "level_2");
+		difficulty.levelHardButton = Button(d, "level_3"); difficulty.levelHardcoreButton = Button(d, "level_4");
+		difficulty.closeButton = Button(d, "close"); difficulty.tutorialCheckbox = Button(d, "tutorial");
+		Text(d, "level_4/text"); Text(d, "tutorial/text");
+		GameObject c = Obj(g, "cutscenes_menu");
+		UI_PC_CutscenesMenu cutscenes = C<UI_PC_CutscenesMenu>(c);
+		cutscenes.closeButton = Button(c, "close");
+		tk2dUIItem[] items = new tk2dUIItem[5];
+		string[] names = { "start_1", "end_1", "end_2", "end_3", "end_4" };
+		for (int i = 0; i < 5; i++) { items[i] = Button(c, names[i]); C<BoxCollider>(c, names[i]); Obj(c, names[i] + "/icon"); Obj(c, names[i] + "/locked"); }
+		cutscenes.startOne = items[0]; cutscenes.endOne = items[1]; cutscenes.endTwo = items[2]; cutscenes.endThree = items[3]; cutscenes.endFour = items[4];
+		GameObject p = Obj(g, "prefs_menu");
+		UI_PC_PrefsMenu prefs = C<UI_PC_PrefsMenu>(p);
+		prefs.musicTxt = Text(p, "music/text"); prefs.soundsTxt = Text(p, "sounds/text");
+		prefs.musicBtn = Button(p, "music"); prefs.soundsBtn = Button(p, "sounds");
+		prefs.closeButton = Button(p, "close"); prefs.markersCheckbox = C<tk2dUIToggleControl>(p, "markers");
+		C<UI_PC_MainMenu>(g);
 		Wake();
 	}
 
@@ -326,6 +348,11 @@ public static class Scenes
 		foreach (string p in new[] { "UI/attack/damage_text", "UI/ui_pc_info_text", "UI/ui_pc_poison_text" }) Text(Prefab(p), "text");
 		Sprite(Prefab("UI/lost_item"), "item");
 		Text(Prefab("UI/ui_pc_inventory_category_name"), "");
+		Text(Prefab("UI/ui_pc_loot_item_name_popup"), "name_txt");
+		GameObject overlay = Prefab("UI/ui_preload_overlay");
+		Text(overlay, "loading/texts/loading_txt");
+		Obj(overlay, "sleep");
+		C<UI_PreloadOverlay>(overlay);
 		InventoryIcon();
 		EnemyStats();
 		RoomObjects();
@@ -386,6 +413,21 @@ public static class Scenes
 		modal.SetActive(false);
 		foreach (string m in new[] { "SleepMenu", "phone", "lift_menu", "DeathMenu", "journal_showcase", "elevator_dialog", "elevator_sure", "slotMachine_sure", "SystemMenu" })
 			Obj(modal, m).SetActive(false);
+		GameObject system = Obj(modal, "SystemMenu");
+		UI_PC_GameplaySystemMenu menu = C<UI_PC_GameplaySystemMenu>(system);
+		menu.musicTxt = Text(system, "music/text"); menu.soundsTxt = Text(system, "sounds/text");
+		menu.musicBtn = Button(system, "music"); menu.soundsBtn = Button(system, "sounds");
+		menu.resumeButton = Button(system, "resume"); menu.toMainMenuButton = Button(system, "to_main_menu");
+		menu.markersCheckbox = C<tk2dUIToggleControl>(system, "markers");
+		Button(system, "speed_switcher"); Text(system, "speed_switcher/text");
+		C<UI_PC_SpeedSwitcher>(system, "speed_switcher");
+		GameObject lift = Obj(modal, "lift_menu");
+		foreach (string b in new[] { "up", "down", "go", "close" }) Button(lift, b);
+		Text(lift, "floor_txt");
+		C<UI_PC_LiftMenu>(lift);
+		GameObject sleep = Obj(modal, "SleepMenu");
+		Button(sleep, "yes"); Button(sleep, "no"); Text(sleep, "info_txt");
+		C<UI_PC_SleepMenu>(sleep);
 		Tutorial(Obj(modal, "Tutorial"));
 		Inventory(Obj(modal, "Inventory"));
 		AttackZones(Obj(modal, "attack_zones"));
@@ -416,7 +458,7 @@ public static class Scenes
 		main.journal = C<UI_PC_Journal>(g, "journal");
 		main.dictaphone = C<UI_Dictaphone>(g, "dictaphone");
 		foreach (Component c in new Component[] { main.characterInfo, main.craft, main.journal, main.dictaphone }) c.gameObject.SetActive(false);
-		GameObject list = Obj(g, "inventory");
+		GameObject list = Obj(g, "InventoryList");
 		list.SetActive(false);
 		UI_PC_Inventory inv = C<UI_PC_Inventory>(list);
 		main.inventory = inv;
@@ -474,7 +516,7 @@ public static class Scenes
 		}
 	}
 
-	// The Object_prefabs/ that object_storage names: a sprite with RoomObject; with drop for searchable ones; a skeleton for enemies.
+	// The Object_prefabs/ that object_storage names, each with the parts its interactive component looks up.
 	static void RoomObjects()
 	{
 		System.Xml.XmlDocument db = new System.Xml.XmlDocument();
@@ -489,7 +531,16 @@ public static class Scenes
 			if (name == "StaticDecor") continue;
 			C<DropGeneragor>(g);
 			C<EventSounds>(g);
-			Animated(Obj(g, "main"), name, "idle:1", "hit:0.6:hit@0.3", "hurt:0.5", "dead:0.5", "attack:0.6:hit@0.3");
+			if (name == "Enemy")
+			{
+				Animated(Obj(g, "main"), name, "idle:1", "hit:0.8:hit@0.4", "attack_2:0.8:hit@0.4", "hurt:0.5", "dead:0.5", "dead2:0.5");
+				Obj(g, "click_zone_dead");
+			}
+			else if (name == "Bird") { Skeleton(g, name, "animation:1", "dead_bird:1"); C<MeshRenderer>(g); }
+			else if (name == "Fish") Skeleton(Obj(g, "anim"), name, "fish:1", "no_fish:1");
+			else if (name == "Tv") Skeleton(Obj(g, "tv_animation"), name, "tv_on:1", "tv_off:1");
+			else if (name == "ElectricityShield") Skeleton(Obj(g, "crashed_anim"), name, "animation:1");
+			else Obj(g, "anim").SetActive(false);
 		}
 	}
 }

@@ -145,7 +145,7 @@ public class UI_InventoryMain : MonoBehaviour {
 	
 	
 	void checkNewJournalItems () {
-		DbManager.instance.addEqualCriteria("is_new", "true");
+		DbManager.instance.addEqualCriteria("is_new", "True");
 		System.Collections.ArrayList journal = DbManager.instance.fetch("journal");
 		
 		journalBtn.transform.FindChild("new_messages").gameObject.SetActive(!(journal.Count == 0));

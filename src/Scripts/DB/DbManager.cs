@@ -380,7 +380,7 @@ public class DbManager
 	{
 		ArrayList rowsToDelete = fetch(tableName);
 
-		for (int i = 0, n = rowsToDelete.Count; i < n; i++)
+		for (int i = rowsToDelete.Count - 1; i >= 0; i--)
 		{
 			DbObject obj = rowsToDelete[i] as DbObject;
 

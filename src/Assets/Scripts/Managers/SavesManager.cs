@@ -49,12 +49,7 @@ public class SavesManager
 		XmlDocument doc = defaultDb();
 		foreach (string table in runTables)
 		{
-			ArrayList records = DbManager.instance.fetch(table);
-			//from the end: a deletion shifts the indexes after it
-			for (int i = records.Count - 1; i >= 0; i--)
-			{
-				DbManager.instance.delete(records[i] as DbObject);
-			}
+			DbManager.instance.clearTable(table);
 			foreach (XmlNode node in doc.SelectNodes("//root/" + table + "/record"))
 			{
 				DbObject obj = new DbObject(table);

@@ -13,7 +13,7 @@ public class UI_PC_JournalItem : MonoBehaviour {
 		record = record_in;
 		config = config_in;
 		newInfo = transform.FindChild("new").gameObject;
-		newInfo.SetActive(record.getDataValue("is_new").ToLower() == "true");
+		newInfo.SetActive(record.getDataValue("is_new") == "True");
 
 		tk2dTextMesh title = transform.FindChild("title_txt").GetComponent<tk2dTextMesh>();
 		title.text = LanguageManager.Instance.GetTextValue(config.Attributes["title"].Value);
