@@ -67,9 +67,38 @@ public static class Program
 		string now = "health " + hero.model.health + "/" + hero.model.maxHealth + ", food " + hero.model.food + "/" + hero.model.maxFood;
 		if (now != stats) Console.WriteLine("hero: " + now);
 		stats = now;
+		string room = hero.pathfinder.isMoving ? place : (hero.model.floor_name + "/" + hero.model.room_name).TrimEnd('/');
+		if (room != place) Console.WriteLine("hero is in " + room + Sees(hero));
+		place = room;
+		if (hero.fightingManager.currentEnemies != null)
+			foreach (BaseEnemy enemy in hero.fightingManager.currentEnemies)
+			{
+				string e = enemy.isDead ? "dead" : "health " + enemy.health + "/" + enemy.baseHealth;
+				if (!enemies.TryGetValue(enemy, out string was) || was != e) Console.WriteLine(enemy.name + ": " + e);
+				enemies[enemy] = e;
+			}
 	}
 
-	// A path of object names from a scene object ("UI/Modal/Inventory"); "name#2" is the third child of that name.
+	static string place;
+	static System.Collections.Generic.Dictionary<BaseEnemy, string> enemies = new System.Collections.Generic.Dictionary<BaseEnemy, string>();
+
+	// The objects the player sees in the hero's room: "Level/floor/room/items/name" and enemies.
+	static string Sees(Character hero)
+	{
+		Transform floor = GameObject.Find("Level").transform.Find(hero.model.floor_name);
+		Transform room = floor == null ? null : hero.model.room_name == "" || floor.Find(hero.model.room_name) == null ? floor : floor.Find(hero.model.room_name);
+		string seen = "";
+		foreach (string type in Scenes.RoomObjectTypes)
+			if (room != null && room.Find(type) != null)
+				foreach (Transform o in room.Find(type))
+				{
+					BaseEnemy enemy = o.GetComponent<BaseEnemy>();
+					seen += " " + o.name + (enemy == null ? "" : enemy.isDead ? "(dead)" : "(enemy)");
+				}
+		return seen == "" ? "" : ", sees:" + seen;
+	}
+
+	// A path of object names from a scene object ("UI/Modal/Inventory"), see Scenes.Find.
 	static void Click(string path)
 	{
 		GameObject target = Scenes.Find(path);

@@ -142,7 +142,8 @@ public static class Scenes
 		return lift;
 	}
 
-	// The object at a path of names from a scene object; "name#2" is the third child of that name.
+	// The object at a path of names from a scene object. A name may be "*" (an active child) or "*:sprite" (an active child
+	// showing that sprite, as inventory icons do), and end in "#2" (the third such child).
 	public static GameObject Find(string path)
 	{
 		string[] names = path.Split('/');
@@ -153,10 +154,17 @@ public static class Scenes
 			int skip = n.Length > 1 ? int.Parse(n[1]) : 0;
 			GameObject found = null;
 			foreach (Transform k in g.transform)
-				if (k.name == n[0] && skip-- == 0) { found = k.gameObject; break; }
+				if ((n[0].StartsWith("*") ? k.gameObject.activeSelf && (n[0].Length == 1 || Shows(k, n[0].Substring(2))) : k.name == n[0]) && skip-- == 0) { found = k.gameObject; break; }
 			g = found;
 		}
 		return g;
+	}
+
+	static bool Shows(Transform t, string sprite)
+	{
+		foreach (tk2dSprite s in new[] { t.GetComponent<tk2dSprite>(), t.Find("icon") == null ? null : t.Find("icon").GetComponent<tk2dSprite>() })
+			if (s != null && s.CurrentSprite != null && s.CurrentSprite.name == sprite) return true;
+		return false;
 	}
 
 	// Unity's physics for the room triggers: OnTriggerEnter/Stay/Exit as the hero's position enters, stays in and leaves their boxes.
@@ -459,7 +467,6 @@ public static class Scenes
 		main.dictaphone = C<UI_Dictaphone>(g, "dictaphone");
 		foreach (Component c in new Component[] { main.characterInfo, main.craft, main.journal, main.dictaphone }) c.gameObject.SetActive(false);
 		GameObject list = Obj(g, "InventoryList");
-		list.SetActive(false);
 		UI_PC_Inventory inv = C<UI_PC_Inventory>(list);
 		main.inventory = inv;
 		C<EventSounds>(list);

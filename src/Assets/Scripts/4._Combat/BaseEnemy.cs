@@ -26,7 +26,7 @@ public class BaseEnemy : BaseInteractiveComponent {
 	protected Transform clickZoneDead;
 
 	bool isInitialized;
-	string waitFor = string.Empty;//what the current animation ends: "attack", "hurt"
+	string waitFor = string.Empty;//what the current animation ends: "attack", "hurt", "death"
 
 	public bool isCanAttackNow {
 		get { return !isDead; }
@@ -123,7 +123,6 @@ public class BaseEnemy : BaseInteractiveComponent {
 	}
 
 	public virtual void attack(bool isNative = true) {
-		isMissedLastHit = false;
 		if (isNative) {
 			changeState("hit", true);
 			eventSounds.ReceiveEvent(enemyType + "_hit");
@@ -148,6 +147,8 @@ public class BaseEnemy : BaseInteractiveComponent {
 
 		if (ended == "hurt")
 			NotificationCenter.getI.postNotification("EnemyGetDamageIsEnded", this);
+		else if (ended == "death" && !toLockHeroAfterDeath)
+			Character.getInstance().isLockedForMoving = false;
 		else if (ended == "attack_moment")
 			onAttackComplete(animation_in);
 	}
@@ -167,10 +168,10 @@ public class BaseEnemy : BaseInteractiveComponent {
 	protected virtual void death() {
 		isDead = true;
 		isInAttackNow = false;
-		waitFor = string.Empty;
 		state = "dead_not_used";
 		eventSounds.ReceiveEvent(enemyType + "_death");
 		changeState(deadAnimName, true);
+		waitFor = "death";
 		checkClickZone(false);
 		switchClickZone(clickZoneDead);
 
@@ -188,9 +189,10 @@ public class BaseEnemy : BaseInteractiveComponent {
 		animationGraphix.changeAnimation(animationName_in, animationName_in == "idle", isHard_in);
 
 		CancelInvoke("animationIsAbsent");
-		if (skeletonAnimation.AnimationName != animationName_in) {
-			skeletonAnimation.AnimationName = animationName_in;
+		if (skeletonAnimation.skeletonDataAsset.GetSkeletonData(false).FindAnimation(animationName_in) == null) {
 			skeletonAnimation.loop = animationName_in == "idle";
+			skeletonAnimation.AnimationName = animationName_in;
+			skeletonAnimation.Reset();
 			Invoke("animationIsAbsent", 0.5f);
 		}
 	}

@@ -736,7 +736,7 @@ public class Character : MonoBehaviour
 		Debug.Log("attacked");
 		addAttackedDamageText(damage_in);
 		
-		_model.health += damage_in * 1;
+		_model.health += damage_in * -1;
 
 		NotificationCenter.getI.postNotification("updateCharacterStats", this);
 
@@ -935,7 +935,7 @@ public class Character : MonoBehaviour
 			{
 				if (_model.floor_name == "Home" || int.Parse(_model.floor_name.Substring(6)) > 0)
 				{
-					_model.health += 1f;
+					_model.health -= 1f;
 				}
 			}
 

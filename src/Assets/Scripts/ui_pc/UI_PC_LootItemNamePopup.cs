@@ -15,7 +15,7 @@ public class UI_PC_LootItemNamePopup : MonoBehaviour {
 		popup.transform.position = characterInfo.FindChild("Bag").position;
 
 		tk2dTextMesh nameTxt = popup.transform.FindChild("name_txt").GetComponent<tk2dTextMesh>();
-		nameTxt.text = LanguageManager.Instance.GetTextValue("InventoryItemName: " + InventoryItemsConfigsBase.getI.getConfigForItem(itemName)["display_name"]);
+		nameTxt.text = itemName;
 		nameTxt.Commit();
 
 		Destroy(popup, SHOW_TIME);

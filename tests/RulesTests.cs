@@ -1,0 +1,151 @@
+// The rules the jobs rest on: loot, weapon damage, hunger, lifts, tutorial flags, cutscene unlocks.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using UnityEngine;
+using Xunit;
+using static TestGame;
+
+public class RulesTests
+{
+	static string[] Values(string xpath) => Default.SelectNodes(xpath).Cast<XmlNode>().Select(a => a.Value).ToArray();
+	static string Item(string identity, string field) => GameItemsDataManager.getI.getDataForItemWithName(identity).getDataValue(field);
+	static float F(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+
+	[Fact]
+	public void LootByCategorySizeAndUniqueContainers()
+	{
+		Fresh();
+		Character hero = Hero();
+		string category = RandomGenerationAssistant.getI.categoryNameByFloorID(50);
+		string[] weapons = Values("//weapon_in_categories/record[@" + category + "!='0']/@name");
+		for (int i = 0; i < 30; i++)
+			Assert.All(RandomLootGenerator.getI.getLootForObject("wardrobe", 50).Cast<string>(), l => Assert.Contains(l, weapons));
+
+		hero.model.addInventoryItem("pipe");
+		List<string> loot = new List<string>();
+		for (int i = 0; i < 200; i++)
+			loot.AddRange(RandomLootGenerator.getI.getLootForObject("nightstand", 50).Cast<string>());
+		Assert.Contains(loot, l => Item(l, "type") != "weapon");
+		Assert.All(loot, l => Assert.True(Item(l, "size") == "s" || Item(l, "storage") == "journal", l));
+		string[] inCategory = new[] { "food", "medical", "weapon", "material", "others" }.SelectMany(t => Values("//" + t + "_in_categories/record[@" + category + "!='0']/@name")).ToArray();
+		Assert.All(loot, l => Assert.True(inCategory.Contains(l) || Item(l, "type") == "storyline", l));
+
+		Assert.Equal(Def("//unique_containers/record[@name='lab_table']/@loot"), RandomLootGenerator.getI.getLootForObject("lab_table", 50)[0]);
+		GameObject paper = new GameObject("paper");
+		paper.AddComponent<DropGeneragor>().setConfig(50);
+		paper.GetComponent<DropGeneragor>().getDrop();
+		DbObject page = Row("journal");
+		Assert.Equal("storyline", Item(page.getDataValue("identity"), "type"));
+		Assert.Single(DbManager.instance.fetch("journal"));
+	}
+
+	[Fact]
+	public void WeaponDamageFromSkills()
+	{
+		Fresh();
+		Character hero = Hero();
+		DbObject specs = hero.model.specs;
+		Func<string, string, float> dmg = (w, k) => F(WeaponsChecker.getI.getDamageForWeapon(w)[k]);
+		float strength = F(specs.getDataValue("strength"));
+		Assert.True(strength >= F(Item("knuckles", "str")));
+		Assert.Equal(F(Item("knuckles", "damage_min")) + strength * F(specs.getDataValue("weapon_bonus_factor")), dmg("knuckles", "damage_min"), 1);
+
+		hero.model.setAnySpec("strength", Item("fire_axe", "str"));
+		hero.model.setAnySpec("dexterity", Item("fire_axe", "str"));
+		Assert.Equal(F(Item("fire_axe", "damage_max")) + 2 * F(Item("fire_axe", "str")) * F(specs.getDataValue("double_weapon_factor")), dmg("fire_axe", "damage_max"), 1);
+
+		hero.model.setAnySpec("strength", "1");
+		Assert.Equal(Math.Round(F(Item("fire_axe", "damage_min")) * 0.67f, 1), dmg("fire_axe", "damage_min"), 1);
+		Assert.Equal("0", WeaponsChecker.getI.getDamageForWeapon("fire_axe")["bonus"]);
+	}
+
+	[Fact]
+	public void HungerWithAndWithoutFoodAndPerks()
+	{
+		Fresh();
+		Character hero = Hero();
+		CharacterData m = hero.model;
+		Action step = () => NotificationCenter.getI.postNotification("hungerIteration", null);
+		float food = m.food, health = m.health;
+		step();
+		Assert.Equal(food + m.hungeFactor, m.food);
+		SettingsManager.getI.passivePerk = "PASSIVE_PERK_2";
+		step();
+		Assert.Equal(food + 1.5f * m.hungeFactor, m.food);
+		Set("settings", "active_perk", "ACTIVE_PERK_1");
+		PerksManager.getI.setStateForCurrentActivePerk("95");
+		step();
+		Assert.Equal(food + 1.5f * m.hungeFactor, m.food);
+		PerksManager.getI.setStateForCurrentActivePerk("ready");
+		Assert.Equal(health, m.health);
+
+		SettingsManager.getI.passivePerk = "PASSIVE_PERK_5";
+		m.food = 0;
+		step();
+		Assert.Equal(health + 5 * m.hungeFactor * m.hungeToHealthFactor, m.health);
+		SettingsManager.getI.passivePerk = "";
+		m.food = 10;
+		m.isPoison = true;
+		step();
+		Assert.Equal(health + 5 * m.hungeFactor * m.hungeToHealthFactor - 1, m.health);
+
+		m.addInventoryItem("chocolate");
+		int count = int.Parse(Row("character_inventory").getDataValue("count"));
+		hero.eat("chocolate", true);
+		Assert.Equal(10 + m.hungeFactor + F(Item("chocolate", "energy")), m.food);
+		Assert.Equal(health + 5 * m.hungeFactor * m.hungeToHealthFactor - 9, m.health);
+		Assert.Equal((count - 1).ToString(), Row("character_inventory").getDataValue("count"));
+
+		m.food = 0;
+		m.health = 1;
+		step();
+		Assert.Equal(0, m.health);
+		Assert.Equal("Death", Headless.LastLevelRequested);
+	}
+
+	[Fact]
+	public void LiftNeedsAWholeLiftAndPower()
+	{
+		Fresh();
+		foreach (string[] f in new[] { new[] { "floor_3", "True", "True" }, new[] { "floor_4", "True", "False" }, new[] { "floor_5", "False", "True" } })
+		{
+			DbObject r = new DbObject("floors");
+			r.setDataValue("name", f[0]); r.setDataValue("lift_enabled", f[1]); r.setDataValue("shield_enabled", f[2]);
+			DbManager.instance.insert(r, true);
+		}
+		Func<int, string> state = n => { Hashtable h = LiftsManager.getI.checkLiftIsEnabled(n); return h["is_enabled"] + "/" + h["by_electricity"]; };
+		Assert.Equal("True/False", state(3));
+		Assert.Equal("False/True", state(4));
+		Assert.Equal("False/False", state(5));
+	}
+
+	[Fact]
+	public void TutorialScreensShowOnceEach()
+	{
+		Fresh();
+		Assert.True(SettingsManager.getI.letMeShowTutorial(2));
+		Assert.False(SettingsManager.getI.letMeShowTutorial(2));
+		Assert.True(SettingsManager.getI.letMeShowTutorial(0));
+		Assert.Equal("1010", Row("settings").getDataValue("tutor_prgrs"));
+		SettingsManager.getI.clearTutorialProgress();
+		Assert.True(SettingsManager.getI.letMeShowTutorial(2));
+	}
+
+	[Fact]
+	public void GoodEndingUnlocksTruely()
+	{
+		Fresh();
+		Func<string, string> unlocked = n => DbManager.instance.getDataFromTable("cutscenes", "name", n).getDataValue("is_unlocked");
+		CutscenesManager.getI.unlockCutscene("end_1");
+		Assert.Equal("True", unlocked("end_1"));
+		CutscenesManager.getI.unlockCutscene("end_4");
+		CutscenesManager.getI.unlockCutscene("end_3");
+		Assert.Equal("Truely", unlocked("end_3"));
+		CutscenesManager.getI.setCurrentCutscene("end_2");
+		Assert.Equal("end_2", CutscenesManager.getI.getCurrentCutscene());
+		Assert.Single(DbManager.instance.fetch("cutscenes").Cast<DbObject>(), c => c.getDataValue("is_current") == "True");
+	}
+}
