@@ -429,6 +429,25 @@ public static class Scenes
 		menu.markersCheckbox = C<tk2dUIToggleControl>(system, "markers");
 		Button(system, "speed_switcher"); Text(system, "speed_switcher/text");
 		C<UI_PC_SpeedSwitcher>(system, "speed_switcher");
+		GameObject showcase = Obj(modal, "journal_showcase");
+		Button(showcase, "close"); Text(showcase, "title_txt"); Text(showcase, "content_txt");
+		C<UI_PC_JournalShowcase>(showcase);
+		GameObject slot = Obj(modal, "slotMachine_sure");
+		Sprite(slot, "item_image"); Text(slot, "item_name"); Button(slot, "yes"); Button(slot, "no");
+		C<UI_PC_TradingMachineSureMenu>(slot);
+		foreach (string m in new[] { "elevator_sure", "elevator_dialog" })
+		{
+			GameObject e = Obj(modal, m);
+			UI_PC_ElevatorSureMenu sure = m == "elevator_sure" ? C<UI_PC_ElevatorSureMenu>(e) : null;
+			UI_PC_ElevatorDialog dialog = sure == null ? C<UI_PC_ElevatorDialog>(e) : null;
+			if (sure != null) { sure.itemImage = Sprite(e, "item_image"); sure.itemName = Text(e, "item_name"); sure.yesBtn = Button(e, "yes"); sure.noBtn = Button(e, "no"); }
+			else { dialog.itemImage = Sprite(e, "item_image"); dialog.itemName = Text(e, "item_name"); dialog.yesBtn = Button(e, "yes"); dialog.noBtn = Button(e, "no"); }
+		}
+		GameObject phone = Obj(modal, "phone");
+		SpecialQuest_Phone sms = C<SpecialQuest_Phone>(phone);
+		sms.message = Obj(phone, "message"); sms.newMessage = Obj(phone, "new_message");
+		sms.newMessageOpenBtn = Button(phone, "new_message/open"); sms.newMessageText = Text(phone, "new_message/text"); sms.newMessageNameTxt = Text(phone, "new_message/name_txt");
+		sms.messageCloseBtn = Button(phone, "message/close"); sms.messageFromTxt = Text(phone, "message/from_txt"); sms.messageBodyTxt = Text(phone, "message/body_txt");
 		GameObject lift = Obj(modal, "lift_menu");
 		foreach (string b in new[] { "up", "down", "go", "close" }) Button(lift, b);
 		Text(lift, "floor_txt");

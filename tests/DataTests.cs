@@ -19,7 +19,7 @@ public class DataTests
 	{
 		Fresh();
 		string dir = Path.Combine(Data, "Savegames"), file = Path.Combine(dir, "Db.xml");
-		Assert.True(File.Exists(Path.Combine(dir, "DbScheme.xml")));
+		Assert.Equal(Resources.Load<TextAsset>("DbScheme").text.Split('<').Length, File.ReadAllText(Path.Combine(dir, "DbScheme.xml")).Split('<').Length);
 		int inventory = Default.SelectNodes("//character_inventory/record").Count;
 		Assert.Equal(inventory, new XmlDocumentLoaded(file).Count("//character_inventory/record"));
 
@@ -133,7 +133,7 @@ public class DataTests
 		Assert.Equal(cooldown.ToString(), PerksManager.getI.getStateOfCurrentActivePerk());
 		Assert.Equal(1, updates());
 
-		Character hero = Hero();
+		Hero();
 		for (int i = 1; i < cooldown; i++)
 			NotificationCenter.getI.postNotification("hungerIteration", null);
 		Assert.Equal("1", PerksManager.getI.getStateOfCurrentActivePerk());

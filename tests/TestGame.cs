@@ -18,10 +18,11 @@ public static class TestGame
 		Environment.SetEnvironmentVariable("SKYHILL_DATA", Data);
 	}
 
-	// Every test calls it first: empty scene and prefabs, no PlayerPrefs, no callbacks, the default save, fresh random generators.
+	// Every test calls it first: empty scene and prefabs, no PlayerPrefs, no callbacks, a first start's save, fresh random generators.
 	public static void Fresh()
 	{
-		File.Delete(Path.Combine(Data, "PlayerPrefs.txt"));
+		foreach (string f in Directory.GetFiles(Data, "*", SearchOption.AllDirectories))
+			File.Delete(f);
 		Headless.Reset();
 		NotificationCenter.getI.flush();
 		DbManager.instance.deleteAllUserData();
