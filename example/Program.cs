@@ -1,5 +1,5 @@
 // The host: does Unity's part for the scripts (loads the scene asked for, runs frames, passes the player's clicks and keys)
-// and prints what the player would see. Typed commands: click <object path>, key <KeyCode>, wait <seconds>, quit.
+// and prints what the player would see. Typed commands: click <object path>, key <KeyCode>, type <text input path> <text>, wait <seconds>, quit.
 using System;
 using System.IO;
 using UnityEngine;
@@ -26,8 +26,9 @@ public static class Program
 			if (cmd[0] == "quit") break;
 			else if (cmd[0] == "click") Click(cmd.Length > 1 ? cmd[1] : "");
 			else if (cmd[0] == "key") { Headless.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), cmd[1], true)); Frame(); }
+			else if (cmd[0] == "type") Type(cmd.Length > 1 ? cmd[1] : "");
 			else if (cmd[0] == "wait") { float end = Time.time + float.Parse(cmd[1], System.Globalization.CultureInfo.InvariantCulture); while (Time.time < end - 1e-4f) Frame(); }
-			else Console.WriteLine("commands: click <object path>, key <KeyCode>, wait <seconds>, quit");
+			else Console.WriteLine("commands: click <object path>, key <KeyCode>, type <text input path> <text>, wait <seconds>, quit");
 		}
 		Headless.ClearScene();
 		Console.WriteLine("bye");
@@ -98,11 +99,22 @@ public static class Program
 		return seen == "" ? "" : ", sees:" + seen;
 	}
 
+	// The player types a line into a text field (tk2dUITextInput): "type <path> <text>".
+	static void Type(string args)
+	{
+		string[] a = args.Split(new[] { ' ' }, 2);
+		GameObject target = Scenes.Find(a[0]);
+		tk2dUITextInput input = target == null || !target.activeInHierarchy ? null : target.GetComponent<tk2dUITextInput>();
+		if (input == null) Console.WriteLine("no text field at " + a[0]);
+		else input.Text = a.Length > 1 ? a[1] : "";
+		Frame();
+	}
+
 	// A path of object names from a scene object ("UI/Modal/Inventory"), see Scenes.Find.
 	static void Click(string path)
 	{
 		GameObject target = Scenes.Find(path);
-		if (target == null) { Console.WriteLine("nothing at " + path); Frame(); return; }
+		if (target == null || !target.activeInHierarchy) { Console.WriteLine("nothing at " + path); Frame(); return; }
 		tk2dUIItem item = target.GetComponent<tk2dUIItem>();
 		if (item != null) item.SimulateClick();
 		else

@@ -176,7 +176,7 @@ public static class Scenes
 		if (hero == null || hero.collider == null || !hero.collider.enabled) { entered.Clear(); return; }
 		Vector3 p = hero.transform.position;
 		foreach (Transform floor in level.transform)
-			foreach (string name in new[] { "left_trigger", "right_trigger", "hall_trigger", "home_trigger" })
+			foreach (string name in new[] { "left_trigger", "right_trigger", "hall_trigger", "home_trigger", "floor_trigger" })
 			{
 				Transform t = floor.Find(name);
 				BoxCollider box = t == null ? null : t.GetComponent<BoxCollider>();
@@ -233,6 +233,12 @@ public static class Scenes
 		prefs.musicTxt = Text(p, "music/text"); prefs.soundsTxt = Text(p, "sounds/text");
 		prefs.musicBtn = Button(p, "music"); prefs.soundsBtn = Button(p, "sounds");
 		prefs.closeButton = Button(p, "close"); prefs.markersCheckbox = C<tk2dUIToggleControl>(p, "markers");
+		GameObject l = Obj(p, "lang");
+		Button(l, ""); Obj(l, "menu").SetActive(false);
+		UI_PC_LangSwitcher lang = C<UI_PC_LangSwitcher>(l);
+		lang.langImage = Sprite(l, "image"); lang.backBtn = Button(l, "menu/back"); lang.langMenu = Obj(l, "menu");
+		lang.langIcons = new[] { Button(l, "menu/en"), Button(l, "menu/ru") };
+		foreach (tk2dUIItem i in lang.langIcons) Sprite(i.gameObject, "");
 		C<UI_PC_MainMenu>(g);
 		Wake();
 	}
@@ -303,6 +309,9 @@ public static class Scenes
 		WayPoint inside = Room(floor, 0, 2);
 		WayPoint outside = Point(floor, "waypoint_out", 400, 100, 2);
 		Link(inside, 0, outside, 0);
+		Trigger(floor, "floor_trigger", floor, 600).transform.localPosition = Vector3.zero;
+		GameObject exit = Obj(floor, "items/exit");
+		Sprite(exit, ""); C<RoomObject>(exit); C<FinishGameObject>(exit);
 	}
 
 	// The template GameData copies for floors 99..2.
@@ -341,6 +350,27 @@ public static class Scenes
 		Wake();
 	}
 
+	// The end of the demo (DemoEndComponent): the credits scroll, then the main menu.
+	public static void finish()
+	{
+		GameObject g = Root("Credits");
+		Credits credits = C<Credits>(g);
+		credits.creditsInside = Obj(g, "inside").transform;
+		credits.textLabel = Text(g, "inside/text");
+		credits.text = new TextAsset("Credits");
+		Wake();
+	}
+
+	// The screen that names the ending reached (UI_TweetAboutEnding); no script loads it by name, so only tests build it.
+	public static void TweetAboutEnding()
+	{
+		GameObject g = Root("TweetAboutEnding");
+		UI_TweetAboutEnding tweet = C<UI_TweetAboutEnding>(g);
+		tweet.twitterButton = Button(g, "twitter"); tweet.facebookButton = Button(g, "facebook"); tweet.mainMenuBtn = Button(g, "main_menu");
+		tweet.header = Text(g, "header");
+		Wake();
+	}
+
 	// ---- prefabs ----
 
 	public static void RegisterPrefabs()
@@ -364,6 +394,59 @@ public static class Scenes
 		InventoryIcon();
 		EnemyStats();
 		RoomObjects();
+		Recipe();
+		GameObject page = Prefab("UI/ui_pc_journalItem");
+		Button(page, ""); Obj(page, "new"); Text(page, "title_txt");
+		C<UI_PC_JournalItem>(page);
+		Quests();
+	}
+
+	static void Recipe()
+	{
+		GameObject g = Prefab("UI/ui_pc_recipe");
+		UI_PC_Recipe r = C<UI_PC_Recipe>(g);
+		Button(g, ""); C<BoxCollider>(g);
+		r.icon = Sprite(g, "icon");
+		r.selected = Obj(g, "selected");
+		r.vipIndicator = Sprite(g, "vip_indicator").gameObject;
+		foreach (string n in new[] { "selected", "vip_indicator", "need_home", "unknown" }) Obj(g, n).SetActive(false);
+	}
+
+	// The quest windows (quests/<quest object name>) that GameUI_PC opens when a QuestBeginer is clicked.
+	static void Quests()
+	{
+		GameObject g = Prefab("quests/change_man");
+		SpecialQuest_ChangeMan change = C<SpecialQuest_ChangeMan>(g);
+		change.askBtn = Button(g, "ask"); change.closeBtn = Button(g, "close"); change.dialogObj = Obj(g, "dialog");
+		change.needIcon = Sprite(g, "dialog/need_icon"); change.needText = Text(g, "dialog/need_txt");
+		change.haveIcon = Sprite(g, "dialog/have_icon"); change.haveText = Text(g, "dialog/have_txt");
+		change.yesBtn = Button(g, "dialog/yes"); change.noBtn = Button(g, "dialog/no"); change.haveNotBtn = Button(g, "dialog/have_not");
+
+		g = Prefab("quests/dead_man");
+		SpecialQuest_DeadMan dead = C<SpecialQuest_DeadMan>(g);
+		C<EventSounds>(g);
+		dead.upMan = Button(g, "up_man"); dead.downMan = Button(g, "down_man"); dead.closeBtn = Button(g, "close");
+		dead.downMan.gameObject.SetActive(false);
+
+		C<SpecialQuest_GuardRoom>(g = Prefab("quests/guard_room")).closeBtn = Button(g, "close");
+
+		SpecialQuest_PCDialog pc = C<SpecialQuest_PCDialog>(g = Prefab("quests/pc_dialog"));
+		pc.screen = Sprite(g, "screen"); pc.closeBtn = Button(g, "close"); pc.documentIcon = Button(g, "document"); pc.documentName = Text(g, "document/name_txt");
+		pc.blackScreen = Obj(g, "black_screen"); pc.dialog = Text(g, "black_screen/dialog_txt"); pc.consoleInputItem = C<tk2dUITextInput>(g, "black_screen/input"); pc.enterButton = Button(g, "black_screen/enter");
+		pc.blackScreen.SetActive(false);
+
+		SpecialQuest_LastPC last = C<SpecialQuest_LastPC>(g = Prefab("quests/last_pc"));
+		last.screen = Sprite(g, "screen"); last.closeBtn = Button(g, "close"); last.documentIcon = Button(g, "document"); last.documentName = Text(g, "document/name_txt");
+		last.blackScreen = Obj(g, "black_screen"); last.dialog = Text(g, "black_screen/dialog_txt"); last.consoleInputItem = C<tk2dUITextInput>(g, "black_screen/input"); last.enterButton = Button(g, "black_screen/enter");
+		last.blackScreen.SetActive(false);
+
+		SpecialQuest_Windows95 win = C<SpecialQuest_Windows95>(g = Prefab("quests/windows_95"));
+		win.screen = Sprite(g, "screen"); win.closeBtn = Button(g, "close"); win.documentIcon = Button(g, "document");
+		win.myComputerIcon = Button(g, "my_computer"); win.startButton = Button(g, "start");
+		win.basketIcon = Button(g, "basket"); Sprite(g, "basket");
+		win.printDialog = Obj(g, "print_dialog");
+		Button(g, "print_dialog/print_btn"); Button(g, "print_dialog/cancel_btn");
+		win.printDialog.SetActive(false);
 	}
 
 	static void Hero()
@@ -416,6 +499,8 @@ public static class Scenes
 		GameObject bag = Obj(ui, "CharacterInfo/Bag");
 		C<tk2dUIItem>(bag);
 		C<NotificationButton>(bag).notifyMessage = NotificationButton.NotifyMessage.ShowInventory;
+		foreach (string bar in new[] { "health_info", "energy_info" }) { C<tk2dUIProgressBar>(ui, "CharacterInfo/" + bar + "/bar"); Text(ui, "CharacterInfo/" + bar + "/text_info"); }
+		C<CharacterInfoUI>(ui, "CharacterInfo");
 		Obj(ui, "enemies");
 		GameObject modal = Obj(ui, "Modal");
 		modal.SetActive(false);
@@ -429,9 +514,9 @@ public static class Scenes
 		menu.markersCheckbox = C<tk2dUIToggleControl>(system, "markers");
 		Button(system, "speed_switcher"); Text(system, "speed_switcher/text");
 		C<UI_PC_SpeedSwitcher>(system, "speed_switcher");
-		GameObject showcase = Obj(modal, "journal_showcase");
-		Button(showcase, "close"); Text(showcase, "title_txt"); Text(showcase, "content_txt");
-		C<UI_PC_JournalShowcase>(showcase);
+		Showcase(Obj(modal, "journal_showcase"));
+		Perks(Obj(ui, "CharacterInfo/perks"));
+		WeaponsChanger(Obj(ui, "weapons_changer"), false);
 		GameObject slot = Obj(modal, "slotMachine_sure");
 		Sprite(slot, "item_image"); Text(slot, "item_name"); Button(slot, "yes"); Button(slot, "no");
 		C<UI_PC_TradingMachineSureMenu>(slot);
@@ -485,6 +570,11 @@ public static class Scenes
 		main.journal = C<UI_PC_Journal>(g, "journal");
 		main.dictaphone = C<UI_Dictaphone>(g, "dictaphone");
 		foreach (Component c in new Component[] { main.characterInfo, main.craft, main.journal, main.dictaphone }) c.gameObject.SetActive(false);
+		Text(g, "character_info/level_txt"); Text(g, "character_info/exp_txt"); Text(g, "character_info/points_txt");
+		foreach (string spec in new[] { "strength", "dexterity", "speed", "accuracy" }) { Button(g, "character_info/skills/" + spec + "/plus"); Text(g, "character_info/skills/" + spec + "/value_txt"); }
+		Craft(main.craft);
+		Journal(main.journal);
+		Dictaphone(main.dictaphone);
 		GameObject list = Obj(g, "InventoryList");
 		UI_PC_Inventory inv = C<UI_PC_Inventory>(list);
 		main.inventory = inv;
@@ -498,6 +588,101 @@ public static class Scenes
 		inv.descriptionItemSkills = Text(inv.itemInfo, "item_skills");
 		inv.descriptionDescription = Text(inv.itemInfo, "item_description");
 		Obj(inv.itemInfo, "bonus"); Text(inv.itemInfo, "bonus/TextMesh0"); Obj(inv.itemInfo, "half_damage");
+		WeaponsChanger(Obj(list, "weapons_changer"), true);
+	}
+
+	// The journal page window: opened by the journal list (UI_PC_Journal) or by a photo piece / the maniac note (Modal/journal_showcase).
+	static UI_PC_JournalShowcase Showcase(GameObject g)
+	{
+		g.SetActive(false);
+		Button(g, "close"); Text(g, "title_txt"); Text(g, "content_txt");
+		return C<UI_PC_JournalShowcase>(g);
+	}
+
+	// The active and passive perk icons beside the hero's stats.
+	static void Perks(GameObject g)
+	{
+		UI_PC_PerksGameplay p = C<UI_PC_PerksGameplay>(g);
+		p.activePerkClicker = Button(g, "active"); C<BoxCollider>(g, "active");
+		p.activeIcon = Sprite(g, "active/icon"); p.activeBack = Sprite(g, "active/back"); p.activeText = Text(g, "active/text");
+		p.passivePerkClicker = Button(g, "passive"); p.passiveIcon = Sprite(g, "passive/icon");
+		p.activeDesc = Obj(g, "active_desc"); p.passiveDesc = Obj(g, "passive_desc");
+		foreach (GameObject d in new[] { p.activeDesc, p.passiveDesc }) { Text(d, "name_txt"); Text(d, "desc_txt"); d.SetActive(false); }
+	}
+
+	// The two fighting slots: in the HUD (a click takes the weapon) or in the inventory (a click puts the selected weapon there).
+	static void WeaponsChanger(GameObject g, bool inInventory)
+	{
+		foreach (string n in new[] { "item_1", "item_2" })
+		{
+			GameObject i = Obj(g, n);
+			UI_PC_FightingItem f = C<UI_PC_FightingItem>(i);
+			f.isInInventory = inInventory;
+			f.itemIcon = Sprite(i, "icon"); f.itemName = Text(i, "name_txt"); f.itemDescription = Text(i, "description_txt");
+			f.selected = Obj(i, "selected"); f.notSetImage = Obj(i, "not_set"); f.plus = Obj(i, "plus");
+			Obj(i, "half_damage"); Text(i, "bonus/TextMesh0");
+			C<BoxCollider>(i);
+		}
+		C<UI_PC_WeaponsChanger>(g).isInInventory = inInventory;
+	}
+
+	// The item info popup of a craft slot, as CraftSlot reads it.
+	static void ItemInfo(GameObject g)
+	{
+		foreach (string t in new[] { "name_txt", "item_param", "item_skills", "item_description", "bonus/TextMesh0" }) Text(g, "info_content/" + t);
+		Obj(g, "info_content/half_damage");
+		g.SetActive(false);
+	}
+
+	static void Craft(UI_PC_Craft craft)
+	{
+		GameObject g = craft.gameObject;
+		C<EventSounds>(g);
+		craft.craftButton = Button(g, "craft_button"); craft.clearButton = Button(g, "clear_button");
+		craft.needHome = Sprite(g, "need_home"); craft.needHomeTxt = Text(g, "need_home_txt");
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject s = Obj(g, "ingredient_" + i);
+			Button(s, ""); C<BoxCollider>(s); Sprite(s, "ingredient_icon"); Sprite(s, "warning"); Obj(s, "plus");
+			ItemInfo(Obj(s, "item_info"));
+			C<CraftSlot>(s);
+		}
+		Sprite(g, "result/result_icon");
+		C<tk2dUIScrollableArea>(g, "recipes/ScrollableArea");
+		Obj(g, "recipes/ScrollableArea/Content");
+		C<UI_PC_Recipes>(g, "recipes");
+	}
+
+	static void Journal(UI_PC_Journal j)
+	{
+		GameObject g = j.gameObject;
+		j.emptyText = Obj(g, "empty_txt");
+		j.titleText = Text(g, "title_txt");
+		j.list = Obj(g, "list");
+		C<tk2dUIScrollableArea>(g, "list/ScrollableArea");
+		j.itemsContainer = Obj(g, "list/ScrollableArea/Content").transform;
+		j.journalShowcase = Showcase(Obj(g, "journal_showcase"));
+	}
+
+	// A tape per record of the dictaphone table (the art has a slot for each), and the player of the chosen tape.
+	static void Dictaphone(UI_Dictaphone d)
+	{
+		GameObject g = d.gameObject;
+		C<EventSounds>(g);
+		d.tapePicker = Obj(g, "tapes");
+		System.Xml.XmlDocument db = new System.Xml.XmlDocument();
+		db.LoadXml(Resources.Load<TextAsset>("Db").text);
+		d.tapes = new tk2dUIItem[db.SelectNodes("//dictaphone/record").Count];
+		for (int i = 0; i < d.tapes.Length; i++) { d.tapes[i] = Button(g, "tapes/tape_" + (i + 1)); C<BoxCollider>(d.tapes[i].gameObject); Sprite(d.tapes[i].gameObject, "icon"); }
+		GameObject t = d.inTape = Obj(g, "in_tape");
+		d.closeBtn = Button(t, "close");
+		d.playStopBtn = Button(t, "play"); Sprite(t, "play");
+		d.nextBtn = Button(t, "next"); d.prevBtn = Button(t, "prev");
+		foreach (string b in new[] { "next", "prev" }) { Sprite(t, b); C<BoxCollider>(t, b); }
+		d.numOfTapesTxt = Text(t, "counter_txt");
+		C<tk2dUIScrollableArea>(t, "subs_area");
+		d.subs = Text(t, "subs_area/Content/subs");
+		t.SetActive(false);
 	}
 
 	static void InventoryIcon()
