@@ -1,0 +1,533 @@
+// Jobs 2-9 played through the host's scenes (example/Scenes.cs), and the rules they rest on that need a scene.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static TestGame;
+
+public class PlayJobsTests
+{
+	static DbManager Db => DbManager.instance;
+	static string tower;
+	static List<string> levels = new List<string>();
+
+	// The house scene on a generated tower (made once, then reloaded); each object "floor/room/name[/state]" replaces
+	// the random ones of its room (name "-": none), before edit runs and the scene is built. No tutorial; the hero starts at Home.
+	static Character House(Action edit = null, params string[] objects)
+	{
+		Fresh();
+		levels.Clear();
+		if (tower == null)
+		{
+			SavesManager.getI.difficultyLevelChanged("2");
+			RandomDataGenerator.instance.generateData(99);
+			Headless.RunFrames(120);
+			Db.flush(true);
+			tower = File.ReadAllText(Path.Combine(Data, "Savegames", "Db.xml"));
+		}
+		else Db.loadWithOutsideSaves(tower);
+		foreach (string[] o in objects.Select(o => o.Split('/')))
+		{
+			foreach (DbObject r in Objects(int.Parse(o[0])).Where(r => r.getDataValue("room") == o[1]).Reverse().ToList()) Db.delete(r);
+			if (o[2] == "-") continue;
+			DbObject n = new DbObject("room_objects");
+			foreach (var kv in new[] { ("floor_index", o[0]), ("room", o[1]), ("x", "0"), ("y", "0"), ("name", o[2]), ("state", o.Length > 3 ? o[3] : ObjectStorageDataManager.getI.getDataForItemWithName(o[2]).getDataValue("base_state")) })
+				n.setDataValue(kv.Item1, kv.Item2);
+			Db.insert(n, true);
+		}
+		Set("settings", "tutorial", "False");
+		edit?.Invoke();
+		Scenes.RegisterPrefabs();
+		Load("load_house_scene");
+		Run(0.5f);
+		return Character.getInstance();
+	}
+
+	static IEnumerable<DbObject> Objects(int floor) => Db.fetch("room_objects").Cast<DbObject>().Where(r => r.getDataValue("floor_index") == floor + "");
+	static DbObject Floor(int n) => Db.getDataFromTable("floors", "name", "floor_" + n);
+	static void Known(int floor, params string[] rooms) { DbObject f = Floor(floor); foreach (string r in rooms) f.setDataValue(r + "_known", "True"); Db.save(f); }
+
+	// Frames as the host runs them: room triggers, and the scene that Application.LoadLevel asks for.
+	static void Run(float seconds, Func<bool> until = null)
+	{
+		for (float end = Time.time + seconds; Time.time < end - 1e-4f && (until == null || !until());)
+		{
+			Headless.RunFrames(1);
+			Scenes.Triggers();
+			string level = Headless.LastLevelRequested;
+			Headless.LastLevelRequested = null;
+			if (level != null) Load(level);
+		}
+	}
+
+	static void Load(string level)
+	{
+		levels.Add(level);
+		Headless.ClearScene();
+		typeof(Scenes).GetMethod(level)?.Invoke(null, null);
+	}
+
+	static void Click(string path)
+	{
+		GameObject g = Scenes.Find(path);
+		Assert.True(g != null, path);
+		tk2dUIItem item = g.GetComponent<tk2dUIItem>();
+		if (item != null) item.SimulateClick();
+		else { g.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); g.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver); }
+		Run(0.05f);
+	}
+
+	static void Key(KeyCode k) { Headless.PressKey(k); Run(0.05f); }
+
+	static List<string> Talk()
+	{
+		List<string> said = new List<string>();
+		NotificationCenter.getI.addCallback("uiTalkingTextShow", s => said.Add((s as Talker).currentText));
+		return said;
+	}
+
+	// One round: the enemy's panel, a zone to hit, then the hit and the answer play out.
+	static void Hit(BaseEnemy enemy, int zone = 0)
+	{
+		Click("UI/enemies/*/avatar");
+		Click("UI/Modal/attack_zones/" + enemy.enemyType + "/zones/zone_" + zone);
+		Run(5, () => !Character.getInstance().fightingManager.fightingIterationIsInProgress && !Character.getInstance().isLockedForMoving);
+		Run(0.5f);
+	}
+
+	// The hero in the hall of floor 99 facing this enemy, fighting ready.
+	static BaseEnemy Fight(Character hero, string enemy)
+	{
+		Walk(hero, "floor_99/room_center");
+		Run(5, () => !hero.fightingManager.fightingIterationIsInProgress);
+		Run(1);
+		Assert.True(hero.isNearEnemy);
+		return Scenes.Find("Level/floor_99/room_center/enemies/" + enemy).GetComponent<BaseEnemy>();
+	}
+
+	static int Has(Character h, string item) { int i = h.model.checkInventoryContainsItem(item); return i < 0 ? 0 : int.Parse(Row("character_inventory", i).getDataValue("count")); }
+	static string Item(string identity, string field) => GameItemsDataManager.getI.getDataForItemWithName(identity).getDataValue(field);
+
+	// Walks the hero to floor/room ("Home") and waits until it stands (and the 0.7 s click delay is over).
+	static void Walk(Character hero, string path)
+	{
+		Click("Level/" + path);
+		Run(60, () => !hero.pathfinder.isMoving);
+		Run(1);
+	}
+
+	// ---- jobs ----
+
+	[Fact]
+	public void Job02_SplashAndLanguage()
+	{
+		Fresh();
+		levels.Clear();
+		Set("settings", "lang", "default");
+		Load("start");
+		Run(0.5f);
+		Test test = GameObject.Find("Test").GetComponent<Test>();
+		Assert.True(test.publisherLogo.gameObject.activeSelf && test.publisherLogo.color.a > 0);
+		Assert.False(test.developerLogo.gameObject.activeSelf);
+		Assert.Equal("en", SettingsManager.getI.lang);
+		Assert.Equal("en", LanguageManager.Instance.language);
+		Run(10, () => test.developerLogo.gameObject.activeSelf);
+		Assert.True(test.publisherLogo.color.a <= 0);
+		Run(10, () => levels.Count > 1);
+		Assert.Equal(new[] { "start", "load_main_menu_scene" }, levels.Take(2));
+		Run(0.1f);
+		Assert.Equal("main_menu", levels.Last());
+
+		SettingsManager.getI.lang = "de";
+		levels.Clear();
+		Load("start");
+		Run(0.1f);
+		Assert.Equal("de", SettingsManager.getI.lang);
+		Key(KeyCode.Space);
+		Assert.Equal("load_main_menu_scene", levels[1]);
+	}
+
+	[Fact]
+	public void Job03_MainMenuDifficultyNewGame()
+	{
+		Fresh();
+		levels.Clear();
+		Scenes.RegisterPrefabs();
+		Load("main_menu");
+		Run(0.1f);
+		Assert.False(Scenes.Find("MainMenu/buttons/continue").activeSelf);
+		Click("MainMenu/buttons/new_game");
+		Assert.True(Scenes.Find("MainMenu/difficulty_menu").activeSelf);
+		Click("MainMenu/difficulty_menu/level_4");
+		Assert.Single(levels);
+		string tutorial = Row("settings").getDataValue("tutorial");
+		Click("MainMenu/difficulty_menu/tutorial");
+		Assert.NotEqual(tutorial, Row("settings").getDataValue("tutorial"));
+		Click("MainMenu/difficulty_menu/level_3");
+		Assert.Equal("3", Row("settings").getDataValue("difficulty"));
+		Assert.Equal("load_cutscenes_showcase_scene", levels.Last());
+		Assert.Equal("True", Db.getDataFromTable("cutscenes", "name", "start_1").getDataValue("is_unlocked"));
+		Run(1.1f);
+		Key(KeyCode.Space);
+		HashSet<string> shown = new HashSet<string>();
+		Run(30, () => { GameObject t = Scenes.Find("preload_overlay/loading/texts/loading_txt"); if (t != null) shown.Add(t.GetComponent<tk2dTextMesh>().text); return levels.Last() == "load_house_scene"; });
+		Assert.Equal("load_house_scene", levels.Last());
+		Assert.Contains(shown, t => t.EndsWith("%") && !t.EndsWith(" 1%"));
+		Assert.Equal(100, Db.fetch("floors").Count);
+		Run(0.5f);
+		Assert.Equal("Home", Character.getInstance().model.floor_name);
+
+		levels.Clear();
+		Load("main_menu");
+		Run(0.1f);
+		Click("MainMenu/buttons/continue");
+		Assert.Equal("load_house_scene", levels.Last());
+
+		Fresh();
+		Set("settings", "is_hc_available", "True");
+		Scenes.RegisterPrefabs();
+		Load("main_menu");
+		Run(0.1f);
+		Click("MainMenu/buttons/new_game");
+		Click("MainMenu/difficulty_menu/level_4");
+		Assert.Equal("4", Row("settings").getDataValue("difficulty"));
+	}
+
+	[Fact]
+	public void Job04_LevelBuiltFromTheSave()
+	{
+		Func<int> ready = null;
+		Character hero = House(() =>
+		{
+			ready = Count("gameDataReady");
+			Known(98, "left");
+			Set("character", "floor_name", "floor_98");
+			Set("character", "room_name", "room_left");
+		}, "98/left/wardrobe/used", "97/center/enemy_1", "98/right/desk");
+		Assert.Equal(1, ready());
+		Transform level = GameObject.Find("Level").transform;
+		Assert.Equal(Enumerable.Range(1, 99).Select(i => "floor_" + i).OrderBy(n => n), level.Cast<Transform>().Select(t => t.name).Where(n => n.StartsWith("floor_")).OrderBy(n => n));
+		Assert.Null(level.Find("Floor"));
+		Transform f98 = level.Find("floor_98");
+		Assert.Equal("98", f98.Find("hall_floor_number").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal(Floor(98).getDataValue("right_background"), f98.Find("room_right/room_background").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Null(f98.Find("room_left/unknown"));
+		Assert.NotNull(f98.Find("room_right/unknown"));
+		Assert.Equal(98, f98.Find("lift").GetComponent<Lift>().floorNum);
+		Assert.False(f98.Find("room_left/items/wardrobe").GetComponent<InteractiveContainer>().isActive);
+		Assert.True(f98.Find("room_right/items/desk").GetComponent<InteractiveContainer>().isActive);
+		Assert.NotNull(level.Find("floor_97/room_center/enemies/enemy_1").GetComponent<BaseEnemy>());
+		foreach (DbObject o in Objects(50))
+			Assert.NotNull(level.Find("floor_50/room_" + o.getDataValue("room")).Cast<Transform>().SelectMany(t => t.Cast<Transform>()).FirstOrDefault(t => t.name == o.getDataValue("name")));
+		Assert.Equal(f98.Find("room_left/waypoint").gameObject, hero.pathfinder.currentWayPoint);
+		Assert.Equal(f98.Find("room_left/waypoint").position, hero.transform.position);
+		Assert.Equal(new[] { "floor_98", "room_left" }, new[] { hero.model.floor_name, hero.model.room_name });
+	}
+
+	[Fact]
+	public void Job05_WalkBetweenRoomsAndFloors()
+	{
+		Character hero = House(null, "99/center/-", "99/left/door_locker_2_left", "98/center/-", "98/right/-");
+		float food = hero.model.food;
+		HashSet<string> floors = new HashSet<string>(), doors = new HashSet<string>();
+		tk2dSprite door = Scenes.Find("Level/floor_98/room_right/door").GetComponent<tk2dSprite>();
+		Click("Level/floor_98/room_right");
+		Run(60, () => { floors.Add(hero.model.floor_name); doors.Add(door.CurrentSprite?.name); return !hero.pathfinder.isMoving; });
+		Run(0.5f);
+		Assert.Equal(new[] { "floor_98", "room_right" }, new[] { hero.model.floor_name, hero.model.room_name });
+		Assert.Contains("floor_99", floors);
+		Assert.Contains("door_open", doors);
+		Assert.Equal("door_close", door.CurrentSprite.name);
+		Assert.Equal("True", Floor(98).getDataValue("right_known"));
+		Assert.Equal("True", Floor(98).getDataValue("center_known"));
+		Assert.Null(Scenes.Find("Level/floor_98/room_right/unknown"));
+		Assert.True(hero.model.food < food);
+
+		List<string> said = Talk();
+		Walk(hero, "floor_99/room_left");
+		Assert.Contains(said, t => t.EndsWith("KEY_PHRASE"));
+		Assert.Equal(new[] { "floor_99", "room_center" }, new[] { hero.model.floor_name, hero.model.room_name });
+		Assert.Equal("False", Floor(99).getDataValue("left_known"));
+	}
+
+	[Fact]
+	public void Job06_SearchObjectsForLoot()
+	{
+		Character hero = House(() => Known(99, "left", "right", "center"), "99/left/wardrobe", "99/right/paper", "99/center/-");
+		Walk(hero, "floor_99/room_left");
+		int items = Db.fetch("character_inventory").Cast<DbObject>().Sum(r => int.Parse(r.getDataValue("count")));
+		List<string> said = Talk();
+		Click("Level/floor_99/room_left/items/wardrobe");
+		int got = Db.fetch("character_inventory").Cast<DbObject>().Sum(r => int.Parse(r.getDataValue("count"))) - items;
+		Assert.True(got > 0 || said.Any(t => t.EndsWith("EMPTY_PHRASE")));
+		Assert.Equal(got, GameObject.Find("UI").transform.Cast<Transform>().Count(t => t.GetComponent<LootItem>() != null));
+		Assert.Equal("used", Objects(99).Single(o => o.getDataValue("name") == "wardrobe").getDataValue("state"));
+		Click("Level/floor_99/room_left/items/wardrobe");
+		Assert.Equal(items + got, Db.fetch("character_inventory").Cast<DbObject>().Sum(r => int.Parse(r.getDataValue("count"))));
+
+		Walk(hero, "floor_99/room_right");
+		Click("Level/floor_99/room_right/items/paper");
+		Assert.Equal("storyline", Item(Row("journal").getDataValue("identity"), "type"));
+		Assert.Equal("used", Objects(99).Single(o => o.getDataValue("name") == "paper").getDataValue("state"));
+	}
+
+	const string Items = "UI/Modal/Inventory/InventoryList/ScrollableArea/Content/ITEMS/";
+	static void Icon(string item, int clicks = 1) { for (int i = 0; i < clicks; i++) Click(Items + "*:" + Item(item, "sprite")); }
+	static Character Bag(params string[] items)
+	{
+		Character hero = House();
+		foreach (string i in items) hero.model.addInventoryItem(i, 1);
+		Key(KeyCode.I);
+		Assert.True(Scenes.Find("UI/Modal/Inventory/InventoryList").activeInHierarchy);
+		return hero;
+	}
+
+	[Fact]
+	public void Job07_Inventory()
+	{
+		Character hero = Bag("chocolate", "pipe", "small_med");
+		Transform[] shown = Scenes.Find(Items.TrimEnd('/')).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+		Assert.Equal(Db.fetch("character_inventory").Count, shown.Count(t => t.GetComponent<UI_PC_InventoryItem>() != null));
+		Assert.Equal(2, shown.Count(t => t.GetComponent<UI_PC_InventoryItem>() == null));
+		Assert.Equal("2", Scenes.Find(Items + "*:chocolate/counter").GetComponent<tk2dTextMesh>().text);
+		GameObject trash = Scenes.Find("UI/Modal/Inventory/InventoryList/trash");
+		Assert.False(trash.activeSelf);
+		Icon("pipe");
+		Assert.True(trash.activeSelf);
+		Assert.NotEqual("", Scenes.Find("UI/Modal/Inventory/InventoryList/item_info/name_txt").GetComponent<tk2dTextMesh>().text ?? "");
+
+		hero.model.food = 50;
+		Icon("chocolate", 2);
+		Assert.Equal(50 + float.Parse(Item("chocolate", "energy")), hero.model.food);
+		Assert.Equal(1, Has(hero, "chocolate"));
+		hero.model.health = 50;
+		Icon("small_med", 2);
+		Assert.Equal(50 + float.Parse(Item("small_med", "health")), hero.model.health);
+		Assert.Equal(0, Has(hero, "small_med"));
+
+		int before = Db.fetch("character_inventory").Count;
+		Icon("pipe");
+		Click("UI/Modal/Inventory/InventoryList/trash");
+		Assert.Equal(0, Has(hero, "pipe"));
+		Assert.Equal(before, Db.fetch("character_inventory").Count);
+		Key(KeyCode.Escape);
+		Run(0.5f);
+		Assert.False(Scenes.Find("UI/Modal/Inventory").activeSelf);
+	}
+
+	[Fact]
+	public void Job09_Combat()
+	{
+		Character hero = House(null, "99/center/enemy_1", "99/left/-", "99/right/-");
+		BaseEnemy enemy = Fight(hero, "enemy_1");
+		Assert.Contains(enemy, hero.fightingManager.currentEnemies.Cast<BaseEnemy>());
+		Assert.Equal(enemy.baseHealth, enemy.health);
+		float health = hero.model.health, least = enemy.health;
+		for (int i = 0; i < 40 && !enemy.isDead && hero.model.health > 0; i++)
+		{
+			Hit(enemy, i % enemy.zonesPercents.Length);
+			Assert.True(enemy.health <= least);
+			least = enemy.health;
+		}
+		Assert.True(enemy.isDead);
+		Assert.True(hero.model.health < health);
+		Assert.False(hero.fightingManager.fightingIsBegin);
+		Assert.Equal(enemy.experience.ToString(), hero.model.specs.getDataValue("exp"));
+		Assert.Equal("dead_not_used", Objects(99).Single(o => o.getDataValue("name") == "enemy_1").getDataValue("state"));
+		Click("Level/floor_99/room_center/enemies/enemy_1");
+		Assert.Equal("dead", Objects(99).Single(o => o.getDataValue("name") == "enemy_1").getDataValue("state"));
+		Assert.False(enemy.isActive);
+		Walk(hero, "floor_98/room_center");
+		Assert.Equal("floor_98", hero.model.floor_name);
+	}
+
+	// ---- the rules the jobs rest on ----
+
+	[Fact]
+	public void ExtraMoveAndRunningAway()
+	{
+		Character hero = House(null, "99/center/enemy_1", "99/left/-", "99/right/-");
+		BaseEnemy enemy = Fight(hero, "enemy_1");
+		hero.model.setAnySpec("speed", "100");
+		float health = hero.model.health;
+		Func<int> answers = Count("EnemyAttackMoment");
+		enemy.health = 1000;
+		Hit(enemy);
+		Assert.Equal(0, answers());
+		Assert.Equal(health, hero.model.health);
+		Hit(enemy);
+		Assert.Equal(1, answers());
+
+		hero.model.setAnySpec("speed", "0");
+		hero.model.setAnySpec("dexterity", "0");
+		Hit(enemy);
+		Click("Level/floor_98/room_center");
+		Run(20, () => hero.model.floor_name == "floor_98" && !hero.pathfinder.isMoving);
+		Assert.True(answers() >= 3);
+		Assert.True(hero.model.health < health);
+		Assert.False(hero.fightingManager.fightingIsBegin);
+		Assert.Equal("floor_98", hero.model.floor_name);
+		Assert.False(enemy.isDead);
+	}
+
+	[Fact]
+	public void EnemySixPoisonsAsItDiesAndEnemyFourHitsDouble()
+	{
+		Character hero = House(null, "99/center/enemy_6", "99/left/-", "99/right/-", "98/center/enemy_4");
+		EnemySix six = Fight(hero, "enemy_6") as EnemySix;
+		float damage = six.damage;
+		hero.model.setAnySpec("speed", "0");
+		hero.model.setAnySpec("dexterity", "0");
+		six.health = 100000;
+		for (int i = 0; i < 60 && !six.isDead; i++) { hero.model.health = 100; Hit(six); }
+		Assert.True(six.isDead);
+		Assert.Equal(2 * damage, six.damage);
+		Assert.True(hero.model.isPoison);
+		Assert.Equal("dead_not_used_2", Objects(99).Single(o => o.getDataValue("name") == "enemy_6").getDataValue("state"));
+		Assert.True(six.isActive);
+
+		BaseEnemy four = Scenes.Find("Level/floor_98/room_center/enemies/enemy_4").GetComponent<BaseEnemy>();
+		four.sleep(false);
+		float native = four.damage;
+		HashSet<float> dealt = new HashSet<float>();
+		for (int i = 0; i < 60; i++) { four.attack(true); dealt.Add(four.damage); }
+		Assert.Equal(new[] { native, 2 * native }, dealt.OrderBy(d => d));
+	}
+
+	// Host gap: the craft panel's parts that UI_PC_Craft and CraftSlot look up (example/Scenes.cs adds only the component).
+	static UI_PC_Craft CraftPanel()
+	{
+		UI_PC_Craft craft = Scenes.Find("UI/Modal/Inventory/craft").GetComponent<UI_PC_Craft>();
+		GameObject g = craft.gameObject;
+		craft.craftButton = Scenes.C<tk2dUIItem>(g, "craft_button");
+		craft.clearButton = Scenes.C<tk2dUIItem>(g, "clear_button");
+		craft.needHome = Scenes.C<tk2dSprite>(g, "need_home");
+		craft.needHomeTxt = Scenes.C<tk2dTextMesh>(g, "need_home_txt");
+		Scenes.C<tk2dSprite>(g, "result/result_icon");
+		Scenes.C<EventSounds>(g);
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject slot = Scenes.Obj(g, "ingredient_" + i);
+			foreach (string t in new[] { "ingredient_icon", "warning" }) Scenes.C<tk2dSprite>(slot, t);
+			foreach (string t in new[] { "item_param", "item_skills", "name_txt" }) Scenes.C<tk2dTextMesh>(slot, "item_info/info_content/" + t);
+			Scenes.Obj(slot, "plus");
+			Scenes.C<tk2dUIItem>(slot);
+			Scenes.C<CraftSlot>(slot);
+		}
+		return craft;
+	}
+
+	// A recipe picked from the list (the list's own layout needs the host's recipe prefab), then the craft button.
+	static void Recipe(string result)
+	{
+		GameObject g = new GameObject("recipes");
+		g.SetActive(false);
+		UI_PC_Recipes recipes = g.AddComponent<UI_PC_Recipes>();
+		recipes.selectedRecipe = Db.getDataFromTable("craft", "result_identity", result);
+		NotificationCenter.getI.postNotification("craftRecipeClicked", recipes);
+	}
+
+	static void Craft(string result) { Recipe(result); Click("UI/Modal/Inventory/craft/craft_button"); }
+
+	static string[] Slots(UI_PC_Craft craft, Func<CraftSlot, bool> which) => Enumerable.Range(1, 4).Select(i => craft.transform.Find("ingredient_" + i).GetComponent<CraftSlot>()).Where(which).Select(c => c.selectedIdentity).ToArray();
+
+	[Fact]
+	public void Job08_CraftingAndHomeUpgrades()
+	{
+		Character hero = Bag("nails", "scotch", "wood", "nails", "f1_apple");
+		UI_PC_Craft craft = CraftPanel();
+		Click("UI/Modal/Inventory/craft_button");
+		Assert.True(craft.gameObject.activeInHierarchy);
+		Craft("knuckles");
+		Assert.Equal(1, Has(hero, "knuckles"));
+		Assert.Equal(new[] { 1, 0 }, new[] { Has(hero, "nails"), Has(hero, "scotch") });
+
+		Recipe("antidote");
+		Assert.Equal(new[] { "f1_apple" }, Slots(craft, c => !c.isUnavailable && c.selectedIdentity != ""));
+		Assert.Single(Slots(craft, c => c.isUnavailable));
+
+		string table = Row("home_progress").getDataValue("table");
+		Craft("table_2");
+		Assert.Equal((int.Parse(table) + 1).ToString(), Row("home_progress").getDataValue("table"));
+		Assert.Equal(new[] { 0, 0 }, new[] { Has(hero, "nails"), Has(hero, "wood") });
+		Assert.Null(Db.getDataFromTable("craft", "result_identity", "table_2"));
+		Assert.Equal("True", Db.getDataFromTable("craft", "result_identity", "table_3").getDataValue("is_known"));
+		Assert.Equal("table_" + (int.Parse(table) + 1), Scenes.Find("Level/Home/table").GetComponent<tk2dSprite>().CurrentSprite.name);
+	}
+
+	[Fact]
+	public void CraftNeedsHomeWhereMarked()
+	{
+		Character hero = House(() => { Set("character", "floor_name", "floor_99"); Set("character", "room_name", "room_center"); }, "99/center/-");
+		foreach (string i in new[] { "wood", "nails", "small_med", "bandage" }) hero.model.addInventoryItem(i, 1);
+		Key(KeyCode.I);
+		UI_PC_Craft craft = CraftPanel();
+		Click("UI/Modal/Inventory/craft_button");
+		Craft("table_2");
+		Assert.True(craft.needHome.gameObject.activeSelf);
+		Assert.Equal(new[] { 1, 1 }, new[] { Has(hero, "wood"), Has(hero, "nails") });
+		Assert.Equal(Def("//home_progress/record/@table"), Row("home_progress").getDataValue("table"));
+		Craft("normal_med");
+		Assert.Equal(1, Has(hero, "normal_med"));
+	}
+
+	[Fact]
+	public void InventoryDoubleClickRules()
+	{
+		Character hero = Bag("antidote", "f1_apple", "meat", "pipe");
+		DbObject vegan() => Db.getDataFromTable("achievement_vars", "name", "vegan_flag");
+		hero.model.isPoison = true;
+		Icon("antidote", 2);
+		Assert.False(hero.model.isPoison);
+		Icon("f1_apple", 2);
+		Assert.Equal("True", vegan().getDataValue("value"));
+		Icon("meat", 2);
+		Assert.Equal("False", vegan().getDataValue("value"));
+
+		List<float> lost = new List<float>();
+		for (int i = 0; i < 40; i++)
+		{
+			hero.model.addInventoryItem("overdue_milk", 1);
+			NotificationCenter.getI.postNotification("inventoryLayoutItems", null);
+			hero.model.health = 50;
+			Icon("overdue_milk", 2);
+			Assert.Equal(0, Has(hero, "overdue_milk"));
+			lost.Add(50 - hero.model.health);
+		}
+		Assert.Equal(new[] { 0f, 8f }, lost.Distinct().OrderBy(l => l));
+
+		Icon("pipe");
+		Click("UI/Modal/Inventory/InventoryList/trash");
+		Assert.Contains(Db.fetch("character_inventory").Cast<DbObject>(), r => Item(r.getDataValue("identity"), "type") == "material");
+	}
+
+	[Fact]
+	public void LockedRoomsRefuseUnlessTheirLockIsOpen()
+	{
+		Character hero = House(null, "99/center/-", "99/left/door_locker_1_left/used", "99/right/door_locker_2_right/invisible");
+		List<string> said = Talk();
+		Walk(hero, "floor_99/room_right");
+		Assert.Equal("room_center", hero.model.room_name);
+		Assert.Contains(said, t => t.EndsWith("DOOR_LOCKED_PHRASE"));
+		Walk(hero, "floor_99/room_left");
+		Assert.Equal(new[] { "floor_99", "room_left" }, new[] { hero.model.floor_name, hero.model.room_name });
+		Assert.Equal("True", Floor(99).getDataValue("left_known"));
+	}
+
+	[Fact]
+	public void PathAcrossFloorsUpAndDownAndChangedMidway()
+	{
+		Character hero = House(() => { Set("character", "floor_name", "floor_97"); Set("character", "room_name", "room_center"); }, "97/center/-", "98/center/-", "99/center/-", "99/left/-", "96/center/-");
+		Click("Level/floor_96/room_center");
+		Run(1);
+		Assert.True(hero.pathfinder.isMoving);
+		Walk(hero, "Home");
+		Assert.Equal("Home", hero.model.floor_name);
+		Assert.Equal(GameObject.Find("Home").transform.Find("waypoint").position, hero.transform.position);
+		Walk(hero, "floor_99/room_left");
+		Assert.Equal(new[] { "floor_99", "room_left" }, new[] { hero.model.floor_name, hero.model.room_name });
+		Assert.Empty(GameObject.FindGameObjectsWithTag("temp_waypoint_character"));
+	}
+}
