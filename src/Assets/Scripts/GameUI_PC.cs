@@ -66,6 +66,7 @@ public class GameUI_PC : MonoBehaviour {
         notificationCenter.addCallback("uiShowTutorialHunger", showHungerTutorial);
         notificationCenter.addCallback("uiShowTutorialCraft", showCraftTutorial);
         notificationCenter.addCallback("uiShowTutorialMarkers", showMarkersTutorial);
+        notificationCenter.addCallback("uiShowTutorialAttack", showAttackTutorial);
 		notificationCenter.addCallback("uiHideTutorial", hideTutorial);
 		
 		correctUI();
