@@ -167,8 +167,8 @@ public static class Scenes
 		return false;
 	}
 
-	// Unity's physics for the room triggers: OnTriggerEnter/Stay/Exit as the hero's position enters, stays in and leaves their boxes.
-	static System.Collections.Generic.HashSet<RoomTrigger> entered = new System.Collections.Generic.HashSet<RoomTrigger>();
+	// Unity's physics for the room (and boss) triggers: OnTriggerEnter/Stay/Exit as the hero's position enters, stays in and leaves their boxes.
+	static System.Collections.Generic.HashSet<Transform> entered = new System.Collections.Generic.HashSet<Transform>();
 	public static void Triggers()
 	{
 		GameObject level = GameObject.Find("Level");
@@ -176,16 +176,15 @@ public static class Scenes
 		if (hero == null || hero.collider == null || !hero.collider.enabled) { entered.Clear(); return; }
 		Vector3 p = hero.transform.position;
 		foreach (Transform floor in level.transform)
-			foreach (string name in new[] { "left_trigger", "right_trigger", "hall_trigger", "home_trigger", "floor_trigger" })
+			foreach (string name in new[] { "left_trigger", "right_trigger", "hall_trigger", "home_trigger", "floor_trigger", "center_trigger" })
 			{
 				Transform t = floor.Find(name);
 				BoxCollider box = t == null ? null : t.GetComponent<BoxCollider>();
 				if (box == null) continue;
-				RoomTrigger trigger = t.GetComponent<RoomTrigger>();
 				Vector3 c = t.position + box.center;
 				bool inside = Mathf.Abs(p.x - c.x) <= box.size.x / 2 && Mathf.Abs(p.y - c.y) <= box.size.y / 2;
-				if (inside) t.SendMessage(entered.Add(trigger) ? "OnTriggerEnter" : "OnTriggerStay", hero.collider, SendMessageOptions.DontRequireReceiver);
-				else if (entered.Remove(trigger)) t.SendMessage("OnTriggerExit", hero.collider, SendMessageOptions.DontRequireReceiver);
+				if (inside) t.SendMessage(entered.Add(t) ? "OnTriggerEnter" : "OnTriggerStay", hero.collider, SendMessageOptions.DontRequireReceiver);
+				else if (entered.Remove(t)) t.SendMessage("OnTriggerExit", hero.collider, SendMessageOptions.DontRequireReceiver);
 			}
 	}
 
@@ -280,6 +279,7 @@ public static class Scenes
 		Obj(level, "Character_container");
 		HomeRoom(Obj(level, "Home"));
 		FirstFloor(Obj(level, "first_floor"));
+		SecretFloors(level);
 		FloorTemplate(Obj(level, "Floor"));
 		C<GameData>(Root("GameData"));
 		C<GameplayUI>(Root("THE_GAME"));
@@ -295,6 +295,7 @@ public static class Scenes
 		h.door = Sprite(home, "door");
 		h.table = Sprite(home, "table");
 		h.bed = Sprite(home, "bed");
+		C<Bed>(h.bed.gameObject);
 		h.kitchen = Sprite(home, "kitchen");
 		h.vase = Sprite(home, "vase");
 		WayPoint outside = Point(home, "waypoint_out", 400, -100, 2);
@@ -312,6 +313,58 @@ public static class Scenes
 		Trigger(floor, "floor_trigger", floor, 600).transform.localPosition = Vector3.zero;
 		GameObject exit = Obj(floor, "items/exit");
 		Sprite(exit, ""); C<RoomObject>(exit); C<FinishGameObject>(exit);
+	}
+
+	// The secret floors and the boss, hidden until GameData joins them (end_3 unlocked): the waypoints GameData links, a room
+	// per floor, the first floor's secret door and the boss's parts (triggers at its waypoints, click areas, skeletons, door out).
+	static void SecretFloors(GameObject level)
+	{
+		GameObject first = Obj(level, "first_floor");
+		Link(first.transform.Find("waypoint").GetComponent<WayPoint>(), 1, Point(first, "waypoint_to_minus_one", -400, -100, 2), 0);
+		C<DoorToBoss>(first, "secret_door/door");
+		Obj(first, "secret_door").SetActive(false);
+		Secret(level, "zero_floor", "waypoint_out", "waypoint_reverse"); Secret(level, "minus_one_floor", "waypoint_out");
+		Secret(level, "floor_after_boss", "waypoint_out"); Secret(level, "floor_-6", "waypoint_reverse", "waypoint_out"); Secret(level, "floor_-7");
+		GameObject g = Obj(level, "boss_floor");
+		g.SetActive(false);
+		C<Floor>(g).isSuperSecretFloor = true;
+		Boss b = C<Boss>(g);
+		WayPoint[] w = new WayPoint[3];
+		BossTrigger[] t = new BossTrigger[3];
+		tk2dUIItem[] area = new tk2dUIItem[3];
+		string[] side = { "left", "center", "right" };
+		for (int i = 0; i < 3; i++)
+		{
+			w[i] = Point(g, side[i] + "_waypoint", 400 * i - 400, 0, 2);
+			t[i] = C<BossTrigger>(g, side[i] + "_trigger");
+			t[i].transform.localPosition = w[i].transform.localPosition;
+			C<BoxCollider>(t[i].gameObject).size = new Vector3(100, 150, 10000);
+			area[i] = Button(g, side[i] + "_click_area");
+		}
+		Link(w[0], 0, w[1], 0); Link(w[1], 1, w[2], 0);
+		b.leftTrigger = t[0]; b.centerTrigger = t[1]; b.rightTrigger = t[2];
+		b.leftClickArea = area[0]; b.centerClickArea = area[1]; b.rightClickArea = area[2];
+		b.head = Skeleton(Obj(g, "head"), "boss_head", "appearance:1", "idle:1", "hit:0.5", "hurt:0.5", "death:1");
+		b.leftPart = Skeleton(Obj(g, "left_part"), "boss_left", "appearance:1", "idle:1", "hit:0.5", "death:1");
+		b.centerPart = Skeleton(Obj(g, "center_part"), "boss_center", "idle:1", "hurt:0.5", "death:1");
+		b.centerTwoPart = Skeleton(Obj(g, "center_two_part"), "boss_center_two", "idle:1", "hurt:0.5", "death:1");
+		b.evntSounds = C<EventSounds>(g);
+		Obj(g, "unknown"); Obj(g, "clouds");
+		DoorToBoss door = C<DoorToBoss>(g, "exit/door");
+		door.isDoorFromBoss = true;
+		door.isActive = false;
+		b.dourFromBoss = door;
+	}
+
+	// A hidden secret floor: a room whose waypoint links to the given points (each with free slots for GameData's links).
+	static GameObject Secret(GameObject level, string name, params string[] points)
+	{
+		GameObject g = Obj(level, name);
+		g.SetActive(false);
+		C<Floor>(g).isSuperSecretFloor = true;
+		WayPoint room = Room(g, 0, 2);
+		for (int i = 0; i < points.Length; i++) Link(Point(g, points[i], i == 0 ? 400 : -400, 0, 3), 0, room, i);
+		return g;
 	}
 
 	// The template GameData copies for floors 99..2.

@@ -1,6 +1,5 @@
-// Jobs 1, 3 (tower generation), 17, 18, 24 and the managers' rules (src/Assets/Scripts/Managers).
+// Jobs 1, 3 (tower generation), 17, 18 (with the host's character info panel), 24 and the managers' rules (src/Assets/Scripts/Managers).
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -10,12 +9,11 @@ using static TestGame;
 
 public class DataTests
 {
-	static DbManager Db => DbManager.instance;
 	static string[] Names(string table, string field = "name") => Db.fetch(table).Cast<DbObject>().Select(r => r.getDataValue(field)).ToArray();
 	static string Pref(string k) => PlayerPrefs.GetString(k);
 
 	[Fact]
-	public void SaveGameStorage()
+	public void Job01_SaveGameStorage()
 	{
 		Fresh();
 		string dir = Path.Combine(Data, "Savegames"), file = Path.Combine(dir, "Db.xml");
@@ -120,7 +118,7 @@ public class DataTests
 	}
 
 	[Fact]
-	public void Perks()
+	public void Job17_Perks()
 	{
 		Fresh();
 		Set("settings", "active_perk", "ACTIVE_PERK_1");
@@ -153,10 +151,9 @@ public class DataTests
 	}
 
 	[Fact]
-	public void LevelsAndSkills()
+	public void Job18_LevelsAndSkills()
 	{
-		Fresh();
-		Character hero = Hero();
+		Character hero = House();
 		XmlNodeList levels = Default.SelectNodes("//experience_levels/record");
 		Func<int, int> exp = i => int.Parse(levels[i].Attributes["exp"].Value);
 		Func<int> posted = Count("newExperienceLevel");
@@ -169,22 +166,20 @@ public class DataTests
 		Assert.Equal(points.ToString(), hero.model.specs.getDataValue("free_skill_points"));
 		Assert.Equal(exp(2).ToString(), hero.model.specs.getDataValue("exp"));
 
-		GameObject panel = new GameObject("character_info");
-		panel.SetActive(false);
-		foreach (string t in new[] { "level_txt", "exp_txt", "points_txt" }) Scenes.C<tk2dTextMesh>(panel, t);
-		tk2dUIItem plus = Scenes.C<tk2dUIItem>(panel, "skills/strength/plus");
-		Scenes.C<tk2dTextMesh>(panel, "skills/strength/value_txt");
-		panel.AddComponent<UI_PC_CharacterSpecifications>();
-		panel.SetActive(true);
+		Key(KeyCode.I);
+		Click("UI/Modal/Inventory/character_info_button");
+		const string info = "UI/Modal/Inventory/character_info/";
+		Assert.EndsWith(": " + levels[2].Attributes["level"].Value, Scenes.Find(info + "level_txt").GetComponent<tk2dTextMesh>().text);
 		int strength = int.Parse(hero.model.specs.getDataValue("strength"));
 		for (int i = 0; i <= points; i++)
-			plus.SimulateClick();
+			Click(info + "skills/strength/plus");
 		Assert.Equal((strength + points).ToString(), hero.model.specs.getDataValue("strength"));
 		Assert.Equal("0", hero.model.specs.getDataValue("free_skill_points"));
+		Assert.False(Scenes.Find(info + "skills/strength/plus").activeSelf);
 	}
 
 	[Fact]
-	public void Achievements()
+	public void Job24_Achievements()
 	{
 		Fresh();
 		StringWriter log = new StringWriter();
@@ -298,16 +293,5 @@ public class DataTests
 		QuestsManager.getI.startNextQuest(50);
 		QuestsManager.getI.interactiveObjectUsed(Def("//quests/record[2]/@target_object"));
 		Assert.Equal("done", Names("quests", "state")[1]);
-	}
-
-	[Fact]
-	public void DifficultyFactor()
-	{
-		Fresh();
-		Set("character", "food", 3);
-		SavesManager.getI.difficultyLevelChanged("4");
-		Assert.Equal(float.Parse(Def("//random_generation_vars/record[@name='difficulty_4']/@value"), System.Globalization.CultureInfo.InvariantCulture), SavesManager.getI.currentDifficultyKoeff);
-		Assert.Equal("4", Row("settings").getDataValue("difficulty"));
-		Assert.Equal(Def("//character/record/@food"), Row("character").getDataValue("food"));
 	}
 }

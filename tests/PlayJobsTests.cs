@@ -1,7 +1,6 @@
 // Jobs 2-9 played through the host's scenes (example/Scenes.cs), and the rules they rest on that need a scene.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,85 +8,6 @@ using static TestGame;
 
 public class PlayJobsTests
 {
-	static DbManager Db => DbManager.instance;
-	static string tower;
-	static List<string> levels = new List<string>();
-
-	// The house scene on a generated tower (made once, then reloaded); each object "floor/room/name[/state]" replaces
-	// the random ones of its room (name "-": none), before edit runs and the scene is built. No tutorial; the hero starts at Home.
-	static Character House(Action edit = null, params string[] objects)
-	{
-		Fresh();
-		levels.Clear();
-		if (tower == null)
-		{
-			SavesManager.getI.difficultyLevelChanged("2");
-			RandomDataGenerator.instance.generateData(99);
-			Headless.RunFrames(120);
-			Db.flush(true);
-			tower = File.ReadAllText(Path.Combine(Data, "Savegames", "Db.xml"));
-		}
-		else Db.loadWithOutsideSaves(tower);
-		foreach (string[] o in objects.Select(o => o.Split('/')))
-		{
-			foreach (DbObject r in Objects(int.Parse(o[0])).Where(r => r.getDataValue("room") == o[1]).Reverse().ToList()) Db.delete(r);
-			if (o[2] == "-") continue;
-			DbObject n = new DbObject("room_objects");
-			foreach (var kv in new[] { ("floor_index", o[0]), ("room", o[1]), ("x", "0"), ("y", "0"), ("name", o[2]), ("state", o.Length > 3 ? o[3] : ObjectStorageDataManager.getI.getDataForItemWithName(o[2]).getDataValue("base_state")) })
-				n.setDataValue(kv.Item1, kv.Item2);
-			Db.insert(n, true);
-		}
-		Set("settings", "tutorial", "False");
-		edit?.Invoke();
-		Scenes.RegisterPrefabs();
-		Load("load_house_scene");
-		Run(0.5f);
-		return Character.getInstance();
-	}
-
-	static IEnumerable<DbObject> Objects(int floor) => Db.fetch("room_objects").Cast<DbObject>().Where(r => r.getDataValue("floor_index") == floor + "");
-	static DbObject Floor(int n) => Db.getDataFromTable("floors", "name", "floor_" + n);
-	static void Known(int floor, params string[] rooms) { DbObject f = Floor(floor); foreach (string r in rooms) f.setDataValue(r + "_known", "True"); Db.save(f); }
-
-	// Frames as the host runs them: room triggers, and the scene that Application.LoadLevel asks for.
-	static void Run(float seconds, Func<bool> until = null)
-	{
-		for (float end = Time.time + seconds; Time.time < end - 1e-4f && (until == null || !until());)
-		{
-			Headless.RunFrames(1);
-			Scenes.Triggers();
-			string level = Headless.LastLevelRequested;
-			Headless.LastLevelRequested = null;
-			if (level != null) Load(level);
-		}
-	}
-
-	static void Load(string level)
-	{
-		levels.Add(level);
-		Headless.ClearScene();
-		typeof(Scenes).GetMethod(level)?.Invoke(null, null);
-	}
-
-	static void Click(string path)
-	{
-		GameObject g = Scenes.Find(path);
-		Assert.True(g != null, path);
-		tk2dUIItem item = g.GetComponent<tk2dUIItem>();
-		if (item != null) item.SimulateClick();
-		else { g.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); g.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver); }
-		Run(0.05f);
-	}
-
-	static void Key(KeyCode k) { Headless.PressKey(k); Run(0.05f); }
-
-	static List<string> Talk()
-	{
-		List<string> said = new List<string>();
-		NotificationCenter.getI.addCallback("uiTalkingTextShow", s => said.Add((s as Talker).currentText));
-		return said;
-	}
-
 	// One round: the enemy's panel, a zone to hit, then the hit and the answer play out.
 	static void Hit(BaseEnemy enemy, int zone = 0)
 	{
@@ -107,24 +27,12 @@ public class PlayJobsTests
 		return Scenes.Find("Level/floor_99/room_center/enemies/" + enemy).GetComponent<BaseEnemy>();
 	}
 
-	static int Has(Character h, string item) { int i = h.model.checkInventoryContainsItem(item); return i < 0 ? 0 : int.Parse(Row("character_inventory", i).getDataValue("count")); }
-	static string Item(string identity, string field) => GameItemsDataManager.getI.getDataForItemWithName(identity).getDataValue(field);
-
-	// Walks the hero to floor/room ("Home") and waits until it stands (and the 0.7 s click delay is over).
-	static void Walk(Character hero, string path)
-	{
-		Click("Level/" + path);
-		Run(60, () => !hero.pathfinder.isMoving);
-		Run(1);
-	}
-
 	// ---- jobs ----
 
 	[Fact]
 	public void Job02_SplashAndLanguage()
 	{
 		Fresh();
-		levels.Clear();
 		Set("settings", "lang", "default");
 		Load("start");
 		Run(0.5f);
@@ -153,7 +61,6 @@ public class PlayJobsTests
 	public void Job03_MainMenuDifficultyNewGame()
 	{
 		Fresh();
-		levels.Clear();
 		Scenes.RegisterPrefabs();
 		Load("main_menu");
 		Run(0.1f);
@@ -199,16 +106,10 @@ public class PlayJobsTests
 	public void Job04_LevelBuiltFromTheSave()
 	{
 		Func<int> ready = null;
-		Character hero = House(() =>
-		{
-			ready = Count("gameDataReady");
-			Known(98, "left");
-			Set("character", "floor_name", "floor_98");
-			Set("character", "room_name", "room_left");
-		}, "98/left/wardrobe/used", "97/center/enemy_1", "98/right/desk");
+		Character hero = House("98/left", () => ready = Count("gameDataReady"), "98/left/wardrobe/used", "97/center/enemy_1", "98/right/desk");
 		Assert.Equal(1, ready());
 		Transform level = GameObject.Find("Level").transform;
-		Assert.Equal(Enumerable.Range(1, 99).Select(i => "floor_" + i).OrderBy(n => n), level.Cast<Transform>().Select(t => t.name).Where(n => n.StartsWith("floor_")).OrderBy(n => n));
+		Assert.Equal(Enumerable.Range(1, 99).Select(i => "floor_" + i).OrderBy(n => n), level.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).Where(n => n.StartsWith("floor_")).OrderBy(n => n));
 		Assert.Null(level.Find("Floor"));
 		Transform f98 = level.Find("floor_98");
 		Assert.Equal("98", f98.Find("hall_floor_number").GetComponent<tk2dTextMesh>().text);
@@ -229,7 +130,7 @@ public class PlayJobsTests
 	[Fact]
 	public void Job05_WalkBetweenRoomsAndFloors()
 	{
-		Character hero = House(null, "99/center/-", "99/left/door_locker_2_left", "98/center/-", "98/right/-");
+		Character hero = House("", null, "99/center/-", "99/left/door_locker_2_left", "98/center/-", "98/right/-");
 		float food = hero.model.food;
 		HashSet<string> floors = new HashSet<string>(), doors = new HashSet<string>();
 		tk2dSprite door = Scenes.Find("Level/floor_98/room_right/door").GetComponent<tk2dSprite>();
@@ -255,7 +156,7 @@ public class PlayJobsTests
 	[Fact]
 	public void Job06_SearchObjectsForLoot()
 	{
-		Character hero = House(() => Known(99, "left", "right", "center"), "99/left/wardrobe", "99/right/paper", "99/center/-");
+		Character hero = House("", () => Known(99, "left", "right", "center"), "99/left/wardrobe", "99/right/paper", "99/center/-");
 		Walk(hero, "floor_99/room_left");
 		int items = Db.fetch("character_inventory").Cast<DbObject>().Sum(r => int.Parse(r.getDataValue("count")));
 		List<string> said = Talk();
@@ -263,18 +164,16 @@ public class PlayJobsTests
 		int got = Db.fetch("character_inventory").Cast<DbObject>().Sum(r => int.Parse(r.getDataValue("count"))) - items;
 		Assert.True(got > 0 || said.Any(t => t.EndsWith("EMPTY_PHRASE")));
 		Assert.Equal(got, GameObject.Find("UI").transform.Cast<Transform>().Count(t => t.GetComponent<LootItem>() != null));
-		Assert.Equal("used", Objects(99).Single(o => o.getDataValue("name") == "wardrobe").getDataValue("state"));
+		Assert.Equal("used", State(99, "wardrobe"));
 		Click("Level/floor_99/room_left/items/wardrobe");
 		Assert.Equal(items + got, Db.fetch("character_inventory").Cast<DbObject>().Sum(r => int.Parse(r.getDataValue("count"))));
 
 		Walk(hero, "floor_99/room_right");
 		Click("Level/floor_99/room_right/items/paper");
 		Assert.Equal("storyline", Item(Row("journal").getDataValue("identity"), "type"));
-		Assert.Equal("used", Objects(99).Single(o => o.getDataValue("name") == "paper").getDataValue("state"));
+		Assert.Equal("used", State(99, "paper"));
 	}
 
-	const string Items = "UI/Modal/Inventory/InventoryList/ScrollableArea/Content/ITEMS/";
-	static void Icon(string item, int clicks = 1) { for (int i = 0; i < clicks; i++) Click(Items + "*:" + Item(item, "sprite")); }
 	static Character Bag(params string[] items)
 	{
 		Character hero = House();
@@ -287,7 +186,7 @@ public class PlayJobsTests
 	[Fact]
 	public void Job07_Inventory()
 	{
-		Character hero = Bag("chocolate", "pipe", "small_med");
+		Character hero = Bag("chocolate", "pipe", "small_med", "knuckles");
 		Transform[] shown = Scenes.Find(Items.TrimEnd('/')).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
 		Assert.Equal(Db.fetch("character_inventory").Count, shown.Count(t => t.GetComponent<UI_PC_InventoryItem>() != null));
 		Assert.Equal(2, shown.Count(t => t.GetComponent<UI_PC_InventoryItem>() == null));
@@ -297,47 +196,68 @@ public class PlayJobsTests
 		Icon("pipe");
 		Assert.True(trash.activeSelf);
 		Assert.NotEqual("", Scenes.Find("UI/Modal/Inventory/InventoryList/item_info/name_txt").GetComponent<tk2dTextMesh>().text ?? "");
+		Click("UI/Modal/Inventory/InventoryList/weapons_changer/item_2");
+		Icon("knuckles");
+		Click("UI/Modal/Inventory/InventoryList/weapons_changer/item_1");
+		Assert.Equal(new[] { "knuckles", "pipe", "pipe" }, new[] { "fighting_item_1", "fighting_item_2", "current_weapon" }.Select(f => Row("character").getDataValue(f)));
 
 		hero.model.food = 50;
 		Icon("chocolate", 2);
 		Assert.Equal(50 + float.Parse(Item("chocolate", "energy")), hero.model.food);
-		Assert.Equal(1, Has(hero, "chocolate"));
+		Assert.Equal(1, Has("chocolate"));
 		hero.model.health = 50;
 		Icon("small_med", 2);
 		Assert.Equal(50 + float.Parse(Item("small_med", "health")), hero.model.health);
-		Assert.Equal(0, Has(hero, "small_med"));
+		Assert.Equal(0, Has("small_med"));
 
 		int before = Db.fetch("character_inventory").Count;
 		Icon("pipe");
 		Click("UI/Modal/Inventory/InventoryList/trash");
-		Assert.Equal(0, Has(hero, "pipe"));
+		Assert.Equal(0, Has("pipe"));
 		Assert.Equal(before, Db.fetch("character_inventory").Count);
+		Assert.Contains(Db.fetch("character_inventory").Cast<DbObject>(), r => Item(r.getDataValue("identity"), "type") == "material");
 		Key(KeyCode.Escape);
 		Run(0.5f);
 		Assert.False(Scenes.Find("UI/Modal/Inventory").activeSelf);
 	}
 
+	static float Var(string name) => float.Parse(Def("//random_generation_vars/record[@name='" + name + "']/@value"), System.Globalization.CultureInfo.InvariantCulture);
+
+	// On hardcore, with two weapons in the fighting slots.
 	[Fact]
 	public void Job09_Combat()
 	{
-		Character hero = House(null, "99/center/enemy_1", "99/left/-", "99/right/-");
+		Character hero = House("", () => Set("settings", "difficulty", "4"), "99/center/enemy_1", "99/left/-", "99/right/-");
+		foreach (string w in new[] { "pipe", "knuckles" }) hero.model.addInventoryItem(w, 1);
+		hero.model.fightingItemFirst = "pipe";
+		hero.model.fightingItemSecond = "knuckles";
+		hero.model.setAnySpec("speed", "0");
+		hero.model.setAnySpec("dexterity", "0");
 		BaseEnemy enemy = Fight(hero, "enemy_1");
 		Assert.Contains(enemy, hero.fightingManager.currentEnemies.Cast<BaseEnemy>());
 		Assert.Equal(enemy.baseHealth, enemy.health);
-		float health = hero.model.health, least = enemy.health;
-		for (int i = 0; i < 40 && !enemy.isDead && hero.model.health > 0; i++)
+		Assert.Equal("pipe", hero.model.current_weapon);
+		Click("UI/weapons_changer/item_2");
+		Run(1);
+		Assert.Equal("knuckles", hero.model.current_weapon);
+		float least = enemy.health, k = Var("difficulty_4"), s = Var("enemy_scatter") / 100, c = Var("enemy_crit_koeff");
+		List<float> lost = new List<float>();
+		for (int i = 0; i < 40 && !enemy.isDead; i++)
 		{
+			hero.model.health = 100;
 			Hit(enemy, i % enemy.zonesPercents.Length);
+			lost.Add(100 - hero.model.health);
 			Assert.True(enemy.health <= least);
 			least = enemy.health;
 		}
 		Assert.True(enemy.isDead);
-		Assert.True(hero.model.health < health);
+		Assert.Contains(lost, l => l > 0);
+		Assert.All(lost, l => Assert.True(l == 0 || l >= enemy.damage * (1 - s) * k - 0.1f && l <= enemy.damage * (1 + s) * k * (1 + c) + 0.1f, l + ""));
 		Assert.False(hero.fightingManager.fightingIsBegin);
 		Assert.Equal(enemy.experience.ToString(), hero.model.specs.getDataValue("exp"));
-		Assert.Equal("dead_not_used", Objects(99).Single(o => o.getDataValue("name") == "enemy_1").getDataValue("state"));
+		Assert.Equal("dead_not_used", State(99, "enemy_1"));
 		Click("Level/floor_99/room_center/enemies/enemy_1");
-		Assert.Equal("dead", Objects(99).Single(o => o.getDataValue("name") == "enemy_1").getDataValue("state"));
+		Assert.Equal("dead", State(99, "enemy_1"));
 		Assert.False(enemy.isActive);
 		Walk(hero, "floor_98/room_center");
 		Assert.Equal("floor_98", hero.model.floor_name);
@@ -348,7 +268,7 @@ public class PlayJobsTests
 	[Fact]
 	public void ExtraMoveAndRunningAway()
 	{
-		Character hero = House(null, "99/center/enemy_1", "99/left/-", "99/right/-");
+		Character hero = House("", null, "99/center/enemy_1", "99/left/-", "99/right/-");
 		BaseEnemy enemy = Fight(hero, "enemy_1");
 		hero.model.setAnySpec("speed", "100");
 		float health = hero.model.health;
@@ -375,7 +295,7 @@ public class PlayJobsTests
 	[Fact]
 	public void EnemySixPoisonsAsItDiesAndEnemyFourHitsDouble()
 	{
-		Character hero = House(null, "99/center/enemy_6", "99/left/-", "99/right/-", "98/center/enemy_4");
+		Character hero = House("", null, "99/center/enemy_6", "99/left/-", "99/right/-", "98/center/enemy_4");
 		EnemySix six = Fight(hero, "enemy_6") as EnemySix;
 		float damage = six.damage;
 		hero.model.setAnySpec("speed", "0");
@@ -385,7 +305,7 @@ public class PlayJobsTests
 		Assert.True(six.isDead);
 		Assert.Equal(2 * damage, six.damage);
 		Assert.True(hero.model.isPoison);
-		Assert.Equal("dead_not_used_2", Objects(99).Single(o => o.getDataValue("name") == "enemy_6").getDataValue("state"));
+		Assert.Equal("dead_not_used_2", State(99, "enemy_6"));
 		Assert.True(six.isActive);
 
 		BaseEnemy four = Scenes.Find("Level/floor_98/room_center/enemies/enemy_4").GetComponent<BaseEnemy>();
@@ -396,38 +316,9 @@ public class PlayJobsTests
 		Assert.Equal(new[] { native, 2 * native }, dealt.OrderBy(d => d));
 	}
 
-	// Host gap: the craft panel's parts that UI_PC_Craft and CraftSlot look up (example/Scenes.cs adds only the component).
-	static UI_PC_Craft CraftPanel()
-	{
-		UI_PC_Craft craft = Scenes.Find("UI/Modal/Inventory/craft").GetComponent<UI_PC_Craft>();
-		GameObject g = craft.gameObject;
-		craft.craftButton = Scenes.C<tk2dUIItem>(g, "craft_button");
-		craft.clearButton = Scenes.C<tk2dUIItem>(g, "clear_button");
-		craft.needHome = Scenes.C<tk2dSprite>(g, "need_home");
-		craft.needHomeTxt = Scenes.C<tk2dTextMesh>(g, "need_home_txt");
-		Scenes.C<tk2dSprite>(g, "result/result_icon");
-		Scenes.C<EventSounds>(g);
-		for (int i = 1; i <= 4; i++)
-		{
-			GameObject slot = Scenes.Obj(g, "ingredient_" + i);
-			foreach (string t in new[] { "ingredient_icon", "warning" }) Scenes.C<tk2dSprite>(slot, t);
-			foreach (string t in new[] { "item_param", "item_skills", "name_txt" }) Scenes.C<tk2dTextMesh>(slot, "item_info/info_content/" + t);
-			Scenes.Obj(slot, "plus");
-			Scenes.C<tk2dUIItem>(slot);
-			Scenes.C<CraftSlot>(slot);
-		}
-		return craft;
-	}
-
-	// A recipe picked from the list (the list's own layout needs the host's recipe prefab), then the craft button.
-	static void Recipe(string result)
-	{
-		GameObject g = new GameObject("recipes");
-		g.SetActive(false);
-		UI_PC_Recipes recipes = g.AddComponent<UI_PC_Recipes>();
-		recipes.selectedRecipe = Db.getDataFromTable("craft", "result_identity", result);
-		NotificationCenter.getI.postNotification("craftRecipeClicked", recipes);
-	}
+	// A recipe picked from the craft tab's list.
+	const string Recipes = "UI/Modal/Inventory/craft/recipes/ScrollableArea/Content/*:";
+	static void Recipe(string result) => Click(Recipes + result);
 
 	static void Craft(string result) { Recipe(result); Click("UI/Modal/Inventory/craft/craft_button"); }
 
@@ -437,21 +328,24 @@ public class PlayJobsTests
 	public void Job08_CraftingAndHomeUpgrades()
 	{
 		Character hero = Bag("nails", "scotch", "wood", "nails", "f1_apple");
-		UI_PC_Craft craft = CraftPanel();
+		UI_PC_Craft craft = Scenes.Find("UI/Modal/Inventory/craft").GetComponent<UI_PC_Craft>();
 		Click("UI/Modal/Inventory/craft_button");
 		Assert.True(craft.gameObject.activeInHierarchy);
 		Craft("knuckles");
-		Assert.Equal(1, Has(hero, "knuckles"));
-		Assert.Equal(new[] { 1, 0 }, new[] { Has(hero, "nails"), Has(hero, "scotch") });
+		Assert.Equal(1, Has("knuckles"));
+		Assert.Equal(new[] { 1, 0 }, new[] { Has("nails"), Has("scotch") });
 
 		Recipe("antidote");
 		Assert.Equal(new[] { "f1_apple" }, Slots(craft, c => !c.isUnavailable && c.selectedIdentity != ""));
 		Assert.Single(Slots(craft, c => c.isUnavailable));
 
 		string table = Row("home_progress").getDataValue("table");
+		Assert.Null(Scenes.Find(Recipes + "table_3"));
 		Craft("table_2");
+		Assert.Null(Scenes.Find(Recipes + "table_2"));
+		Assert.NotNull(Scenes.Find(Recipes + "table_3"));
 		Assert.Equal((int.Parse(table) + 1).ToString(), Row("home_progress").getDataValue("table"));
-		Assert.Equal(new[] { 0, 0 }, new[] { Has(hero, "nails"), Has(hero, "wood") });
+		Assert.Equal(new[] { 0, 0 }, new[] { Has("nails"), Has("wood") });
 		Assert.Null(Db.getDataFromTable("craft", "result_identity", "table_2"));
 		Assert.Equal("True", Db.getDataFromTable("craft", "result_identity", "table_3").getDataValue("is_known"));
 		Assert.Equal("table_" + (int.Parse(table) + 1), Scenes.Find("Level/Home/table").GetComponent<tk2dSprite>().CurrentSprite.name);
@@ -460,23 +354,23 @@ public class PlayJobsTests
 	[Fact]
 	public void CraftNeedsHomeWhereMarked()
 	{
-		Character hero = House(() => { Set("character", "floor_name", "floor_99"); Set("character", "room_name", "room_center"); }, "99/center/-");
+		Character hero = House("99/center");
 		foreach (string i in new[] { "wood", "nails", "small_med", "bandage" }) hero.model.addInventoryItem(i, 1);
 		Key(KeyCode.I);
-		UI_PC_Craft craft = CraftPanel();
+		UI_PC_Craft craft = Scenes.Find("UI/Modal/Inventory/craft").GetComponent<UI_PC_Craft>();
 		Click("UI/Modal/Inventory/craft_button");
 		Craft("table_2");
 		Assert.True(craft.needHome.gameObject.activeSelf);
-		Assert.Equal(new[] { 1, 1 }, new[] { Has(hero, "wood"), Has(hero, "nails") });
+		Assert.Equal(new[] { 1, 1 }, new[] { Has("wood"), Has("nails") });
 		Assert.Equal(Def("//home_progress/record/@table"), Row("home_progress").getDataValue("table"));
 		Craft("normal_med");
-		Assert.Equal(1, Has(hero, "normal_med"));
+		Assert.Equal(1, Has("normal_med"));
 	}
 
 	[Fact]
 	public void InventoryDoubleClickRules()
 	{
-		Character hero = Bag("antidote", "f1_apple", "meat", "pipe");
+		Character hero = Bag("antidote", "f1_apple", "meat");
 		DbObject vegan() => Db.getDataFromTable("achievement_vars", "name", "vegan_flag");
 		hero.model.isPoison = true;
 		Icon("antidote", 2);
@@ -493,20 +387,16 @@ public class PlayJobsTests
 			NotificationCenter.getI.postNotification("inventoryLayoutItems", null);
 			hero.model.health = 50;
 			Icon("overdue_milk", 2);
-			Assert.Equal(0, Has(hero, "overdue_milk"));
+			Assert.Equal(0, Has("overdue_milk"));
 			lost.Add(50 - hero.model.health);
 		}
 		Assert.Equal(new[] { 0f, 8f }, lost.Distinct().OrderBy(l => l));
-
-		Icon("pipe");
-		Click("UI/Modal/Inventory/InventoryList/trash");
-		Assert.Contains(Db.fetch("character_inventory").Cast<DbObject>(), r => Item(r.getDataValue("identity"), "type") == "material");
 	}
 
 	[Fact]
 	public void LockedRoomsRefuseUnlessTheirLockIsOpen()
 	{
-		Character hero = House(null, "99/center/-", "99/left/door_locker_1_left/used", "99/right/door_locker_2_right/invisible");
+		Character hero = House("", null, "99/center/-", "99/left/door_locker_1_left/used", "99/right/door_locker_2_right/invisible");
 		List<string> said = Talk();
 		Walk(hero, "floor_99/room_right");
 		Assert.Equal("room_center", hero.model.room_name);
@@ -519,7 +409,7 @@ public class PlayJobsTests
 	[Fact]
 	public void PathAcrossFloorsUpAndDownAndChangedMidway()
 	{
-		Character hero = House(() => { Set("character", "floor_name", "floor_97"); Set("character", "room_name", "room_center"); }, "97/center/-", "98/center/-", "99/center/-", "99/left/-", "96/center/-");
+		Character hero = House("97/center", null, "98/center/-", "99/center/-", "99/left/-", "96/center/-");
 		Click("Level/floor_96/room_center");
 		Run(1);
 		Assert.True(hero.pathfinder.isMoving);

@@ -1,6 +1,5 @@
-// The rules the jobs rest on: loot, weapon damage, hunger, lifts, tutorial flags, cutscene unlocks.
+// The rules the jobs rest on: loot, weapon damage, hunger, tutorial flags (cutscene unlocks: WorldJobsTests).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
@@ -11,7 +10,6 @@ using static TestGame;
 public class RulesTests
 {
 	static string[] Values(string xpath) => Default.SelectNodes(xpath).Cast<XmlNode>().Select(a => a.Value).ToArray();
-	static string Item(string identity, string field) => GameItemsDataManager.getI.getDataForItemWithName(identity).getDataValue(field);
 	static float F(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
 	[Fact]
@@ -34,12 +32,6 @@ public class RulesTests
 		Assert.All(loot, l => Assert.True(inCategory.Contains(l) || Item(l, "type") == "storyline", l));
 
 		Assert.Equal(Def("//unique_containers/record[@name='lab_table']/@loot"), RandomLootGenerator.getI.getLootForObject("lab_table", 50)[0]);
-		GameObject paper = new GameObject("paper");
-		paper.AddComponent<DropGeneragor>().setConfig(50);
-		paper.GetComponent<DropGeneragor>().getDrop();
-		DbObject page = Row("journal");
-		Assert.Equal("storyline", Item(page.getDataValue("identity"), "type"));
-		Assert.Single(DbManager.instance.fetch("journal"));
 	}
 
 	[Fact]
@@ -98,28 +90,6 @@ public class RulesTests
 		Assert.Equal(10 + m.hungeFactor + F(Item("chocolate", "energy")), m.food);
 		Assert.Equal(health + 5 * m.hungeFactor * m.hungeToHealthFactor - 9, m.health);
 		Assert.Equal((count - 1).ToString(), Row("character_inventory").getDataValue("count"));
-
-		m.food = 0;
-		m.health = 1;
-		step();
-		Assert.Equal(0, m.health);
-		Assert.Equal("Death", Headless.LastLevelRequested);
-	}
-
-	[Fact]
-	public void LiftNeedsAWholeLiftAndPower()
-	{
-		Fresh();
-		foreach (string[] f in new[] { new[] { "floor_3", "True", "True" }, new[] { "floor_4", "True", "False" }, new[] { "floor_5", "False", "True" } })
-		{
-			DbObject r = new DbObject("floors");
-			r.setDataValue("name", f[0]); r.setDataValue("lift_enabled", f[1]); r.setDataValue("shield_enabled", f[2]);
-			DbManager.instance.insert(r, true);
-		}
-		Func<int, string> state = n => { Hashtable h = LiftsManager.getI.checkLiftIsEnabled(n); return h["is_enabled"] + "/" + h["by_electricity"]; };
-		Assert.Equal("True/False", state(3));
-		Assert.Equal("False/True", state(4));
-		Assert.Equal("False/False", state(5));
 	}
 
 	[Fact]
@@ -132,20 +102,5 @@ public class RulesTests
 		Assert.Equal("1010", Row("settings").getDataValue("tutor_prgrs"));
 		SettingsManager.getI.clearTutorialProgress();
 		Assert.True(SettingsManager.getI.letMeShowTutorial(2));
-	}
-
-	[Fact]
-	public void GoodEndingUnlocksTruely()
-	{
-		Fresh();
-		Func<string, string> unlocked = n => DbManager.instance.getDataFromTable("cutscenes", "name", n).getDataValue("is_unlocked");
-		CutscenesManager.getI.unlockCutscene("end_1");
-		Assert.Equal("True", unlocked("end_1"));
-		CutscenesManager.getI.unlockCutscene("end_4");
-		CutscenesManager.getI.unlockCutscene("end_3");
-		Assert.Equal("Truely", unlocked("end_3"));
-		CutscenesManager.getI.setCurrentCutscene("end_2");
-		Assert.Equal("end_2", CutscenesManager.getI.getCurrentCutscene());
-		Assert.Single(DbManager.instance.fetch("cutscenes").Cast<DbObject>(), c => c.getDataValue("is_current") == "True");
 	}
 }

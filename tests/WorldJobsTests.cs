@@ -1,6 +1,5 @@
 // Jobs 10-16 and 19-23 in the scenes the host builds (example/Scenes.cs), and the rules they rest on.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -10,129 +9,24 @@ using static TestGame;
 
 public class WorldJobsTests
 {
-	static DbManager Db => DbManager.instance;
-	static string tower;
-	static List<string> levels = new List<string>();
-
-	// A generated tower (made once, then reloaded) and the house scene built from it; the hero in floor/room
-	// (room "" = Home) with only these objects there (the first may be placed by edit before the scene is built).
-	static Character House(int floor = 0, string room = "", string[] objects = null, Action edit = null)
-	{
-		Fresh();
-		levels.Clear();
-		if (tower == null)
-		{
-			SavesManager.getI.difficultyLevelChanged("2");
-			RandomDataGenerator.instance.generateData(99);
-			Headless.RunFrames(120);
-			Db.flush(true);
-			tower = File.ReadAllText(Path.Combine(Data, "Savegames", "Db.xml"));
-		}
-		else Db.loadWithOutsideSaves(tower);
-		if (floor > 0)
-		{
-			Clear(o => o.getDataValue("floor_index") == floor + "" && o.getDataValue("room") == room || (objects ?? new string[0]).Contains(o.getDataValue("name")));
-			foreach (string name in objects ?? new string[0]) Put(floor, room, name);
-			DbObject f = Db.getDataFromTable("floors", "name", "floor_" + floor);
-			f.setDataValue(room + "_known", "True");
-			Db.save(f);
-			Set("character", "floor_name", "floor_" + floor);
-			Set("character", "room_name", "room_" + room);
-		}
-		edit?.Invoke();
-		Scenes.RegisterPrefabs();
-		Scenes.load_house_scene();
-		Run(0.5f);
-		return Character.getInstance();
-	}
-
-	static void Clear(Func<DbObject, bool> which)
-	{
-		foreach (DbObject o in Db.fetch("room_objects").Cast<DbObject>().Where(which).Reverse().ToList()) Db.delete(o);
-	}
-
-	static DbObject Put(int floor, string room, string name, string state = "not_used")
-	{
-		DbObject r = new DbObject("room_objects");
-		foreach (var kv in new[] { ("floor_index", floor + ""), ("room", room), ("x", "0"), ("y", "0"), ("name", name), ("state", state) }) r.setDataValue(kv.Item1, kv.Item2);
-		Db.insert(r, true);
-		return r;
-	}
-
-	// Frames as the host runs them: room triggers, and the scene that Application.LoadLevel asks for.
-	static void Run(float seconds, bool load = true)
-	{
-		for (float end = Time.time + seconds; Time.time < end - 1e-4f;)
-		{
-			Headless.RunFrames(1);
-			Scenes.Triggers();
-			string level = Headless.LastLevelRequested;
-			Headless.LastLevelRequested = null;
-			if (level == null) continue;
-			levels.Add(level);
-			if (!load) return;
-			Load(level);
-		}
-	}
-
-	static void Load(string level)
-	{
-		Headless.ClearScene();
-		typeof(Scenes).GetMethod(level)?.Invoke(null, null);
-		Run(0.05f);
-	}
-
-	// A click as the host gives it (tk2dUIItem, else OnMouseDown/Up), then a frame.
-	static void Click(string path)
-	{
-		GameObject g = Scenes.Find(path);
-		Assert.True(g != null, path);
-		tk2dUIItem item = g.GetComponent<tk2dUIItem>();
-		if (item != null) item.SimulateClick();
-		else { g.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); g.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver); }
-		Run(0.05f);
-	}
-
-	// The hero's talk lines from now on.
-	static List<string> Talk()
-	{
-		List<string> said = new List<string>();
-		NotificationCenter.getI.addCallback("uiTalkingTextShow", s => said.Add((s as Talker).currentText));
-		return said;
-	}
-
-	static void Floor(int n, string lift, string power)
-	{
-		DbObject f = Db.getDataFromTable("floors", "name", "floor_" + n);
-		f.setDataValue("lift_enabled", lift);
-		f.setDataValue("shield_enabled", power);
-		Db.save(f);
-	}
-
-	static void Press(tk2dUIItem button)
-	{
-		button.SimulateClick();
-		Run(0.05f);
-	}
+	static void Power(int n, string lift, string power) { DbObject f = Floor(n); f.setDataValue("lift_enabled", lift); f.setDataValue("shield_enabled", power); Db.save(f); }
 
 	static GameObject Modal(string name) => Scenes.Find("UI/Modal/" + name);
-	static int Count(Character h, string item) { int i = h.model.checkInventoryContainsItem(item); return i < 0 ? 0 : int.Parse(Row("character_inventory", i).getDataValue("count")); }
-	static string State(int floor, string name, string room = "center") => Db.fetch("room_objects").Cast<DbObject>().First(o => o.getDataValue("floor_index") == floor + "" && o.getDataValue("room") == room && o.getDataValue("name") == name).getDataValue("state");
 
 	// ---- jobs ----
 
 	[Fact]
 	public void Job10_HungerHealthDeath()
 	{
-		Character hero = House(98, "center");
+		Character hero = House("98/center");
 		Set("perks", "rooms_to_unlock", "1", 1);
 		hero.model.food = 0;
 		hero.model.health = 1;
 		Click("Level/floor_98/room_left");
-		Run(10, false);
+		Run(10, () => levels.Count > 0);
 		Assert.Equal(new[] { "Death" }, levels);
 		Assert.Contains("floor_98", File.ReadAllText(Path.Combine(Data, "Savegames", "Db.xml")));
-		Load("Death");
+		Run(0.05f);
 		Assert.Equal("98", Scenes.Find("DeathMenu/floor").GetComponent<tk2dTextMesh>().text);
 		Assert.NotNull(Scenes.Find("DeathMenu/new_perks_text"));
 		Assert.Equal("1", Db.getDataFromTable("achievement_vars", "name", "death_count").getDataValue("value"));
@@ -145,7 +39,7 @@ public class WorldJobsTests
 	[Fact]
 	public void Job11_Lift()
 	{
-		Character hero = House(98, "center", null, () => { Floor(98, "True", "True"); Floor(97, "False", "True"); Floor(96, "True", "True"); });
+		Character hero = House("98/center", () => { Power(98, "True", "True"); Power(97, "False", "True"); Power(96, "True", "True"); });
 		float food = hero.model.food;
 		Click("Level/floor_98/lift");
 		Run(1);
@@ -165,7 +59,7 @@ public class WorldJobsTests
 	[Fact]
 	public void LiftRefusals()
 	{
-		Character hero = House(98, "center", null, () => Floor(98, "True", "False"));
+		Character hero = House("98/center", () => Power(98, "True", "False"));
 		Lift lift = Scenes.Find("Level/floor_98/lift").GetComponent<Lift>();
 		List<string> said = Talk();
 		Action<string> refused = phrase => { said.Clear(); Click("Level/floor_98/lift"); Run(1); Assert.Equal(new[] { "Talk: " + phrase }, said); Assert.False(Modal("lift_menu").activeInHierarchy); };
@@ -174,10 +68,10 @@ public class WorldJobsTests
 		refused("VIP_CARD_PHRASE");
 		hero.model.addInventoryItem("vip_card");
 		refused("ELECTRICITY_PROBLEM_PHRASE");
-		Floor(98, "True", "True");
+		Power(98, "True", "True");
 		lift.isLockedByEnemy = true;
 		refused("MONSTER_STOPPER_PHRASE");
-		Floor(98, "False", "True");
+		Power(98, "False", "True");
 		refused("elevator_is_broken");
 		Assert.True(lift.brokenImage.activeSelf);
 		lift.isLockedByEnemy = false;
@@ -190,7 +84,7 @@ public class WorldJobsTests
 
 	static Character ShieldFloor()
 	{
-		return House(95, "center", new[] { "electricity_shield" }, () => { for (int n = 91; n <= 95; n++) Floor(n, "True", "False"); Floor(90, "True", "False"); });
+		return House("95/center", () => { for (int n = 90; n <= 95; n++) Power(n, "True", "False"); }, "95/center/electricity_shield");
 	}
 
 	[Fact]
@@ -231,15 +125,15 @@ public class WorldJobsTests
 			if (i > 0) NotificationCenter.getI.postNotification("uiShowElevatorDialog", shield);
 			hero.model.food = 50; hero.model.health = 50;
 			hero.model.addInventoryItem("wires");
-			int wires = Count(hero, "wires");
+			int wires = Has("wires");
 			said.Clear();
 			Click("UI/Modal/elevator_dialog/yes");
 			Assert.False(Modal("elevator_dialog").activeInHierarchy);
 			Assert.InRange(50 - hero.model.food, 5, 14);
 			Assert.Equal(50, hero.model.health);
-			Assert.Equal(1, Count(hero, "pipe"));
-			Assert.InRange(wires - Count(hero, "wires"), 0, 1);
-			lost += wires - Count(hero, "wires");
+			Assert.Equal(1, Has("pipe"));
+			Assert.InRange(wires - Has("wires"), 0, 1);
+			lost += wires - Has("wires");
 			if (said.Single().Contains("repaired")) repaired++;
 		}
 		Assert.InRange(repaired, 48, 79);
@@ -259,7 +153,7 @@ public class WorldJobsTests
 	[Fact]
 	public void Job13_LockedDoors()
 	{
-		Character hero = House(98, "center", new[] { "door_locker_1_right" });
+		Character hero = House("98/center", null, "98/center/door_locker_1_right");
 		List<string> said = Talk();
 		Click("Level/floor_98/room_right");
 		Run(3);
@@ -278,7 +172,7 @@ public class WorldJobsTests
 	[Fact]
 	public void DoorLockByKeyMasterKeyOrPerk()
 	{
-		Character hero = House(98, "center", new[] { "door_locker_1_left", "door_locker_2_right" });
+		Character hero = House("98/center", null, "98/center/door_locker_1_left", "98/center/door_locker_2_right");
 		AreaClick left = Scenes.Find("Level/floor_98/room_left").GetComponent<AreaClick>(), right = Scenes.Find("Level/floor_98/room_right").GetComponent<AreaClick>();
 		List<string> said = Talk();
 		hero.model.addInventoryItem("door_locker_1_item");
@@ -293,19 +187,19 @@ public class WorldJobsTests
 		Assert.False(right.isLocked);
 		Assert.Equal("100", PerksManager.getI.getStateOfCurrentActivePerk());
 		Assert.Equal("used", State(98, "door_locker_2_right"));
-		Assert.Equal(1, Count(hero, "door_locker_1_item"));
+		Assert.Equal(1, Has("door_locker_1_item"));
 		hero.model.removeInventoryItem("door_locker_1_item");
 		Assert.True(left.isLocked);
 		hero.model.addInventoryItem("master_key");
 		Click("Level/floor_98/room_center/items/door_locker_1_left");
 		Assert.False(left.isLocked);
-		Assert.Equal(0, Count(hero, "master_key"));
+		Assert.Equal(0, Has("master_key"));
 	}
 
 	[Fact]
 	public void Job14_TradingMachine()
 	{
-		Character hero = House(98, "center", new[] { "trading_machine_food" });
+		Character hero = House("98/center", null, "98/center/trading_machine_food");
 		List<string> said = Talk();
 		Click("Level/floor_98/room_center/items/trading_machine_food");
 		Assert.Equal(new[] { "Talk: COINS_PHRASE" }, said);
@@ -317,7 +211,7 @@ public class WorldJobsTests
 		Assert.Equal("- InventoryItemName: coin", Scenes.Find("UI/Modal/slotMachine_sure/item_name").GetComponent<tk2dTextMesh>().text);
 		Click("UI/Modal/slotMachine_sure/yes");
 		Assert.False(Modal("slotMachine_sure").activeInHierarchy);
-		Assert.Equal(0, Count(hero, "coin"));
+		Assert.Equal(0, Has("coin"));
 		string[] got = Db.fetch("character_inventory").Cast<DbObject>().Select(r => r.getDataValue("identity") + r.getDataValue("count")).Except(before).ToArray();
 		Assert.Single(got);
 		Assert.Equal("food", GameItemsDataManager.getI.getDataForItemWithName(got[0].TrimEnd("0123456789".ToCharArray())).getDataValue("type"));
@@ -327,7 +221,6 @@ public class WorldJobsTests
 	public void Job19_Sleep()
 	{
 		Character hero = House();
-		Scenes.Find("Level/Home/bed").AddComponent<Bed>();
 		List<string> said = Talk();
 		hero.model.food = 5;
 		Click("Level/Home/bed");
@@ -350,11 +243,12 @@ public class WorldJobsTests
 	[Fact]
 	public void Job15_Quests()
 	{
-		Character hero = House(98, "center", new[] { "change_man", "dead_man", "guard_room", "pc_dialog", "last_pc", "windows_95" });
+		Character hero = House("98/center", null, new[] { "change_man", "dead_man", "guard_room", "pc_dialog", "last_pc", "windows_95" }.Select(n => "98/center/" + n).ToArray());
 		Func<string, GameObject> open = name => { Click("Level/floor_98/room_center/items/" + name); Assert.True(Modal(name).activeInHierarchy, name); return Modal(name); };
 		Func<string[]> got = () => Db.fetch("character_inventory").Cast<DbObject>().Select(r => r.getDataValue("identity") + r.getDataValue("count"))
 			.Concat(Db.fetch("journal").Cast<DbObject>().Select(r => r.getDataValue("identity"))).ToArray();
 
+		Db.clearTable("character_inventory");
 		SpecialQuest_ChangeMan trade = open("change_man").GetComponent<SpecialQuest_ChangeMan>();
 		string need = trade.needItem.getDataValue("identity"), have = trade.haveItem.getDataValue("identity");
 		Assert.True(trade.haveNotBtn.gameObject.activeSelf);
@@ -367,7 +261,7 @@ public class WorldJobsTests
 		Press(trade.yesBtn);
 		Assert.False(Modal("change_man").activeInHierarchy);
 		Assert.True(hero.model.checkInventoryContainsItem(have) >= 0);
-		if (need != have) Assert.Equal(0, Count(hero, need));
+		if (need != have) Assert.Equal(0, Has(need));
 		Assert.Equal("used", State(98, "change_man"));
 
 		string[] before = got();
@@ -431,7 +325,7 @@ public class WorldJobsTests
 	public void Job15_PhoneSmsQuest()
 	{
 		int floor = 98 + int.Parse(Def("//quests/record[1]/@floor_offset"));
-		Character hero = House(98, "center", new[] { "phone" }, () => Clear(o => int.Parse(o.getDataValue("floor_index")) is int n && n < 98 && n >= floor));
+		Character hero = House("98/center", () => Clear(o => int.Parse(o.getDataValue("floor_index")) is int n && n < 98 && n >= floor), "98/center/phone");
 		Click("Level/floor_98/room_center/items/phone");
 		Assert.True(Modal("phone").activeInHierarchy);
 		Assert.Equal("used", State(98, "phone"));
@@ -454,7 +348,8 @@ public class WorldJobsTests
 	[Fact]
 	public void Job20_EndingsAndCutscenes()
 	{
-		Character hero = House(0, "", null, () => { Set("character", "floor_name", "floor_1"); Set("settings", "difficulty", "3"); CutscenesManager.getI.setCurrentCutscene("end_1"); });
+		Character hero = House("", () => { Set("character", "floor_name", "floor_1"); Set("settings", "difficulty", "3"); CutscenesManager.getI.setCurrentCutscene("end_1"); });
+		Assert.Single(Db.fetch("cutscenes").Cast<DbObject>(), c => c.getDataValue("is_current") == "True");
 		Click("Level/floor_1/items/exit");
 		Run(8);
 		Assert.Equal(new[] { "load_cutscenes_showcase_scene", "load_main_menu_scene", "main_menu" }, levels);
@@ -493,7 +388,6 @@ public class WorldJobsTests
 	public void GoodEndingUnlocksEndFourInTheMenu()
 	{
 		Fresh();
-		levels.Clear();
 		Func<bool> endFour = () => { Load("main_menu"); Click("MainMenu/buttons/cutscenes"); return Scenes.Find("MainMenu/cutscenes_menu/end_4/icon").activeSelf; };
 		CutscenesManager.getI.unlockCutscene("end_3");
 		Assert.False(endFour());
@@ -510,16 +404,10 @@ public class WorldJobsTests
 		Assert.True(endFour());
 	}
 
-	static void Key(KeyCode key)
-	{
-		Headless.PressKey(key);
-		Run(0.2f);
-	}
-
 	[Fact]
 	public void Job22_Settings()
 	{
-		House(0, "", null, () => { Set("settings", "tutorial", "False"); SettingsManager.getI.lang = "en"; });
+		House("", () => SettingsManager.getI.lang = "en");
 		Key(KeyCode.Escape);
 		Assert.True(Modal("SystemMenu").activeInHierarchy);
 		UI_PC_GameplaySystemMenu menu = Modal("SystemMenu").GetComponent<UI_PC_GameplaySystemMenu>();
@@ -562,7 +450,7 @@ public class WorldJobsTests
 	[Fact]
 	public void Job23_GameplayUiAndTutorial()
 	{
-		Character hero = House(98, "center", null, () => { Clear(o => o.getDataValue("floor_index") == "98" && o.getDataValue("room") == "left"); Put(98, "left", "enemy_1"); });
+		Character hero = House("98/center", () => Set("settings", "tutorial", "True"), "98/left/enemy_1");
 		GameUI_PC ui = GameObject.Find("UI").GetComponent<GameUI_PC>();
 		Assert.True(Scenes.Find("UI/Modal/Tutorial/markers").activeSelf);
 		Assert.True(ui._isModal);
@@ -598,41 +486,33 @@ public class WorldJobsTests
 		Click("Level/floor_98/room_left");
 		Run(8);
 		Assert.Equal("room_left", hero.model.room_name);
+		Assert.True(Scenes.Find("UI/Modal/Tutorial/attack").activeInHierarchy);
+		Run(1);
+		Click("UI/Modal/Tutorial/ok");
+		Assert.False(Modal("Tutorial").activeInHierarchy);
 		Assert.Equal(1, Scenes.Find("UI/enemies").transform.childCount);
 		Assert.Equal("arrow", Scenes.Find("Level/floor_98/lift").GetComponent<UI_PC_ClickZone>().cursorState);
 		Assert.Equal("1011", Row("settings").getDataValue("tutor_prgrs"));
 	}
 
-	// The fields of a panel that the host scene leaves empty: each a child named after the field.
-	static T Fill<T>(T panel) where T : Component
-	{
-		foreach (var f in typeof(T).GetFields())
-			if (f.GetValue(panel) != null && !(f.GetValue(panel) is UnityEngine.Object o && o == null)) continue;
-			else if (f.FieldType == typeof(GameObject)) f.SetValue(panel, Scenes.Obj(panel.gameObject, f.Name));
-			else if (f.FieldType == typeof(Transform)) f.SetValue(panel, Scenes.Obj(panel.gameObject, f.Name).transform);
-			else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(panel, Scenes.Obj(panel.gameObject, f.Name).AddComponent(f.FieldType));
-		return panel;
-	}
-
 	[Fact]
 	public void Job16_JournalAndDictaphone()
 	{
-		Character hero = House(0, "", null, () => { Set("settings", "tutorial", "False"); Set("dictaphone", "isKnown", "True", 0); Set("dictaphone", "isKnown", "True", 1); });
+		Character hero = House("", () => { Set("dictaphone", "isKnown", "True", 0); Set("dictaphone", "isKnown", "True", 1); Set("dictaphone", "en", "2", 0); });
+		hero.model.addInventoryItem("piece_of_photo_2");
 		hero.model.addJournalItem("HOTEL_NOTE_1");
 		hero.model.addJournalItem("EXPERIMENT_NOTE_1");
 		UI_InventoryMain main = Modal("Inventory").GetComponent<UI_InventoryMain>();
 		UI_PC_Journal journal = main.journal;
-		if (journal.journalShowcase == null) journal.journalShowcase = Modal("journal_showcase").GetComponent<UI_PC_JournalShowcase>();
-		Fill(journal);
-		Scenes.C<tk2dUIScrollableArea>(journal.gameObject, "list/ScrollableArea");
-		UI_Dictaphone dictaphone = Fill(main.dictaphone);
-		Scenes.C<EventSounds>(dictaphone.gameObject);
-		if (dictaphone.tapes == null || dictaphone.tapes.Length == 0)
-			dictaphone.tapes = Enumerable.Range(1, 4).Select(i => { tk2dUIItem t = Scenes.C<tk2dUIItem>(dictaphone.tapePicker, "tape_" + i); Scenes.C<BoxCollider>(t.gameObject); Scenes.C<tk2dSprite>(t.gameObject, "icon"); return t; }).ToArray();
-		foreach (tk2dUIItem b in new[] { dictaphone.nextBtn, dictaphone.prevBtn, dictaphone.playStopBtn }) { Scenes.C<BoxCollider>(b.gameObject); Scenes.C<tk2dSprite>(b.gameObject); }
-		if (dictaphone.subs.transform.parent.parent == null) { Transform area = Scenes.Obj(dictaphone.inTape, "area/content").transform; dictaphone.subs.transform.parent = area; Scenes.C<tk2dUIScrollableArea>(area.parent.gameObject); }
+		UI_Dictaphone dictaphone = main.dictaphone;
 
 		Key(KeyCode.I);
+		Icon("piece_of_photo_2", 2);
+		Assert.False(Modal("Inventory").activeInHierarchy);
+		Assert.EndsWith("title: MANIAC_ENDING_NOTE_2", Scenes.Find("UI/Modal/journal_showcase/title_txt").GetComponent<tk2dTextMesh>().text);
+		Click("UI/Modal/journal_showcase/close");
+		Assert.False(Modal("journal_showcase").activeInHierarchy);
+		Assert.True(Modal("Inventory").activeInHierarchy);
 		Press(main.journalBtn);
 		Assert.True(journal.gameObject.activeInHierarchy);
 		Assert.Equal(2, journal.itemsContainer.childCount);
@@ -653,8 +533,14 @@ public class WorldJobsTests
 		Assert.True(dictaphone.inTape.activeSelf);
 		Assert.Equal("1/2", dictaphone.numOfTapesTxt.text);
 		Assert.Equal(Row("dictaphone").getDataValue("name"), dictaphone.subs.text);
+		Press(dictaphone.playStopBtn);
+		Run(1.5f);
+		Assert.Equal("dictaphone_pause", dictaphone.playStopBtn.GetComponent<tk2dSprite>().CurrentSprite.name);
+		Run(1);
+		Assert.Equal("dictaphone_play", dictaphone.playStopBtn.GetComponent<tk2dSprite>().CurrentSprite.name);
 		Press(dictaphone.nextBtn);
 		Assert.Equal("2/2", dictaphone.numOfTapesTxt.text);
+		Assert.False(dictaphone.nextBtn.collider.enabled);
 		Press(dictaphone.prevBtn);
 		Assert.Equal("1/2", dictaphone.numOfTapesTxt.text);
 		Press(dictaphone.closeBtn);

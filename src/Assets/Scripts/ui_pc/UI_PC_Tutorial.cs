@@ -10,7 +10,7 @@ public class UI_PC_Tutorial : MonoBehaviour
 	public tk2dUIItem okButton;
 
 	[HideInInspector]
-	public bool isAttackNotShowed;
+	public bool isAttackNotShowed = true;
 	[HideInInspector]
 	public bool isHungerNotShowed = true;
 	[HideInInspector]
