@@ -18,51 +18,34 @@ namespace UnityEngine
 {
 	public static class Social
 	{
-		public static ISocialPlatform Active = new Local();
-		public static ILocalUser localUser { get { return Active.localUser; } }
+		public static Local Active = new Local();
+		public static LocalUser localUser = new LocalUser();
 		public static IAchievement CreateAchievement() { return new Achievement(); }
 		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
-		public static void LoadAchievements(Action<IAchievement[]> callback) { Active.LoadAchievements(callback); }
+		public static void LoadAchievements(Action<IAchievement[]> callback) { Debug.Log("Social: load achievements (offline)"); callback(new IAchievement[0]); }
 	}
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface ILocalUser
-	{
-		bool authenticated { get; }
-		void Authenticate(Action<bool> callback);
-	}
-
 	public interface IAchievement
 	{
 		string id { get; set; }
-		double percentCompleted { get; set; }
+		double percentCompleted { set; }
 		bool completed { get; }
 		void ReportProgress(Action<bool> callback);
 	}
 
-	public interface ISocialPlatform
+	public class Local
 	{
-		ILocalUser localUser { get; }
-		void ReportProgress(string achievementID, double progress, Action<bool> callback);
-		void ShowAchievementsUI();
-		void LoadAchievements(Action<IAchievement[]> callback);
-	}
-
-	public class Local : ISocialPlatform
-	{
-		ILocalUser user = new LocalUser();
-		public ILocalUser localUser { get { return user; } }
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Debug.Log("Social: report " + achievementID + " " + progress + " (offline)"); callback(false); }
 		public void ShowAchievementsUI() { Debug.Log("Social: show achievements (offline)"); }
-		public void LoadAchievements(Action<IAchievement[]> callback) { Debug.Log("Social: load achievements (offline)"); callback(new IAchievement[0]); }
 	}
 }
 
 namespace UnityEngine.SocialPlatforms.Impl
 {
-	public class LocalUser : ILocalUser
+	public class LocalUser
 	{
 		public bool authenticated { get { return false; } }
 		public void Authenticate(Action<bool> callback) { Debug.Log("Social: authenticate (offline)"); callback(false); }

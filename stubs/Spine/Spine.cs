@@ -1,13 +1,8 @@
 // Stands in for the Spine runtime (spine-csharp and spine-unity's SkeletonAnimation). Nothing is drawn:
-// an animation is a name, a duration and timed events, played on game time in SkeletonAnimation.Update
-// (Time.deltaTime * timeScale). Its events fire at their times, then Complete; a non-looping one then
-// raises End and stops (it stays current); a looping one completes every loop.
-// By default a skeleton is blank (only the "default" skin). The art is given by the host or a test:
-//   SkeletonData d = skeletonAnimation.skeletonDataAsset.GetSkeletonData(false);
-//   d.Name = "hero"; d.Skins.Add(new Skin("med"));
-//   d.Animations.Add(new Spine.Animation("attack", 0.8f, new Spine.Event(0.4f, new EventData("hit"))));
-// (the asset is shared by the copies of a prefab, as in Unity). An animation the data lacks plays with
-// duration 0: it completes on the next Update. Slots are made on first FindSlot.
+// an animation is a name, a duration and timed events, played on game time in SkeletonAnimation.Update.
+// Its events fire at their times, then Complete; a non-looping one then raises End and stops; a looping one
+// completes every loop. The art (animations, skins) is given by the host or a test; an animation the data
+// lacks has duration 0.
 using System.Collections.Generic;
 using UnityEngine;
 using Spine;
@@ -39,19 +34,17 @@ public class SkeletonAnimation : MonoBehaviour
 		set { if (_animationName == value) return; _animationName = value; state.SetAnimation(value, loop); }
 	}
 
-	// As spine-unity: a new skeleton (with initialSkinName) and a new AnimationState (its listeners are dropped)
-	// that starts AnimationName from the beginning.
+	// As spine-unity: a new skeleton and a new AnimationState (its listeners dropped) that starts AnimationName anew.
 	public void Reset()
 	{
 		_skeleton = new Skeleton { Data = skeletonDataAsset.GetSkeletonData(false) };
-		if (!string.IsNullOrEmpty(initialSkinName)) _skeleton.SetSkin(initialSkinName);
 		_state = new Spine.AnimationState { data = _skeleton.Data };
 		if (!string.IsNullOrEmpty(_animationName)) _state.SetAnimation(_animationName, loop);
 	}
 
 	void Awake() { Reset(); }
 
-	void Update() { float d = Time.deltaTime * timeScale; skeleton.Time += d; state.Update(d); }
+	void Update() { state.Update(Time.deltaTime * timeScale); }
 }
 
 namespace Spine
@@ -66,19 +59,12 @@ namespace Spine
 		public string Name = "";
 		public List<Skin> Skins = new List<Skin> { new Skin("default") };
 		public List<Spine.Animation> Animations = new List<Spine.Animation>();
-		List<SlotData> slots = new List<SlotData>();
 		public Spine.Animation FindAnimation(string name) { return Animations.Find(a => a.Name == name); }
-		public SlotData FindSlot(string name)
-		{
-			SlotData s = slots.Find(x => x.Name == name);
-			if (s == null) slots.Add(s = new SlotData { Name = name });
-			return s;
-		}
+		public SlotData FindSlot(string name) { return new SlotData(); }
 	}
 
 	public class SlotData
 	{
-		public string Name;
 		public string AttachmentName;
 	}
 
@@ -93,8 +79,7 @@ namespace Spine
 	{
 		public SkeletonData Data;
 		public float Time;
-		public Skin Skin;
-		public void SetSkin(string skinName) { Skin = Data.Skins.Find(k => k.Name == skinName) ?? new Skin(skinName); }
+		public void SetSkin(string skinName) { }
 	}
 
 	public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);

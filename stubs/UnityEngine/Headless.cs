@@ -1,6 +1,5 @@
 // Not Unity's: the control class of the headless UnityEngine stand-in, for the host (example/) and the tests.
 // Frames run at a fixed Time.deltaTime of 0.05 simulated seconds.
-using System;
 using UnityEngine;
 
 public static class Headless
@@ -9,22 +8,17 @@ public static class Headless
 	public static string LastLevelRequested;
 
 	public static void RunFrames(int n) { for (int i = 0; i < n; i++) EngineLoop.Frame(); }
-	public static void RunSeconds(float seconds) => RunFrames((int)Math.Ceiling(seconds / Time.step - 1e-4));
+
+	public static void RunSeconds(float seconds) => RunFrames((int)System.Math.Ceiling(seconds / Time.deltaTime - 1e-4));
 
 	// Makes the object (its GameObject tree) a prefab template: out of the scene, never updated or found; Resources.Load(path) returns it.
 	// Build it inactive (SetActive(false) before AddComponent) so no Awake runs on it; registering makes its root count as active for the copies.
 	public static void RegisterPrefab(string path, UnityEngine.Object prefab)
 	{
-		GameObject g = prefab as GameObject ?? (prefab as Component)?.gameObject;
-		if ((object)g != null)
-		{
-			Transform t = g.transform;
-			t._parent?.kids.Remove(t);
-			t._parent = null;
-			g.template = true;
-			EngineLoop.Refresh(g);
-			g.self = true;
-		}
+		GameObject g = (GameObject)prefab;
+		g.template = true;
+		EngineLoop.Refresh(g);
+		g.self = true;
 		Resources.prefabs[path] = prefab;
 	}
 
@@ -37,16 +31,11 @@ public static class Headless
 	public static void Reset()
 	{
 		EngineLoop.Clear(true);
-		EngineLoop.routines.Clear();
-		EngineLoop.invokes.Clear();
-		EngineLoop.destroys.Clear();
 		Resources.prefabs.Clear();
-		Resources.texts.Clear();
 		Input.pending.Clear();
 		Input.now.Clear();
 		Time.now = 0;
 		Time.frameCount = 0;
-		Time.timeScale = 1f;
 		LastLevelRequested = null;
 		PlayerPrefs.Load();
 	}

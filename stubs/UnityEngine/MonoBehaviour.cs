@@ -21,51 +21,37 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, on;
-		public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.Start(this, routine, null);
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
-			EngineLoop.Call(this, methodName, out object r, value != null, value);
-			return EngineLoop.Start(this, r as IEnumerator, methodName);
+			EngineLoop.Call(this, methodName, out object r, value);
+			Coroutine c = new Coroutine { owner = this, name = methodName, e = (IEnumerator)r };
+			EngineLoop.routines.Add(c);
+			c.Step();
+			return c;
 		}
 		public void StopCoroutine(string methodName) => EngineLoop.routines.RemoveAll(r => r.owner == (object)this && r.name == methodName);
-		public void StopCoroutine(Coroutine routine) => EngineLoop.routines.Remove(routine);
 		public void StopAllCoroutines() => EngineLoop.routines.RemoveAll(r => r.owner == (object)this);
 		public void Invoke(string methodName, float time) => EngineLoop.invokes.Add((this, methodName, Time.now + time));
-		public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.b == (object)this);
 		public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.b == (object)this && i.m == methodName);
 	}
 
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
-	public class AsyncOperation : YieldInstruction { public bool isDone => true; public float progress => 1f; public int priority; }
+	public class AsyncOperation : YieldInstruction { public bool isDone => true; public int priority; }
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal string name;
-		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator e;
 		internal int frame;
 		internal double until;
-		internal Coroutine waitFor;
-		internal bool done;
-		internal bool Ready => Time.frameCount > frame && Time.now >= until - 1e-5 && (waitFor == null || waitFor.done);
+		internal bool Ready => Time.frameCount > frame && Time.now >= until - 1e-5;
 		internal void Step()
 		{
-			while (stack.Count > 0)
-			{
-				bool more;
-				try { more = stack.Peek().MoveNext(); }
-				catch (Exception e) { EngineLoop.LogException(e); break; }
-				if (!more) { stack.Pop(); continue; }
-				object y = stack.Peek().Current;
-				frame = Time.frameCount; until = 0; waitFor = null;
-				if (y is IEnumerator n) { stack.Push(n); continue; }
-				if (y is WaitForSeconds w) until = Time.now + w.s;
-				else if (y is Coroutine c) waitFor = c;
-				return;
-			}
-			done = true;
-			EngineLoop.routines.Remove(this);
+			if (!e.MoveNext()) { EngineLoop.routines.Remove(this); return; }
+			frame = Time.frameCount;
+			until = e.Current is WaitForSeconds w ? Time.now + w.s : 0;
 		}
 	}
 
@@ -74,54 +60,41 @@ namespace UnityEngine
 		internal static List<Coroutine> routines = new List<Coroutine>();
 		internal static List<(MonoBehaviour b, string m, double t)> invokes = new List<(MonoBehaviour, string, double)>();
 		internal static List<(Object o, double t)> destroys = new List<(Object, double)>();
-		static Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
+		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-		internal static void LogException(Exception e)
-		{
-			while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-		}
-
 		// The method the most derived class declares under that name (private too), as Unity finds its messages.
-		static MethodInfo[] Methods(Type type, string name)
+		static MethodInfo Method(Type type, string name)
 		{
-			if (!methods.TryGetValue((type, name), out MethodInfo[] ms))
+			if (!methods.TryGetValue((type, name), out MethodInfo m))
 			{
-				for (Type t = type; t != null && t != typeof(MonoBehaviour) && ms == null; t = t.BaseType)
-				{
-					MethodInfo[] found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == name && m.GetParameters().Length <= 1).ToArray();
-					if (found.Length > 0) ms = found;
-				}
-				methods[(type, name)] = ms;
+				for (Type t = type; t != typeof(MonoBehaviour) && m == null; t = t.BaseType)
+					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
+				methods[(type, name)] = m;
 			}
-			return ms;
+			return m;
 		}
 
-		internal static bool Call(MonoBehaviour b, string name, out object result, bool hasArg = false, object arg = null)
+		internal static void Call(MonoBehaviour b, string name, out object result, object arg = null)
 		{
 			result = null;
-			MethodInfo[] ms = Methods(b.GetType(), name);
-			if (ms == null) return false;
-			MethodInfo m = ms.FirstOrDefault(x => x.GetParameters().Length == (hasArg ? 1 : 0)) ?? ms[0];
+			MethodInfo m = Method(b.GetType(), name);
+			if (m == null) return;
 			try { result = m.Invoke(b, m.GetParameters().Length == 1 ? new[] { arg } : null); }
-			catch (Exception e) { LogException(e); }
-			return true;
+			catch (TargetInvocationException t) { Exception e = t.InnerException; Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
 		}
 		internal static void Call(MonoBehaviour b, string name) => Call(b, name, out _);
 
 		internal static Type FindType(string name)
 		{
 			if (!types.TryGetValue(name, out Type t))
-				types[name] = t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
-					.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+				types[name] = t = typeof(Component).Assembly.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
 			return t;
 		}
 
 		// Awake / OnEnable / OnDisable of one behaviour after its object's or its own state changed.
 		internal static void Life(MonoBehaviour b)
 		{
-			if (b.destroyed) return;
 			GameObject g = b.go;
 			if (g.activeInHierarchy && !b.awoken) { b.awoken = true; Call(b, "Awake"); }
 			bool en = b._enabled && g.activeInHierarchy && !b.destroyed;
@@ -135,17 +108,6 @@ namespace UnityEngine
 			foreach (Transform k in g.transform.kids.ToArray()) Refresh(k.go);
 		}
 
-		internal static Coroutine Start(MonoBehaviour b, IEnumerator e, string name)
-		{
-			if (e == null) return null;
-			if (!b.gameObject || !b.gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + b.name + "' is inactive!"); return null; }
-			Coroutine c = new Coroutine { owner = b, name = name };
-			c.stack.Push(e);
-			routines.Add(c);
-			c.Step();
-			return c;
-		}
-
 		internal static void Frame()
 		{
 			Time.frameCount++;
@@ -157,8 +119,7 @@ namespace UnityEngine
 				if (b.on && !b.destroyed && !b.started)
 				{
 					b.started = true;
-					Call(b, "Start", out object r);
-					if (r is IEnumerator e) Start(b, e, null);
+					Call(b, "Start");
 				}
 			foreach (MonoBehaviour b in bs) if (b.on && !b.destroyed) Call(b, "Update");
 			foreach (Coroutine c in routines.ToArray()) if (routines.Contains(c) && c.Ready) c.Step();
@@ -211,18 +172,16 @@ namespace UnityEngine
 		}
 
 		// Instantiate: copies the tree with its components, then points references into the original tree at the copies.
-		internal static Object Clone(Object o, Vector3? position = null, Quaternion? rotation = null)
+		internal static Object Clone(Object o, Vector3? position = null)
 		{
-			if (!o) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject src = o as GameObject ?? (o as Component)?.go;
-			if ((object)src == null) { Object x = o.Shallow(); x.destroyed = false; return x; }
+			GameObject src = (GameObject)o;
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CopyTree(src, null, map);
 			root._name = src._name + "(Clone)";
-			if (position != null) { root.transform.localPosition = position.Value; root.transform.localEulerAngles = rotation.Value.eulerAngles; }
+			if (position != null) root.transform.localPosition = position.Value;
 			foreach (Object c in map.Values) if (c is Component && !(c is Transform)) Repoint(c, map);
 			Refresh(root);
-			return map[o];
+			return root;
 		}
 
 		static GameObject CopyTree(GameObject s, Transform parent, Dictionary<Object, Object> map)

@@ -13,26 +13,20 @@ namespace UnityEngine
 		internal virtual bool alive => !destroyed;
 		public string name
 		{
-			get { return this is Component c && (object)c.go != null ? c.go._name : _name; }
-			set { if (this is Component c && (object)c.go != null) c.go._name = value; else _name = value; }
+			get { return this is Component c ? c.go._name : _name; }
+			set { if (this is Component c) c.go._name = value; else _name = value; }
 		}
 		public static implicit operator bool(Object o) => (object)o != null && o.alive;
 		public static bool operator ==(Object a, Object b) => a ? (b && ReferenceEquals(a, b)) : !b;
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public override bool Equals(object o) => o is Object x ? this == x : o == null && !this;
 		public override int GetHashCode() => base.GetHashCode();
-		public override string ToString() => name + " (" + GetType().FullName + ")";
-		internal Object Shallow() => (Object)MemberwiseClone();
 
 		public static Object Instantiate(Object original) => EngineLoop.Clone(original);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineLoop.Clone(original, position, rotation);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineLoop.Clone(original, position);
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t) { if (obj) EngineLoop.destroys.Add((obj, Time.now + t)); }
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject g = target as GameObject ?? (target as Component)?.go;
-			if (g) g.transform.root.go.keep = true;
-		}
+		public static void Destroy(Object obj, float t) => EngineLoop.destroys.Add((obj, Time.now + t));
+		public static void DontDestroyOnLoad(Object target) => ((GameObject)target).keep = true;
 	}
 
 	public sealed class GameObject : Object
@@ -67,7 +61,6 @@ namespace UnityEngine
 		public Component AddComponent(string className) => AddComponent(EngineLoop.FindType(className));
 		public Component AddComponent(Type type)
 		{
-			if (type == null) { Debug.LogError("AddComponent: no such script class"); return null; }
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			if (c is MonoBehaviour b) EngineLoop.Life(b);
@@ -75,32 +68,15 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() { foreach (Component c in comps) if (c is T t) return t; return default(T); }
 		public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in comps) for (Type t = c.GetType(); t != null; t = t.BaseType) if (t.Name == type) return c;
-			return null;
-		}
+		public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
 		public Collider collider => GetComponent<Collider>();
 		public Renderer renderer => GetComponent<Renderer>();
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			bool found = false;
-			foreach (Component c in comps.ToArray()) if (c is MonoBehaviour b && b) found |= EngineLoop.Call(b, methodName, out _, value != null, value);
-			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			foreach (Component c in comps.ToArray()) if (c is MonoBehaviour b && b) EngineLoop.Call(b, methodName, out _, value);
 		}
-		public static GameObject Find(string name)
-		{
-			string[] p = name.TrimStart('/').Split(new[] { '/' }, 2);
-			foreach (GameObject g in all)
-			{
-				if (g._name != p[0] || (name[0] == '/' && (object)g.transform._parent != null) || !g.activeInHierarchy) continue;
-				if (p.Length == 1) return g;
-				Transform t = g.transform.Find(p[1]);
-				if ((object)t != null && t.go.activeInHierarchy) return t.go;
-			}
-			return null;
-		}
+		public static GameObject Find(string name) => all.FirstOrDefault(g => g._name == name && g.activeInHierarchy);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 	}
 
@@ -110,14 +86,10 @@ namespace UnityEngine
 		internal override bool alive => !destroyed && (object)go != null;
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public Collider collider => go.collider;
 		public Renderer renderer => go.renderer;
 		public Camera camera => go.GetComponent<Camera>();
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public Component GetComponent(string type) => go.GetComponent(type);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
 	}
 
@@ -126,7 +98,7 @@ namespace UnityEngine
 		internal Transform _parent;
 		internal List<Transform> kids = new List<Transform>();
 		public Vector3 localPosition, localEulerAngles, localScale = Vector3.one;
-		static Vector3 Div(Vector3 a, Vector3 s) => new Vector3(s.x == 0 ? a.x : a.x / s.x, s.y == 0 ? a.y : a.y / s.y, s.z == 0 ? a.z : a.z / s.z);
+		static Vector3 Div(Vector3 a, Vector3 s) => new Vector3(a.x / s.x, a.y / s.y, a.z / s.z);
 		public Vector3 lossyScale => (object)_parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 		public Vector3 position
 		{
@@ -147,7 +119,6 @@ namespace UnityEngine
 				EngineLoop.Refresh(go);
 			}
 		}
-		public Transform root => (object)_parent == null ? this : _parent.root;
 		public int childCount => kids.Count;
 		public Transform GetChild(int index) => kids[index];
 		public Transform Find(string name)

@@ -2,7 +2,6 @@
 // Resources, TextAsset, the built-in components (colliders, renderers, Light, Camera) and the enums and attributes the scripts use.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -11,17 +10,14 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double now;
-		internal const float step = 0.05f;
-		public static float timeScale = 1f;
-		public static int frameCount;
+		internal static int frameCount;
 		public static float time => (float)now;
-		public static float deltaTime => step * timeScale;
+		public static float deltaTime => 0.05f;
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Console.WriteLine("Error: " + message);
 	}
 
@@ -38,16 +34,9 @@ namespace UnityEngine
 		public static Vector3 mousePosition => Vector3.zero;
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		LeftShift = 304, Mouse0 = 323, Mouse1, Mouse2
-	}
+	public enum KeyCode { Escape = 27, Space = 32, C = 99, I = 105 }
 
-	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8 }
+	public enum EventType { KeyDown = 4, Repaint = 7 }
 
 	public class Event
 	{
@@ -56,26 +45,21 @@ namespace UnityEngine
 		public static Event current;
 	}
 
-	public struct Resolution { public int width, height, refreshRate; }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public struct Resolution { public int width, height; }
+	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4 }
 
 	public static class Screen
 	{
-		public static int width = 1280, height = 720, sleepTimeout;
-		public static bool fullScreen, showCursor = true;
+		public static int sleepTimeout;
+		public static bool showCursor;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 } };
+		public static void SetResolution(int width, int height, bool fullscreen) { }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish,
-		French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian,
-		Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown
-	}
+	public enum SystemLanguage { Chinese, English, French, German, Italian, Japanese, Korean, Polish, Portuguese, Russian, Spanish }
 
 	public static class Application
 	{
@@ -83,16 +67,7 @@ namespace UnityEngine
 		public static bool isPlaying => true;
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static string persistentDataPath
-		{
-			get
-			{
-				string p = Environment.GetEnvironmentVariable("SKYHILL_DATA");
-				if (string.IsNullOrEmpty(p)) p = Path.Combine(Path.GetTempPath(), "skyhill_data");
-				Directory.CreateDirectory(p);
-				return p;
-			}
-		}
+		public static string persistentDataPath => Environment.GetEnvironmentVariable("SKYHILL_DATA");
 		public static void LoadLevel(string name) => Headless.LastLevelRequested = name;
 		public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
 		public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
@@ -107,33 +82,25 @@ namespace UnityEngine
 		{
 			prefs = new Dictionary<string, object>();
 			if (File.Exists(file))
-				foreach (string[] p in File.ReadAllLines(file).Select(l => l.Split('\t')).Where(p => p.Length == 3))
-				{
-					string v = Uri.UnescapeDataString(p[2]);
-					prefs[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v) : (object)v;
-				}
+				foreach (string[] p in File.ReadAllLines(file).Select(l => l.Split('\t')))
+					prefs[p[1]] = p[0] == "i" ? int.Parse(p[2]) : (object)p[2];
 		}
-		public static void Save() => File.WriteAllLines(file, P.Select(kv => (kv.Value is int ? "i\t" : "s\t") + Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
+		static void Save() => File.WriteAllLines(file, P.Select(kv => (kv.Value is int ? "i\t" : "s\t") + kv.Key + "\t" + kv.Value));
 		public static bool HasKey(string key) => P.ContainsKey(key);
 		public static int GetInt(string key, int defaultValue = 0) => P.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => P.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+		public static string GetString(string key) => P.TryGetValue(key, out object v) && v is string s ? s : "";
 		public static void SetInt(string key, int value) { P[key] = value; Save(); }
 		public static void SetString(string key, string value) { P[key] = value; Save(); }
 	}
 
 	public static class Resources
 	{
-		internal static Dictionary<string, Object> prefabs = new Dictionary<string, Object>(), texts = new Dictionary<string, Object>();
+		internal static Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 		public static Object Load(string path)
 		{
-			if (prefabs.TryGetValue(path, out Object o) || texts.TryGetValue(path, out o)) return o;
-			string dir = Path.Combine(Path.GetDirectoryName(typeof(Resources).Assembly.Location), "Resources");
-			foreach (string ext in new[] { ".xml", ".txt", ".bytes" })
-			{
-				string f = Path.Combine(dir, path + ext);
-				if (File.Exists(f)) return texts[path] = new TextAsset { data = File.ReadAllBytes(f), name = Path.GetFileName(path) };
-			}
-			return null;
+			if (prefabs.TryGetValue(path, out Object o)) return o;
+			string f = Path.Combine(Path.GetDirectoryName(typeof(Resources).Assembly.Location), "Resources", path + ".xml");
+			return File.Exists(f) ? new TextAsset(File.ReadAllText(f)) : null;
 		}
 		public static T Load<T>(string path) where T : Object => Load(path) as T;
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
@@ -141,27 +108,16 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		internal byte[] data = new byte[0];
-		public TextAsset() { }
-		public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text); }
-		public string text => new StreamReader(new MemoryStream(data)).ReadToEnd();
-		public byte[] bytes => data;
+		public string text { get; }
+		public TextAsset(string text) { this.text = text; }
 	}
 
 	public class Collider : Component { public bool enabled = true; }
 	public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
 	public class Renderer : Component { public bool enabled = true; }
 	public class MeshRenderer : Renderer { }
-	public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
-	public class Camera : Behaviour
-	{
-		public float orthographicSize = 360f;
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			float k = 2f * orthographicSize / Screen.height;
-			return transform.position + new Vector3((position.x - Screen.width / 2f) * k, (position.y - Screen.height / 2f) * k, position.z);
-		}
-	}
+	public class Light : Behaviour { public float intensity = 1f; }
+	public class Camera : Behaviour { public Vector3 ScreenToWorldPoint(Vector3 position) => position; }
 
 	public static class Handheld { public static void Vibrate() { } }
 	public static class Gizmos { public static void DrawLine(Vector3 from, Vector3 to) { } }

@@ -5,13 +5,13 @@ using UnityEngine;
 
 public class tk2dSystem
 {
-	public static string CurrentPlatform = "";
+	public static string CurrentPlatform;
 }
 
 public class tk2dSpriteDefinition
 {
-	public string name = "";
-	public Bounds GetBounds() { return new Bounds(Vector3.zero, Vector3.zero); }
+	public string name;
+	public Bounds GetBounds() { return new Bounds(); }
 }
 
 public class tk2dSprite : MonoBehaviour
@@ -33,8 +33,8 @@ public class tk2dTextMesh : MonoBehaviour
 	public Color color = Color.white;
 	public int maxChars = 16;
 	public void Commit() { }
-	public int NumTotalCharacters() { return text == null ? 0 : text.Length; }
-	public Bounds GetEstimatedMeshBoundsForString(string str) { return new Bounds(Vector3.zero, Vector3.zero); }
+	public int NumTotalCharacters() { return text.Length; }
+	public Bounds GetEstimatedMeshBoundsForString(string str) { return new Bounds(); }
 }
 
 public class tk2dCamera : MonoBehaviour
@@ -49,7 +49,7 @@ public class tk2dUIItem : MonoBehaviour
 {
 	public event Action OnDown, OnUp, OnClick, OnHoverOver, OnHoverOut;
 	public event Action<tk2dUIItem> OnDownUIItem, OnUpUIItem, OnClickUIItem, OnHoverOverUIItem, OnHoverOutUIItem;
-	public bool isHoverEnabled = true;
+	public bool isHoverEnabled;
 
 	// A click of the pointer: down, up, then click, as tk2d raises them.
 	public void SimulateClick()
@@ -61,8 +61,6 @@ public class tk2dUIItem : MonoBehaviour
 		if (OnClick != null) OnClick();
 		if (OnClickUIItem != null) OnClickUIItem(this);
 	}
-	public void SimulateHoverOver() { if (OnHoverOver != null) OnHoverOver(); if (OnHoverOverUIItem != null) OnHoverOverUIItem(this); }
-	public void SimulateHoverOut() { if (OnHoverOut != null) OnHoverOut(); if (OnHoverOutUIItem != null) OnHoverOutUIItem(this); }
 }
 
 public class tk2dUIProgressBar : MonoBehaviour
@@ -80,7 +78,7 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public float ContentLength;
 }
 
-// A check box: a click on the tk2dUIItem of its GameObject flips IsOn; a change raises OnToggle.
+// A check box: a change of IsOn raises OnToggle.
 public class tk2dUIToggleButton : MonoBehaviour
 {
 	public event Action<tk2dUIToggleButton> OnToggle;
@@ -90,9 +88,6 @@ public class tk2dUIToggleButton : MonoBehaviour
 		get { return isOn; }
 		set { if (isOn == value) return; isOn = value; if (OnToggle != null) OnToggle(this); }
 	}
-	void OnEnable() { tk2dUIItem i = GetComponent<tk2dUIItem>(); if (i != null) { i.OnClick -= flip; i.OnClick += flip; } }
-	void OnDisable() { tk2dUIItem i = GetComponent<tk2dUIItem>(); if (i != null) i.OnClick -= flip; }
-	void flip() { IsOn = !IsOn; }
 }
 
 public class tk2dUIToggleControl : tk2dUIToggleButton

@@ -63,8 +63,6 @@ public class BaseEnemy : BaseInteractiveComponent {
 			isDead = true;
 			switchClickZone(clickZoneDead);
 			animationGraphix.getSkeletonAnimation().loop = false;
-			if (animationGraphix.connectedAnimation != null)
-				Destroy(animationGraphix.connectedAnimation.gameObject);
 			animationGraphix.getSkeletonAnimation().AnimationName = deadAnimName;
 			animationGraphix.getSkeletonAnimation().skeleton.Time = 1;
 			isActive = state.StartsWith("dead_not_used");
@@ -139,9 +137,6 @@ public class BaseEnemy : BaseInteractiveComponent {
 	}
 
 	void animationEnded(BaseSkeletonAnimation animation_in) {
-		if (waitFor == "attack")
-			attackMoment(null);
-
 		string ended = waitFor;
 		waitFor = string.Empty;
 
@@ -157,9 +152,7 @@ public class BaseEnemy : BaseInteractiveComponent {
 		NotificationCenter.getI.postNotification("enemyAttackIterationIsOver", this);
 	}
 
-	public void endAttackItaration() {
-		isInAttackNow = false;
-	}
+	public void endAttackItaration() {}
 
 	public void idle() {
 		changeState("idle", false);
@@ -167,7 +160,6 @@ public class BaseEnemy : BaseInteractiveComponent {
 
 	protected virtual void death() {
 		isDead = true;
-		isInAttackNow = false;
 		state = "dead_not_used";
 		eventSounds.ReceiveEvent(enemyType + "_death");
 		changeState(deadAnimName, true);
@@ -183,22 +175,8 @@ public class BaseEnemy : BaseInteractiveComponent {
 		NotificationCenter.getI.postNotification("EnemyDeathInFight", this);
 	}
 
-	// An animation the skeleton lacks is still named, and ends after a moment, so the fight goes on.
 	protected void changeState(string animationName_in, bool isHard_in) {
-		SkeletonAnimation skeletonAnimation = animationGraphix.getSkeletonAnimation();
 		animationGraphix.changeAnimation(animationName_in, animationName_in == "idle", isHard_in);
-
-		CancelInvoke("animationIsAbsent");
-		if (skeletonAnimation.skeletonDataAsset.GetSkeletonData(false).FindAnimation(animationName_in) == null) {
-			skeletonAnimation.loop = animationName_in == "idle";
-			skeletonAnimation.AnimationName = animationName_in;
-			skeletonAnimation.Reset();
-			Invoke("animationIsAbsent", 0.5f);
-		}
-	}
-
-	void animationIsAbsent() {
-		animationEnded(animationGraphix);
 	}
 
 	protected void checkClickZone(bool isAlive_in) {
@@ -206,9 +184,6 @@ public class BaseEnemy : BaseInteractiveComponent {
 	}
 
 	protected void switchClickZone(Transform zone_in) {
-		if (zone_in == null)
-			return;
-
 		BoxCollider box = GetComponent<BoxCollider>();
 		box.center = zone_in.localPosition;
 		box.size = zone_in.localScale;

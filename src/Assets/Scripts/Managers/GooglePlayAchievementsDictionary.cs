@@ -12,7 +12,6 @@ public class GooglePlayAchievementsDictionary
 	//the platform id kept beside the achievement in the achievements table
 	public string getAchievementName(string id)
 	{
-		DbObject achievement = DbManager.instance.getDataFromTable("achievements", "id", id);
-		return achievement != null ? achievement.getDataValue("gp_id") : string.Empty;
+		return DbManager.instance.getDataFromTable("achievements", "id", id).getDataValue("gp_id");
 	}
 }

@@ -71,7 +71,7 @@ public class SavesManager
 	{
 		XmlDocument doc = defaultDb();
 		XmlNode version = doc.SelectSingleNode("//root/settings/record/@db_version");
-		if (version != null && settings.getDataValue("db_version") != version.Value)
+		if (settings.getDataValue("db_version") != version.Value)
 		{
 			DbManager.instance.loadWithOutsideSaves(doc.OuterXml);
 		}

@@ -16,7 +16,7 @@ public class UI_PC_Recipes : MonoBehaviour {
 		NotificationCenter.getI.addCallback("unselectCraftRecipe", unselectRecipe);
 	}
 
-	void layoutRecipes(object sender_in = null) {
+	void layoutRecipes(object sender_in) {
 		if (recipePrefab == null) {
 			recipePrefab = Resources.Load("UI/ui_pc_recipe");
 		}
@@ -62,7 +62,7 @@ public class UI_PC_Recipes : MonoBehaviour {
 		NotificationCenter.getI.postNotification("craftRecipeClicked", this);
 	}
 
-	void unselectRecipe(object sender_in = null) {
+	void unselectRecipe(object sender_in) {
 		selectedRecipe = null;
 		foreach (UI_PC_Recipe recipe in recipes) {
 			recipe.setSelected(false);

@@ -30,7 +30,7 @@ public class UI_PC_SleepMenu : MonoBehaviour {//put on Modal/SleepMenu
 		CharacterData model = Character.getInstance().model;
 		float foodCost = float.Parse(sleepData.getDataValue("food"));
 		float healthGain = float.Parse(sleepData.getDataValue("health"));
-		float food = Mathf.Min(Mathf.Min(foodCost, model.food), (model.maxHealth - model.health) * foodCost / healthGain);
+		float food = Mathf.Min(foodCost, model.food);
 		model.food -= food;
 		model.health += food * healthGain / foodCost;
 
