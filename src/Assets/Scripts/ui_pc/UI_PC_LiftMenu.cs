@@ -18,9 +18,9 @@ public class UI_PC_LiftMenu : MonoBehaviour {//put on Modal/lift_menu
 	void OnEnable() {
 		floors = new List<int>();
 		foreach (DbObject floor in DbManager.instance.fetch("floors")) {
-			int floorNum = floor.getDataValue("name") == "Home" ? HOME : Convert.ToInt32(floor.getDataValue("name").Substring(6));
-			if (floorNum == HOME || (floorNum != 1 && (bool)LiftsManager.getI.checkLiftIsEnabled(floorNum)["is_enabled"])) {
-				floors.Add(floorNum);
+			int num = floorNum(floor.getDataValue("name"));
+			if (num == HOME || (num != 1 && (bool)LiftsManager.getI.checkLiftIsEnabled(num)["is_enabled"])) {
+				floors.Add(num);
 			}
 		}
 		floors.Sort();
