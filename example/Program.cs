@@ -60,7 +60,7 @@ public static class Program
 		Console.WriteLine("hero says: " + (sender as Talker).currentText);
 	}
 
-	// The hero's health and food, printed when they change.
+	// The hero's health and food, the room and the window open over the game, printed when they change.
 	static void Stats()
 	{
 		Character hero = scene == "load_house_scene" ? Character.getInstance() : null;
@@ -71,6 +71,13 @@ public static class Program
 		string room = hero.pathfinder.isMoving ? place : (hero.model.floor_name + "/" + hero.model.room_name).TrimEnd('/');
 		if (room != place) Console.WriteLine("hero is in " + room + Sees(hero));
 		place = room;
+		GameObject modal = Scenes.Find("UI/Modal");
+		string open = "";
+		if (modal != null && modal.activeInHierarchy)
+			foreach (Transform m in modal.transform)
+				if (m.gameObject.activeSelf) open += " " + m.name + (m.name == "Tutorial" ? "/" + Scenes.Find("UI/Modal/Tutorial/*").name : "");
+		if (open != window) Console.WriteLine(open == "" ? "window closed" : "window:" + open);
+		window = open;
 		if (hero.fightingManager.currentEnemies != null)
 			foreach (BaseEnemy enemy in hero.fightingManager.currentEnemies)
 			{
@@ -80,7 +87,7 @@ public static class Program
 			}
 	}
 
-	static string place;
+	static string place, window = "";
 	static System.Collections.Generic.Dictionary<BaseEnemy, string> enemies = new System.Collections.Generic.Dictionary<BaseEnemy, string>();
 
 	// The objects the player sees in the hero's room: "Level/floor/room/items/name" and enemies.
@@ -114,7 +121,7 @@ public static class Program
 	static void Click(string path)
 	{
 		GameObject target = Scenes.Find(path);
-		if (target == null || !target.activeInHierarchy) { Console.WriteLine("nothing at " + path); Frame(); return; }
+		if (!Scenes.Clickable(target)) { Console.WriteLine("nothing at " + path); Frame(); return; }
 		tk2dUIItem item = target.GetComponent<tk2dUIItem>();
 		if (item != null) item.SimulateClick();
 		else

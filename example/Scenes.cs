@@ -160,6 +160,13 @@ public static class Scenes
 		return g;
 	}
 
+	// Unity's ray reaches only an active object whose collider, where it has one, is on.
+	public static bool Clickable(GameObject g)
+	{
+		BoxCollider box = g == null ? null : g.GetComponent<BoxCollider>();
+		return g != null && g.activeInHierarchy && (box == null || box.enabled);
+	}
+
 	static bool Shows(Transform t, string sprite)
 	{
 		foreach (tk2dSprite s in new[] { t.GetComponent<tk2dSprite>(), t.Find("icon") == null ? null : t.Find("icon").GetComponent<tk2dSprite>() })
@@ -180,7 +187,7 @@ public static class Scenes
 			{
 				Transform t = floor.Find(name);
 				BoxCollider box = t == null ? null : t.GetComponent<BoxCollider>();
-				if (box == null) continue;
+				if (box == null || !box.enabled || !t.gameObject.activeInHierarchy) continue;
 				Vector3 c = t.position + box.center;
 				bool inside = Mathf.Abs(p.x - c.x) <= box.size.x / 2 && Mathf.Abs(p.y - c.y) <= box.size.y / 2;
 				if (inside) t.SendMessage(entered.Add(t) ? "OnTriggerEnter" : "OnTriggerStay", hero.collider, SendMessageOptions.DontRequireReceiver);
@@ -231,7 +238,7 @@ public static class Scenes
 		UI_PC_PrefsMenu prefs = C<UI_PC_PrefsMenu>(p);
 		prefs.musicTxt = Text(p, "music/text"); prefs.soundsTxt = Text(p, "sounds/text");
 		prefs.musicBtn = Button(p, "music"); prefs.soundsBtn = Button(p, "sounds");
-		prefs.closeButton = Button(p, "close"); prefs.markersCheckbox = C<tk2dUIToggleControl>(p, "markers");
+		prefs.closeButton = Button(p, "close"); Button(p, "markers"); prefs.markersCheckbox = C<tk2dUIToggleControl>(p, "markers");
 		GameObject l = Obj(p, "lang");
 		Button(l, ""); Obj(l, "menu").SetActive(false);
 		UI_PC_LangSwitcher lang = C<UI_PC_LangSwitcher>(l);
@@ -283,6 +290,9 @@ public static class Scenes
 		FloorTemplate(Obj(level, "Floor"));
 		C<GameData>(Root("GameData"));
 		C<GameplayUI>(Root("THE_GAME"));
+		C<DemoTalkingAssistant>(Root("TalkingAssistant"));
+		Teacher teacher = C<Teacher>(Root("Teacher"));
+		teacher.teachCenter = Obj(teacher.gameObject, "center"); teacher.teachLeft = Obj(teacher.gameObject, "left"); teacher.teachRight = Obj(teacher.gameObject, "right");
 		Wake();
 	}
 
@@ -296,6 +306,7 @@ public static class Scenes
 		h.table = Sprite(home, "table");
 		h.bed = Sprite(home, "bed");
 		C<Bed>(h.bed.gameObject);
+		C<Workbranch>(h.table.gameObject);
 		h.kitchen = Sprite(home, "kitchen");
 		h.vase = Sprite(home, "vase");
 		WayPoint outside = Point(home, "waypoint_out", 400, -100, 2);
@@ -324,7 +335,11 @@ public static class Scenes
 		C<DoorToBoss>(first, "secret_door/door");
 		Obj(first, "secret_door").SetActive(false);
 		Secret(level, "zero_floor", "waypoint_out", "waypoint_reverse"); Secret(level, "minus_one_floor", "waypoint_out");
-		Secret(level, "floor_after_boss", "waypoint_out"); Secret(level, "floor_-6", "waypoint_reverse", "waypoint_out"); Secret(level, "floor_-7");
+		Secret(level, "floor_after_boss", "waypoint_out"); Secret(level, "floor_-6", "waypoint_reverse", "waypoint_out");
+		GameObject last = Secret(level, "floor_-7");
+		last.GetComponent<BoxCollider>().enabled = false;
+		GameObject end = Obj(last, "items/secret_item");
+		Sprite(end, ""); C<RoomObject>(end); C<SuperSecretEndingItem>(end);
 		GameObject g = Obj(level, "boss_floor");
 		g.SetActive(false);
 		C<Floor>(g).isSuperSecretFloor = true;
@@ -364,6 +379,7 @@ public static class Scenes
 		C<Floor>(g).isSuperSecretFloor = true;
 		WayPoint room = Room(g, 0, 2);
 		for (int i = 0; i < points.Length; i++) Link(Point(g, points[i], i == 0 ? 400 : -400, 0, 3), 0, room, i);
+		Trigger(g, "floor_trigger", g, 600).transform.localPosition = Vector3.zero;
 		return g;
 	}
 
@@ -514,6 +530,7 @@ public static class Scenes
 		C<EventSounds>(g);
 		string[] anims = HeroAnimations();
 		BaseSkeletonAnimation main = Animated(Obj(g, "main"), "hero", anims);
+		main.skeletonAnimation.skeletonDataAsset.GetSkeletonData(false).Skins.Add(new Spine.Skin("med"));
 		main.connectedAnimation = Animated(Obj(g, "shadow"), "hero_shadow", anims);
 		main.isTrackPosition = true;
 		C<CharacterEffectsManager>(g, "effects");
@@ -564,7 +581,7 @@ public static class Scenes
 		menu.musicTxt = Text(system, "music/text"); menu.soundsTxt = Text(system, "sounds/text");
 		menu.musicBtn = Button(system, "music"); menu.soundsBtn = Button(system, "sounds");
 		menu.resumeButton = Button(system, "resume"); menu.toMainMenuButton = Button(system, "to_main_menu");
-		menu.markersCheckbox = C<tk2dUIToggleControl>(system, "markers");
+		Button(system, "markers"); menu.markersCheckbox = C<tk2dUIToggleControl>(system, "markers");
 		Button(system, "speed_switcher"); Text(system, "speed_switcher/text");
 		C<UI_PC_SpeedSwitcher>(system, "speed_switcher");
 		Showcase(Obj(modal, "journal_showcase"));
@@ -595,6 +612,7 @@ public static class Scenes
 		C<UI_PC_SleepMenu>(sleep);
 		Tutorial(Obj(modal, "Tutorial"));
 		Inventory(Obj(modal, "Inventory"));
+		Dictaphone(Obj(ui, "dictaphone"));
 		AttackZones(Obj(modal, "attack_zones"));
 	}
 
@@ -715,6 +733,16 @@ public static class Scenes
 		C<tk2dUIScrollableArea>(g, "list/ScrollableArea");
 		j.itemsContainer = Obj(g, "list/ScrollableArea/Content").transform;
 		j.journalShowcase = Showcase(Obj(g, "journal_showcase"));
+	}
+
+	// The gameplay dictaphone: the last looted tape plays at once; its icon plays and pauses, the counter walks the known tapes.
+	static void Dictaphone(GameObject g)
+	{
+		C<EventSounds>(g);
+		UI_PC_DictaphoneController d = C<UI_PC_DictaphoneController>(g);
+		d.icon = Button(g, "icon"); d.iconStatePlay = Obj(g, "icon/play"); d.iconStatePause = Obj(g, "icon/pause");
+		d.subs = Text(g, "subs");
+		d.counterRightButton = Button(g, "counter/next"); d.counterLeftButton = Button(g, "counter/prev"); d.counterText = Text(g, "counter/text");
 	}
 
 	// A tape per record of the dictaphone table (the art has a slot for each), and the player of the chosen tape.

@@ -2,17 +2,18 @@
 // left/right/center clicks, kills the hero and restarts, and once dead opens its door on.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static TestGame;
 
 public class BossJobTests
 {
-	// The house scene on the generated tower, the hero on the first floor, end_3 unlocked or not.
-	static Character House(bool end3) => TestGame.House("", () =>
+	// The house scene on the generated tower, the hero on the first floor (or another), end_3 unlocked or not.
+	static Character House(bool end3, string floor = "floor_1") => TestGame.House("", () =>
 	{
-		Set("character", "floor_name", "floor_1");
-		Set("character", "room_name", "floor_1");
+		Set("character", "floor_name", floor);
+		Set("character", "room_name", floor);
 		DbObject end = DbManager.instance.getDataFromTable("cutscenes", "name", "end_3");
 		end.setDataValue("is_unlocked", end3 ? "True" : "False");
 		DbManager.instance.save(end);
@@ -77,6 +78,34 @@ public class BossJobTests
 		Assert.True(view.levelX < -2225);
 		Assert.False(boss.dourFromBoss.isActive);
 		Assert.Empty(levels);
+	}
+
+	// The fourth ending: floor_-7 opens from floor_-6 only to the hero in the doctor's wear (the locker), and its item ends the run.
+	[Fact]
+	public void FourthEndingNeedsTheDoctorsWear()
+	{
+		Character hero = House(true, "floor_-5");
+		List<string> said = Talk();
+		Walk(hero, "floor_-6");
+		Assert.Contains(said, t => t.EndsWith("DOCTOR"));
+		Walk(hero, "floor_-7");
+		Assert.Equal("floor_-6", hero.model.floor_name);
+
+		hero = TestGame.House("99/left", () => { Set("character", "floor_name", "floor_-5"); Set("character", "room_name", "floor_-5"); CutscenesManager.getI.unlockCutscene("end_3"); }, "99/left/storage_locker");
+		Assert.Equal("floor_-5", hero.model.floor_name);
+		TestGame.Click("Level/floor_99/room_left/items/storage_locker");
+		Assert.Equal("med", hero.animationGraphix.skeletonAnimation.initialSkinName);
+		said = Talk();
+		Walk(hero, "floor_-6");
+		Walk(hero, "floor_-7");
+		Assert.Equal("floor_-7", hero.model.floor_name);
+		Assert.DoesNotContain(said, t => t.EndsWith("DOCTOR"));
+		TestGame.Click("Level/floor_-7/items/secret_item");
+		Run(8);
+		Assert.Equal(new[] { "load_cutscenes_showcase_scene", "load_main_menu_scene", "main_menu" }, levels);
+		Assert.Equal("Truely", Db.getDataFromTable("cutscenes", "name", "end_3").getDataValue("is_unlocked"));
+		Assert.Equal(new[] { "Home" }, Db.fetch("floors").Cast<DbObject>().Select(f => f.getDataValue("name")));
+		Assert.Equal("False", PlayerPrefs.GetString("doctor_wear_taked"));
 	}
 
 	[Fact]

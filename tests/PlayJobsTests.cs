@@ -211,6 +211,8 @@ public class PlayJobsTests
 		Assert.Equal(0, Has("small_med"));
 
 		int before = Db.fetch("character_inventory").Count;
+		Key(KeyCode.Escape);
+		Key(KeyCode.I);
 		Icon("pipe");
 		Click("UI/Modal/Inventory/InventoryList/trash");
 		Assert.Equal(0, Has("pipe"));
@@ -320,14 +322,17 @@ public class PlayJobsTests
 	const string Recipes = "UI/Modal/Inventory/craft/recipes/ScrollableArea/Content/*:";
 	static void Recipe(string result) => Click(Recipes + result);
 
-	static void Craft(string result) { Recipe(result); Click("UI/Modal/Inventory/craft/craft_button"); }
+	static void Craft(string result) { Recipe(result); Click("UI/Modal/Inventory/craft/craft_button"); Run(1); }
 
 	static string[] Slots(UI_PC_Craft craft, Func<CraftSlot, bool> which) => Enumerable.Range(1, 4).Select(i => craft.transform.Find("ingredient_" + i).GetComponent<CraftSlot>()).Where(which).Select(c => c.selectedIdentity).ToArray();
 
 	[Fact]
 	public void Job08_CraftingAndHomeUpgrades()
 	{
-		Character hero = Bag("nails", "scotch", "wood", "nails", "f1_apple");
+		Character hero = House();
+		foreach (string i in new[] { "nails", "scotch", "wood", "nails", "f1_apple" }) hero.model.addInventoryItem(i, 1);
+		Click("Level/Home/table");
+		Assert.True(Scenes.Find("UI/Modal/Inventory/InventoryList").activeInHierarchy);
 		UI_PC_Craft craft = Scenes.Find("UI/Modal/Inventory/craft").GetComponent<UI_PC_Craft>();
 		Click("UI/Modal/Inventory/craft_button");
 		Assert.True(craft.gameObject.activeInHierarchy);

@@ -138,11 +138,12 @@ public static class TestGame
 
 	public static void Load(string level) { Build(level); Run(0.05f); }
 
-	// A click as the host gives it (tk2dUIItem, else OnMouseDown/Up), then a frame.
+	// A click as the host gives it (none where Unity's ray would not reach; tk2dUIItem, else OnMouseDown/Up), then a frame.
 	public static void Click(string path)
 	{
 		GameObject g = Scenes.Find(path);
 		Assert.True(g != null, path);
+		if (!Scenes.Clickable(g)) { Run(0.05f); return; }
 		if (g.GetComponent<tk2dUIItem>() != null) { Press(g.GetComponent<tk2dUIItem>()); return; }
 		g.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 		g.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);

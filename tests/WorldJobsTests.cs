@@ -18,8 +18,22 @@ public class WorldJobsTests
 	[Fact]
 	public void Job10_HungerHealthDeath()
 	{
-		Character hero = House("98/center");
+		Character hero = House("98/center", null, "98/right/enemy_1");
 		Set("perks", "rooms_to_unlock", "1", 1);
+		List<string> said = Talk();
+		hero.model.food = 4;
+		Run(2);
+		hero.model.food = 3;
+		Run(2);
+		Assert.Single(said, t => t.Contains("HUNGER_PHRASE_"));
+		hero.model.food = 10;
+		Run(1);
+		hero.model.food = 4;
+		Run(1);
+		Assert.Equal(2, said.Count(t => t.Contains("HUNGER_PHRASE_")));
+		Walk(hero, "floor_98/room_right");
+		Assert.Contains(said, t => t.EndsWith("NO_WEAPON_PHRASE"));
+
 		hero.model.food = 0;
 		hero.model.health = 1;
 		Click("Level/floor_98/room_left");
@@ -418,8 +432,10 @@ public class WorldJobsTests
 		Press(menu.soundsBtn);
 		Assert.Equal(sounds == 100 ? 0 : 100, SettingsManager.getI.soundsLevel);
 		bool markers = SettingsManager.getI.markers;
-		menu.markersCheckbox.IsOn = !markers;
+		Func<int> changed = Count("uiShowMarkersChanged");
+		Click("UI/Modal/SystemMenu/markers");
 		Assert.Equal(!markers, SettingsManager.getI.markers);
+		Assert.Equal(1, changed());
 		Click("UI/Modal/SystemMenu/speed_switcher");
 		Assert.Equal(2, (int)EnemiesManager.getI.currentGameplaySpeed);
 		Assert.Equal("x2", Scenes.Find("UI/Modal/SystemMenu/speed_switcher/text").GetComponent<tk2dTextMesh>().text);
@@ -435,6 +451,10 @@ public class WorldJobsTests
 		music = SettingsManager.getI.musicLevel;
 		Click("MainMenu/prefs_menu/music");
 		Assert.Equal(music == 100 ? 0 : 100, SettingsManager.getI.musicLevel);
+		Click("MainMenu/prefs_menu/markers");
+		Assert.Equal(markers.ToString(), PlayerPrefs.GetString("settings_markers"));
+		Click("MainMenu/prefs_menu/markers");
+		Assert.Equal((!markers).ToString(), PlayerPrefs.GetString("settings_markers"));
 		Click("MainMenu/prefs_menu/lang");
 		Assert.True(Scenes.Find("MainMenu/prefs_menu/lang/menu").activeSelf);
 		Click("MainMenu/prefs_menu/lang/menu/ru");
@@ -450,7 +470,7 @@ public class WorldJobsTests
 	[Fact]
 	public void Job23_GameplayUiAndTutorial()
 	{
-		Character hero = House("98/center", () => Set("settings", "tutorial", "True"), "98/left/enemy_1");
+		Character hero = House("98/center", () => Set("settings", "tutorial", "True"), "97/center/-", "97/left/enemy_1");
 		GameUI_PC ui = GameObject.Find("UI").GetComponent<GameUI_PC>();
 		Assert.True(Scenes.Find("UI/Modal/Tutorial/markers").activeSelf);
 		Assert.True(ui._isModal);
@@ -482,23 +502,50 @@ public class WorldJobsTests
 		Click("UI/Modal/Inventory/close");
 		Assert.False(ui._isModal);
 
-		Assert.Equal("hand", Scenes.Find("Level/floor_98/lift").GetComponent<UI_PC_ClickZone>().cursorState);
-		Click("Level/floor_98/room_left");
+		Click("Level/floor_97/room_center");
+		Assert.True(Scenes.Find("UI/Modal/Tutorial/hunger").activeInHierarchy);
 		Run(8);
+		Click("UI/Modal/Tutorial/ok");
+		Assert.False(Modal("Tutorial").activeInHierarchy);
+		Walk(hero, "floor_98/room_center");
+		Assert.False(Modal("Tutorial").activeInHierarchy);
+
+		Assert.Equal("hand", Scenes.Find("Level/floor_97/lift").GetComponent<UI_PC_ClickZone>().cursorState);
+		Click("Level/floor_97/room_left");
+		Run(12);
 		Assert.Equal("room_left", hero.model.room_name);
 		Assert.True(Scenes.Find("UI/Modal/Tutorial/attack").activeInHierarchy);
 		Run(1);
 		Click("UI/Modal/Tutorial/ok");
 		Assert.False(Modal("Tutorial").activeInHierarchy);
 		Assert.Equal(1, Scenes.Find("UI/enemies").transform.childCount);
-		Assert.Equal("arrow", Scenes.Find("Level/floor_98/lift").GetComponent<UI_PC_ClickZone>().cursorState);
-		Assert.Equal("1011", Row("settings").getDataValue("tutor_prgrs"));
+		Assert.Equal("arrow", Scenes.Find("Level/floor_97/lift").GetComponent<UI_PC_ClickZone>().cursorState);
+		Assert.Equal("1111", Row("settings").getDataValue("tutor_prgrs"));
 	}
 
 	[Fact]
 	public void Job16_JournalAndDictaphone()
 	{
-		Character hero = House("", () => { Set("dictaphone", "isKnown", "True", 0); Set("dictaphone", "isKnown", "True", 1); Set("dictaphone", "en", "2", 0); });
+		Character hero = House("99/left", () => { Set("dictaphone", "isKnown", "True", 0); Set("dictaphone", "en", "2", 0); Set("dictaphone", "en", "2", 1); }, "99/left/wardrobe");
+		UI_PC_DictaphoneController player = Scenes.Find("UI/dictaphone").GetComponent<UI_PC_DictaphoneController>();
+		Assert.Equal("1/1", player.counterText.text);
+		Scenes.Find("Level/floor_99/room_left/items/wardrobe").GetComponent<DropGeneragor>().getDrop("audio_tape_2");
+		Run(2);
+		Assert.Equal("True", Row("dictaphone", 1).getDataValue("isKnown"));
+		Assert.Equal("2/2", player.counterText.text);
+		Assert.True(player.iconStatePause.activeSelf && player.subs.gameObject.activeSelf);
+		Assert.Equal(Row("dictaphone", 1).getDataValue("name"), player.subs.text);
+		Run(1.5f);
+		Assert.True(player.iconStatePlay.activeSelf && !player.subs.gameObject.activeSelf);
+		Click("UI/dictaphone/icon");
+		Assert.True(player.iconStatePause.activeSelf);
+		Click("UI/dictaphone/icon");
+		Assert.True(player.iconStatePlay.activeSelf);
+		Click("UI/dictaphone/counter/prev");
+		Assert.Equal("1/2", player.counterText.text);
+		Click("UI/dictaphone/counter/next");
+		Assert.False(player.counterRightButton.gameObject.activeSelf);
+
 		hero.model.addInventoryItem("piece_of_photo_2");
 		hero.model.addJournalItem("HOTEL_NOTE_1");
 		hero.model.addJournalItem("EXPERIMENT_NOTE_1");

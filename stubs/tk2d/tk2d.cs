@@ -78,10 +78,13 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public float ContentLength;
 }
 
-// A check box: a change of IsOn raises OnToggle.
+// A check box: a click of its object's UI item flips IsOn; a change of IsOn raises OnToggle.
 public class tk2dUIToggleButton : MonoBehaviour
 {
 	public event Action<tk2dUIToggleButton> OnToggle;
+	void OnEnable() { GetComponent<tk2dUIItem>().OnClick += Flip; }
+	void OnDisable() { GetComponent<tk2dUIItem>().OnClick -= Flip; }
+	void Flip() { IsOn = !IsOn; }
 	bool isOn;
 	public bool IsOn
 	{
