@@ -246,6 +246,7 @@ public static class Scenes
 		lang.langIcons = new[] { Button(l, "menu/en"), Button(l, "menu/ru") };
 		foreach (tk2dUIItem i in lang.langIcons) Sprite(i.gameObject, "");
 		C<UI_PC_MainMenu>(g);
+		C<SoundManager>(Root("SoundManager"));
 		Wake();
 	}
 
@@ -291,6 +292,7 @@ public static class Scenes
 		C<GameData>(Root("GameData"));
 		C<GameplayUI>(Root("THE_GAME"));
 		C<DemoTalkingAssistant>(Root("TalkingAssistant"));
+		C<SoundManager>(Root("SoundManager"));
 		Teacher teacher = C<Teacher>(Root("Teacher"));
 		teacher.teachCenter = Obj(teacher.gameObject, "center"); teacher.teachLeft = Obj(teacher.gameObject, "left"); teacher.teachRight = Obj(teacher.gameObject, "right");
 		Wake();

@@ -182,25 +182,23 @@ public class DataTests
 	public void Job24_Achievements()
 	{
 		Fresh();
-		StringWriter log = new StringWriter();
-		TextWriter stdout = Console.Out;
-		Console.SetOut(log);
-		try
+		string log = Log(() =>
 		{
 			AchievementsManager.getI.achievementUnlocked("achievement_1");
 			AchievementsManager.getI.ShowAuthRequest = false;
 			AchievementsManager.getI.achievementUnlocked("achievement_2");
-		}
-		finally { Console.SetOut(stdout); }
-		Assert.Single(log.ToString().Split('\n'), l => l.Trim() == "authenticate");
+		});
+		Assert.Single(log.Split('\n'), l => l.Trim() == "authenticate");
 		Db.addEqualCriteria("is_unlocked", "True");
 		Assert.Empty(Db.fetch("achievements"));
 
 		XmlDocument old = Default;
 		old.DocumentElement.RemoveChild(old.SelectSingleNode("//achievements"));
+		old.SelectSingleNode("//character/record/@floor_name").Value = "floor_42";
 		Db.loadWithOutsideSaves(old.OuterXml);
-		AchievementsManager.getI.checkIfUserHasAchievementsInDB();
+		Load("start");
 		Assert.Equal(Default.SelectNodes("//achievements/record/@id").Cast<XmlNode>().Select(a => a.Value), Names("achievements", "id"));
+		Assert.Equal("floor_42", Row("character").getDataValue("floor_name"));
 	}
 
 	// ---- the managers' rules ----

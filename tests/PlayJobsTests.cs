@@ -34,7 +34,9 @@ public class PlayJobsTests
 	{
 		Fresh();
 		Set("settings", "lang", "default");
-		Load("start");
+		Set("settings", "resol_w", "1280");
+		Set("settings", "resol_h", "720");
+		Assert.Contains("Screen: 1280x720 fullscreen", Log(() => Load("start")));
 		Run(0.5f);
 		Test test = GameObject.Find("Test").GetComponent<Test>();
 		Assert.True(test.publisherLogo.gameObject.activeSelf && test.publisherLogo.color.a > 0);
@@ -49,8 +51,11 @@ public class PlayJobsTests
 		Assert.Equal("main_menu", levels.Last());
 
 		SettingsManager.getI.lang = "de";
+		SettingsManager.getI.resolutionWidth = "800";
+		SettingsManager.getI.resolutionHeight = "600";
 		levels.Clear();
-		Load("start");
+		Assert.Contains("Screen: 1920x1080 fullscreen", Log(() => Load("start")));
+		Assert.Equal("0", SettingsManager.getI.resolutionWidth);
 		Run(0.1f);
 		Assert.Equal("de", SettingsManager.getI.lang);
 		Key(KeyCode.Space);

@@ -166,6 +166,17 @@ public static class TestGame
 	public const string Items = "UI/Modal/Inventory/InventoryList/ScrollableArea/Content/ITEMS/";
 	public static void Icon(string item, int clicks = 1) { for (int i = 0; i < clicks; i++) Click(Items + "*:" + Item(item, "sprite")); }
 
+	// What the game logs while the action runs.
+	public static string Log(Action action)
+	{
+		StringWriter log = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(stdout); }
+		return log.ToString();
+	}
+
 	// The hero's talk lines from now on.
 	public static List<string> Talk()
 	{

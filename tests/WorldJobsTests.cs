@@ -362,8 +362,11 @@ public class WorldJobsTests
 	[Fact]
 	public void Job20_EndingsAndCutscenes()
 	{
-		Character hero = House("", () => { Set("character", "floor_name", "floor_1"); Set("settings", "difficulty", "3"); CutscenesManager.getI.setCurrentCutscene("end_1"); });
-		Assert.Single(Db.fetch("cutscenes").Cast<DbObject>(), c => c.getDataValue("is_current") == "True");
+		House("98/center");
+		Click("Level/floor_1/items/exit");
+		Run(1);
+		Assert.Empty(levels);
+		House("", () => { Set("character", "floor_name", "floor_1"); Set("settings", "difficulty", "3"); });
 		Click("Level/floor_1/items/exit");
 		Run(8);
 		Assert.Equal(new[] { "load_cutscenes_showcase_scene", "load_main_menu_scene", "main_menu" }, levels);
@@ -375,6 +378,8 @@ public class WorldJobsTests
 		Assert.True(Scenes.Find("MainMenu/cutscenes_menu/end_1/icon").activeSelf);
 		Assert.True(Scenes.Find("MainMenu/cutscenes_menu/end_2/locked").activeSelf);
 		levels.Clear();
+		Click("MainMenu/cutscenes_menu/end_2");
+		Assert.Empty(levels);
 		Click("MainMenu/cutscenes_menu/end_1");
 		Run(1.1f);
 		Headless.PressKey(KeyCode.Space);
@@ -425,12 +430,12 @@ public class WorldJobsTests
 		Key(KeyCode.Escape);
 		Assert.True(Modal("SystemMenu").activeInHierarchy);
 		UI_PC_GameplaySystemMenu menu = Modal("SystemMenu").GetComponent<UI_PC_GameplaySystemMenu>();
-		int music = SettingsManager.getI.musicLevel, sounds = SettingsManager.getI.soundsLevel;
+		int music = SettingsManager.getI.musicLevel;
 		Press(menu.musicBtn);
 		Assert.Equal(music == 100 ? 0 : 100, SettingsManager.getI.musicLevel);
 		Assert.Equal("Music: " + (music == 100 ? "off" : "on"), menu.musicTxt.text);
-		Press(menu.soundsBtn);
-		Assert.Equal(sounds == 100 ? 0 : 100, SettingsManager.getI.soundsLevel);
+		Assert.Contains("MasterAudio: sounds 0", Log(() => Press(menu.soundsBtn)));
+		Assert.Equal(0, SettingsManager.getI.soundsLevel);
 		bool markers = SettingsManager.getI.markers;
 		Func<int> changed = Count("uiShowMarkersChanged");
 		Click("UI/Modal/SystemMenu/markers");
@@ -451,6 +456,8 @@ public class WorldJobsTests
 		music = SettingsManager.getI.musicLevel;
 		Click("MainMenu/prefs_menu/music");
 		Assert.Equal(music == 100 ? 0 : 100, SettingsManager.getI.musicLevel);
+		Assert.Contains("MasterAudio: sounds 1", Log(() => Click("MainMenu/prefs_menu/sounds")));
+		Assert.Contains("MasterAudio: sounds 0", Log(() => Click("MainMenu/prefs_menu/sounds")));
 		Click("MainMenu/prefs_menu/markers");
 		Assert.Equal(markers.ToString(), PlayerPrefs.GetString("settings_markers"));
 		Click("MainMenu/prefs_menu/markers");

@@ -143,6 +143,8 @@ namespace UnityEngine
 			if (!o || o is Transform) return;
 			if (o is GameObject g)
 			{
+				// As Unity: every behaviour of the object is disabled before any of its components goes.
+				foreach (MonoBehaviour b in g.comps.OfType<MonoBehaviour>().ToArray()) if (b.on) { b.on = false; Call(b, "OnDisable"); }
 				foreach (Component c in g.comps.ToArray()) DestroyNow(c);
 				foreach (Transform k in g.transform.kids.ToArray()) DestroyNow(k.go);
 				g.transform._parent?.kids.Remove(g.transform);

@@ -53,8 +53,9 @@ namespace UnityEngine
 		public static int sleepTimeout;
 		public static bool showCursor;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 } };
-		public static void SetResolution(int width, int height, bool fullscreen) { }
+		// The display's modes, the largest last.
+		public static Resolution[] resolutions => new[] { new Resolution { width = 1024, height = 768 }, new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 } };
+		public static void SetResolution(int width, int height, bool fullscreen) => Debug.Log("Screen: " + width + "x" + height + (fullscreen ? " fullscreen" : " windowed"));
 	}
 
 	public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }

@@ -4,6 +4,8 @@ using Daedalic.Dbtool.Client;
 public class FinishGameObject : BaseInteractiveComponent {
 	public override void action() {
 		base.action();
+		if (!isChecked || !isActive)
+			return;
 
 		AchievementsManager.getI.achievementUnlocked("achievement_6");
 

@@ -7,6 +7,8 @@ public class Test : MonoBehaviour
 	{
 		Screen.sleepTimeout = -1;
 		SavesManager.getI.checkDbVersion();
+		AchievementsManager.getI.checkIfUserHasAchievementsInDB();
+		SettingsManager.getI.resetResolution();
 		tk2dSystem.CurrentPlatform = "1x";
 		this.checkLang();
 		base.StartCoroutine("showLogo");
