@@ -220,7 +220,9 @@ public static class Scenes
 	{
 		Camera();
 		GameObject g = Root("MainMenu");
-		foreach (string b in new[] { "new_game", "continue", "cutscenes", "prefs" }) Button(g, "buttons/" + b);
+		foreach (string b in new[] { "new_game", "continue", "cutscenes", "prefs", "perks" }) Button(g, "buttons/" + b);
+		GameObject perk = Obj(g, "perks_menu/perks/perk");
+		Button(g, "perks_menu/close"); Sprite(perk, ""); Button(perk, ""); Obj(perk, "chosen");
 		GameObject d = Obj(g, "difficulty_menu");
 		UI_PC_DifficultyLevelMenu difficulty = C<UI_PC_DifficultyLevelMenu>(d);
 		difficulty.levelEasyButton = Button(d, "level_1"); difficulty.levelNormalButton = Button(d, "level_2");

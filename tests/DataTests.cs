@@ -117,37 +117,59 @@ public class DataTests
 		}
 	}
 
+	const string Perks = "MainMenu/perks_menu/perks/";
+
+	// The unlocked perks offered in the main menu's perk choice.
+	static string[] Offered() => Scenes.Find(Perks.TrimEnd('/')).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
+
 	[Fact]
 	public void Job17_Perks()
 	{
 		Fresh();
-		Set("settings", "active_perk", "ACTIVE_PERK_1");
-		Set("settings", "active_perk_state", "");
-		PerksManager.getI.startWithPerks();
+		Scenes.RegisterPrefabs();
+		Load("main_menu");
+		Click("MainMenu/buttons/perks");
+		Assert.Equal(Default.SelectNodes("//perks/record[@is_unlocked='True']/@name").Cast<XmlNode>().Select(a => a.Value), Offered());
+		Click(Perks + "ACTIVE_PERK_1");
+		Click(Perks + "PASSIVE_PERK_1");
+		Assert.True(Scenes.Find(Perks + "ACTIVE_PERK_1/chosen").activeSelf && Scenes.Find(Perks + "PASSIVE_PERK_1/chosen").activeSelf);
+		Click("MainMenu/perks_menu/close");
+		Click("MainMenu/buttons/new_game");
+		Click("MainMenu/difficulty_menu/tutorial");
+		Click("MainMenu/difficulty_menu/level_2");
+		Run(1.1f);
+		Key(KeyCode.Space);
+		Run(30, () => levels.Last() == "load_house_scene");
+		Run(0.5f);
+		Assert.Equal(new[] { "ACTIVE_PERK_1", "PASSIVE_PERK_1" }, new[] { "active/icon", "passive/icon" }.Select(p => Scenes.Find("UI/CharacterInfo/perks/" + p).GetComponent<tk2dSprite>().CurrentSprite.name));
 		Assert.Equal("ready", PerksManager.getI.getStateOfCurrentActivePerk());
 		Func<int> updates = Count("uiUpdatePerks");
-		PerksManager.getI.useActivePerk();
+		Click("UI/CharacterInfo/perks/active");
 		int cooldown = int.Parse(Def("//perks/record[@name='ACTIVE_PERK_1']/@cooldown"));
 		Assert.Equal(cooldown.ToString(), PerksManager.getI.getStateOfCurrentActivePerk());
 		Assert.Equal(1, updates());
-
-		Hero();
-		for (int i = 1; i < cooldown; i++)
+		Assert.False(Scenes.Find("UI/CharacterInfo/perks/active").GetComponent<BoxCollider>().enabled);
+		Character hero = Character.getInstance();
+		float food = hero.model.food;
+		Walk(hero, "floor_99/room_center");
+		Assert.Equal(food, hero.model.food);
+		Assert.True(int.Parse(PerksManager.getI.getStateOfCurrentActivePerk()) < cooldown);
+		while (PerksManager.getI.getStateOfCurrentActivePerk() != "1")
 			NotificationCenter.getI.postNotification("hungerIteration", null);
-		Assert.Equal("1", PerksManager.getI.getStateOfCurrentActivePerk());
 		NotificationCenter.getI.postNotification("hungerIteration", null);
 		Assert.Equal("ready", PerksManager.getI.getStateOfCurrentActivePerk());
 
 		int first = Db.fetch("perks").Cast<DbObject>().Where(p => p.getDataValue("is_unlocked") == "False").Min(p => int.Parse(p.getDataValue("rooms_to_unlock")));
-		for (int i = 1; i < first; i++)
+		for (int i = int.Parse(Row("settings").getDataValue("known_rooms")) + 1; i < first; i++)
 			PerksManager.getI.checkForNewPerks();
 		Assert.Empty(PerksManager.getI.getNewPerks());
 		PerksManager.getI.checkForNewPerks();
 		string[] unlocked = PerksManager.getI.getNewPerks().Cast<DbObject>().Select(p => p.getDataValue("name")).ToArray();
 		Assert.Equal(Default.SelectNodes("//perks/record[@is_unlocked='False' and @rooms_to_unlock='" + first + "']/@name").Cast<XmlNode>().Select(a => a.Value), unlocked);
 		Assert.Empty(PerksManager.getI.getNewPerks());
-		Db.addEqualCriteria("is_unlocked", "True");
-		Assert.Contains(unlocked[0], Names("perks"));
+		Load("main_menu");
+		Click("MainMenu/buttons/perks");
+		Assert.Contains(unlocked[0], Offered());
 	}
 
 	[Fact]

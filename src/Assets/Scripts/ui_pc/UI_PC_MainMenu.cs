@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class UI_PC_MainMenu : MonoBehaviour {//put in scene main_menu
 
@@ -6,6 +7,7 @@ public class UI_PC_MainMenu : MonoBehaviour {//put in scene main_menu
 		button("new_game").OnClick += () => show("difficulty_menu");
 		button("cutscenes").OnClick += () => show("cutscenes_menu");
 		button("prefs").OnClick += () => show("prefs_menu");
+		button("perks").OnClick += showPerks;
 		button("continue").OnClick += continueGame;
 		button("continue").gameObject.SetActive(isRunExists());
 
@@ -13,6 +15,7 @@ public class UI_PC_MainMenu : MonoBehaviour {//put in scene main_menu
 		transform.FindChild("difficulty_menu").GetComponent<UI_PC_DifficultyLevelMenu>().onNo_evnt += back;
 		transform.FindChild("cutscenes_menu").GetComponent<UI_PC_CutscenesMenu>().onBack_evnt += back;
 		transform.FindChild("prefs_menu").GetComponent<UI_PC_PrefsMenu>().onClose_evnt += back;
+		transform.FindChild("perks_menu").FindChild("close").GetComponent<tk2dUIItem>().OnClick += () => back();
 		back();
 	}
 
@@ -33,7 +36,43 @@ public class UI_PC_MainMenu : MonoBehaviour {//put in scene main_menu
 		transform.FindChild("difficulty_menu").gameObject.SetActive(false);
 		transform.FindChild("cutscenes_menu").gameObject.SetActive(false);
 		transform.FindChild("prefs_menu").gameObject.SetActive(false);
+		transform.FindChild("perks_menu").gameObject.SetActive(false);
 		transform.FindChild("buttons").gameObject.SetActive(true);
+	}
+
+	//the unlocked perks, as copies of the item "perk" showing the perk's sprite; the chosen active and passive ones marked
+	void showPerks() {
+		show("perks_menu");
+		Transform list = transform.FindChild("perks_menu").FindChild("perks");
+		GameObject perk = list.FindChild("perk").gameObject;
+		perk.SetActive(false);
+		foreach (Transform item in list) {
+			if (item.gameObject != perk) {
+				Destroy(item.gameObject);
+			}
+		}
+		DbManager.instance.addEqualCriteria("is_unlocked", "True");
+		ArrayList perks = DbManager.instance.fetch("perks");
+		for (int i = 0; i < perks.Count; i++) {
+			DbObject data = perks[i] as DbObject;
+			GameObject item = Instantiate(perk) as GameObject;
+			item.name = data.getDataValue("name");
+			item.transform.parent = list;
+			item.transform.localPosition = new Vector3(i * 57, 0);
+			item.GetComponent<tk2dSprite>().SetSprite(item.name);
+			item.transform.FindChild("chosen").gameObject.SetActive(item.name == SettingsManager.getI.activePerk || item.name == SettingsManager.getI.passivePerk);
+			item.GetComponent<tk2dUIItem>().OnClick += () => choosePerk(data);
+			item.SetActive(true);
+		}
+	}
+
+	void choosePerk(DbObject perk) {
+		if (perk.getDataValue("type") == "active") {
+			SettingsManager.getI.activePerk = perk.getDataValue("name");
+		} else {
+			SettingsManager.getI.passivePerk = perk.getDataValue("name");
+		}
+		showPerks();
 	}
 
 	void startNewGame(UI_PC_DifficultyLevelMenu menu) {
