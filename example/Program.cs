@@ -1,5 +1,6 @@
 // The host: does Unity's part for the scripts (loads the scene asked for, runs frames, passes the player's clicks and keys)
-// and prints what the player would see. Typed commands: click <object path>, key <KeyCode>, type <text input path> <text>, wait <seconds>, quit.
+// and prints what the player would see. Arguments: the save folder, then "demo" for the demo build. Typed commands: click <object path>,
+// key <KeyCode>, type <text input path> <text>, wait <seconds>, quit.
 using System;
 using System.IO;
 using UnityEngine;
@@ -15,6 +16,7 @@ public static class Program
 			Environment.SetEnvironmentVariable("SKYHILL_DATA", Path.GetFullPath(args.Length > 0 ? args[0] : "skyhill-data"));
 		Directory.CreateDirectory(Environment.GetEnvironmentVariable("SKYHILL_DATA"));
 		Console.WriteLine("save folder: " + Environment.GetEnvironmentVariable("SKYHILL_DATA"));
+		Scenes.demo = args.Length > 1 && args[1] == "demo";
 		Scenes.RegisterPrefabs();
 		Load("start");
 		string line;
@@ -39,9 +41,7 @@ public static class Program
 		Headless.ClearScene();
 		scene = level;
 		Console.WriteLine("[scene " + level + "]");
-		System.Reflection.MethodInfo build = typeof(Scenes).GetMethod(level);
-		if (build == null) Console.WriteLine("(the host has no scene " + level + ")");
-		else build.Invoke(null, null);
+		if (!Scenes.Load(level)) Console.WriteLine("(the host has no scene " + level + ")");
 	}
 
 	static void Frame()

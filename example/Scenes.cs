@@ -4,6 +4,17 @@ using UnityEngine;
 
 public static class Scenes
 {
+	// The demo build (the host's second argument "demo"): its house also holds DemoLocker and, at Home, DemoEndComponent.
+	public static bool demo;
+
+	// Builds the scene that Application.LoadLevel asked for (a space in its name is "_" in the method's); false where the host has none.
+	public static bool Load(string level)
+	{
+		System.Reflection.MethodInfo build = typeof(Scenes).GetMethod(level.Replace(' ', '_'));
+		build?.Invoke(null, null);
+		return build != null;
+	}
+
 	// The child at "a/b/c" under root, made where missing.
 	public static GameObject Obj(GameObject root, string path)
 	{
@@ -295,6 +306,12 @@ public static class Scenes
 		C<GameplayUI>(Root("THE_GAME"));
 		C<DemoTalkingAssistant>(Root("TalkingAssistant"));
 		C<SoundManager>(Root("SoundManager"));
+		if (demo)
+		{
+			C<DemoLocker>(Root("DemoLocker"));
+			GameObject end = Obj(level, "Home/items/demo_end");
+			Sprite(end, ""); C<RoomObject>(end); C<DemoEndComponent>(end);
+		}
 		Teacher teacher = C<Teacher>(Root("Teacher"));
 		teacher.teachCenter = Obj(teacher.gameObject, "center"); teacher.teachLeft = Obj(teacher.gameObject, "left"); teacher.teachRight = Obj(teacher.gameObject, "right");
 		Wake();
@@ -420,6 +437,14 @@ public static class Scenes
 		menu.perksContainer = Obj(g, "perks").transform;
 		menu.perk = Sprite(g, "perks/perk").gameObject;
 		menu.newPerksText = Obj(g, "new_perks_text");
+		Wake();
+	}
+
+	// The demo's end below floor 81 (DemoLocker): a new game begins, the button goes to the main menu.
+	public static void Demo_End()
+	{
+		GameObject g = Root("DemoEnd");
+		C<DemoEndScene>(g).mainMenuButton = Button(g, "main_menu");
 		Wake();
 	}
 

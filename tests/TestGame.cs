@@ -133,7 +133,7 @@ public static class TestGame
 	{
 		levels.Add(level);
 		Headless.ClearScene();
-		typeof(Scenes).GetMethod(level)?.Invoke(null, null);
+		Scenes.Load(level);
 	}
 
 	public static void Load(string level) { Build(level); Run(0.05f); }

@@ -402,6 +402,37 @@ public class WorldJobsTests
 		Assert.Contains("load_main_menu_scene", levels);
 	}
 
+	// The demo build (the host's "demo"): DemoEndComponent at Home takes tape 2 and rolls the credits; below floor 81 DemoLocker ends the demo.
+	[Fact]
+	public void Job20_DemoEnd()
+	{
+		Scenes.demo = true;
+		try
+		{
+			Character hero = House();
+			Click("Level/Home/items/demo_end");
+			Run(2);
+			Assert.Empty(levels);
+			hero.model.addInventoryItem("audio_tape_2", 1);
+			Click("Level/Home/items/demo_end");
+			Assert.Equal(0, Has("audio_tape_2"));
+			Run(2);
+			Assert.Equal(new[] { "finish" }, levels);
+
+			House("81/center", null, "80/center/-");
+			Click("Level/floor_80/room_center");
+			Run(20, () => levels.Count > 0);
+			Assert.Equal(new[] { "Demo End" }, levels);
+			Run(0.1f);
+			Assert.Equal(new[] { "Home" }, Db.fetch("floors").Cast<DbObject>().Select(f => f.getDataValue("name")));
+			Click("DemoEnd/main_menu");
+			Run(0.1f);
+			Assert.Equal("main_menu", levels.Last());
+			Assert.False(Scenes.Find("MainMenu/buttons/continue").activeSelf);
+		}
+		finally { Scenes.demo = false; }
+	}
+
 	// The good ending (end_4) marks end_3 "Truely", which alone unlocks end_4 in the cutscenes menu; a later end_3 keeps it.
 	[Fact]
 	public void GoodEndingUnlocksEndFourInTheMenu()
