@@ -9,15 +9,15 @@ using static TestGame;
 
 public class BossJobTests
 {
-	// The house scene on the generated tower, the hero on the first floor (or another), end_3 unlocked or not.
-	static Character House(bool end3, string floor = "floor_1") => TestGame.House("", () =>
+	// The house scene on the generated tower, the hero on the first floor (or another), end_3 unlocked or not, these objects placed.
+	static Character House(bool end3, string floor = "floor_1", params string[] objects) => TestGame.House("", () =>
 	{
 		Set("character", "floor_name", floor);
 		Set("character", "room_name", floor);
 		DbObject end = DbManager.instance.getDataFromTable("cutscenes", "name", "end_3");
 		end.setDataValue("is_unlocked", end3 ? "True" : "False");
 		DbManager.instance.save(end);
-	});
+	}, objects);
 
 	static GameObject B(string path) => Scenes.Find("Level/floor_-4/" + path);
 
@@ -91,7 +91,7 @@ public class BossJobTests
 		Walk(hero, "floor_-7");
 		Assert.Equal("floor_-6", hero.model.floor_name);
 
-		hero = TestGame.House("99/left", () => { Set("character", "floor_name", "floor_-5"); Set("character", "room_name", "floor_-5"); CutscenesManager.getI.unlockCutscene("end_3"); }, "99/left/storage_locker");
+		hero = House(true, "floor_-5", "99/left/storage_locker");
 		Assert.Equal("floor_-5", hero.model.floor_name);
 		TestGame.Click("Level/floor_99/room_left/items/storage_locker");
 		Assert.Equal("med", hero.animationGraphix.skeletonAnimation.initialSkinName);
