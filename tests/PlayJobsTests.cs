@@ -105,6 +105,10 @@ public class PlayJobsTests
 		Click("MainMenu/buttons/new_game");
 		Click("MainMenu/difficulty_menu/level_4");
 		Assert.Equal("4", Row("settings").getDataValue("difficulty"));
+		Run(5.5f);
+		Key(KeyCode.Space);
+		Run(30, () => levels.Last() == "load_house_scene");
+		Assert.Equal(100, Db.fetch("floors").Count);
 	}
 
 	[Fact]

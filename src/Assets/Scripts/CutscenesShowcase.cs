@@ -192,6 +192,7 @@ public class CutscenesShowcase : MonoBehaviour
 
     private void onCutsceneEnded(Spine.AnimationState state, int trackIndex)
     {
+        isCanSkip = false;
         if(isShowcase)
         {
             sceneName = "load_main_menu_scene";
