@@ -630,5 +630,9 @@ public class WorldJobsTests
 		Assert.Equal("1/2", dictaphone.numOfTapesTxt.text);
 		Press(dictaphone.closeBtn);
 		Assert.True(dictaphone.tapePicker.activeSelf);
+		Set("dictaphone", "isKnown", "True", 3);
+		Press(dictaphone.tapes[3]);
+		Assert.Equal("3/3", dictaphone.numOfTapesTxt.text);
+		Assert.Equal(Row("dictaphone", 3).getDataValue("name"), dictaphone.subs.text);
 	}
 }

@@ -59,8 +59,15 @@ public class UI_Dictaphone : MonoBehaviour {
 	private void onTapeClick (tk2dUIItem tape) {
 		int tapeNum = System.Convert.ToInt32(tape.name.Substring(5));
 		
+		// its place among the known records (refresh lists only those)
+		System.Collections.ArrayList dictaphone_tapes = DbManager.instance.fetch("dictaphone");
+		int knownBefore = 0;
+		for (int i=0; i<tapeNum-1; i++) {
+			if ((dictaphone_tapes[i] as DbObject).getDataValue("isKnown") == "True")
+				knownBefore++;
+		}
 		tapePicker.SetActive(false);
-		showTape(tapeNum);
+		showTape(knownBefore+1);
 	}
 	
 	
