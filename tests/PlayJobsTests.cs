@@ -349,9 +349,14 @@ public class PlayJobsTests
 		Assert.Equal(1, Has("knuckles"));
 		Assert.Equal(new[] { 1, 0 }, new[] { Has("nails"), Has("scotch") });
 
+		DbObject apple = Db.getDataFromTable("game_items", "identity", "f1_apple");
+		apple.setDataValue("description", "sweet");
+		Db.save(apple);
 		Recipe("antidote");
 		Assert.Equal(new[] { "f1_apple" }, Slots(craft, c => !c.isUnavailable && c.selectedIdentity != ""));
 		Assert.Single(Slots(craft, c => c.isUnavailable));
+		Scenes.Find("UI/Modal/Inventory/craft/ingredient_2").SendMessage("OnMouseDown");
+		Assert.Equal("InventoryItemDescription: sweet", Scenes.Find("UI/Modal/Inventory/craft/ingredient_2/item_info/info_content/item_description").GetComponent<tk2dTextMesh>().text);
 
 		string table = Row("home_progress").getDataValue("table");
 		Assert.Null(Scenes.Find(Recipes + "table_3"));
@@ -363,6 +368,13 @@ public class PlayJobsTests
 		Assert.Null(Db.getDataFromTable("craft", "result_identity", "table_2"));
 		Assert.Equal("True", Db.getDataFromTable("craft", "result_identity", "table_3").getDataValue("is_known"));
 		Assert.Equal("table_" + (int.Parse(table) + 1), Scenes.Find("Level/Home/table").GetComponent<tk2dSprite>().CurrentSprite.name);
+
+		Set("craft", "identity_3", "any_fruit", Db.fetch("craft").Cast<DbObject>().ToList().FindIndex(r => r.getDataValue("result_identity") == "antidote"));
+		hero.model.addInventoryItem("f1_banana", 1);
+		NotificationCenter.getI.postNotification("layoutCraftRecipes", null);
+		Run(0.1f);
+		Recipe("antidote");
+		Assert.Equal(new[] { "f1_apple", "f1_banana" }, Slots(craft, c => !c.isUnavailable && c.selectedIdentity != ""));
 	}
 
 	[Fact]

@@ -37,6 +37,7 @@ public class CraftSlot : MonoBehaviour
         itemDescription = itemInfo.transform.FindChild("info_content").FindChild("item_param").GetComponent<tk2dTextMesh>();
         descriptionItemSkills = itemInfo.transform.FindChild("info_content").FindChild("item_skills").GetComponent<tk2dTextMesh>();
         itemName = itemInfo.transform.FindChild("info_content").FindChild("name_txt").GetComponent<tk2dTextMesh>();
+        descriptionDescription = itemInfo.transform.FindChild("info_content").FindChild("item_description").GetComponent<tk2dTextMesh>();
     }
 
     private void checkDescription()

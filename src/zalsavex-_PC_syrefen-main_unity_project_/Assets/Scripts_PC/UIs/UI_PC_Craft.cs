@@ -274,7 +274,8 @@ public class UI_PC_Craft : MonoBehaviour {
 		}
 
 		for (int i = 0; i < items.Length; i++) {
-			if(Character.getInstance().model.checkInventoryContainsItem(items[i]) != -1) 
+			int itemIdx = Character.getInstance().model.checkInventoryContainsItem(items[i]);
+			if(itemIdx != -1 && checkNumOfPreparedItemsWithName(items[i]) < System.Convert.ToInt32(((DbObject)Character.getInstance().model.getInventory()[itemIdx]).getDataValue("count"))) 
 			{
 				identity = items[i];
 				break;
