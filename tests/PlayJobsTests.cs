@@ -227,6 +227,10 @@ public class PlayJobsTests
 		Assert.Equal(0, Has("pipe"));
 		Assert.Equal(before, Db.fetch("character_inventory").Count);
 		Assert.Contains(Db.fetch("character_inventory").Cast<DbObject>(), r => Item(r.getDataValue("identity"), "type") == "material");
+		hero.model.removeInventoryItem("chocolate");
+		Icon("knuckles");
+		Click("UI/Modal/Inventory/InventoryList/weapons_changer/item_2");
+		Assert.Equal(Db.fetch("character_inventory").Count, Scenes.Find(Items.TrimEnd('/')).transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.GetComponent<UI_PC_InventoryItem>() != null));
 		Key(KeyCode.Escape);
 		Run(0.5f);
 		Assert.False(Scenes.Find("UI/Modal/Inventory").activeSelf);

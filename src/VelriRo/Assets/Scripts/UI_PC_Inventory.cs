@@ -170,6 +170,7 @@ public class UI_PC_Inventory : MonoBehaviour
 		{
 			for(int i=inventoryItems.Count-1; i>futureInvItemsCount-1; i--)
 			{
+				Object.Destroy(inventoryItems[i] as GameObject);
 				inventoryItems.RemoveAt(i);
 			}
 		}
