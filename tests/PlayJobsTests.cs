@@ -238,11 +238,11 @@ public class PlayJobsTests
 
 	static float Var(string name) => float.Parse(Def("//random_generation_vars/record[@name='" + name + "']/@value"), System.Globalization.CultureInfo.InvariantCulture);
 
-	// On hardcore, with two weapons in the fighting slots.
+	// On hardcore, with two weapons in the fighting slots, on a system whose decimal separator is a comma (de-DE).
 	[Fact]
 	public void Job09_Combat()
 	{
-		Character hero = House("", () => Set("settings", "difficulty", "4"), "99/center/enemy_1", "99/left/-", "99/right/-");
+		Character hero = House("", () => { Set("settings", "difficulty", "4"); System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); }, "99/center/enemy_1", "99/left/-", "99/right/-");
 		foreach (string w in new[] { "pipe", "knuckles" }) hero.model.addInventoryItem(w, 1);
 		hero.model.fightingItemFirst = "pipe";
 		hero.model.fightingItemSecond = "knuckles";
@@ -266,6 +266,7 @@ public class PlayJobsTests
 			least = enemy.health;
 		}
 		Assert.True(enemy.isDead);
+		Assert.Equal("6,75 - 9,75", Scenes.Find("UI/Modal/attack_zones/enemy_1/zones/zone_1/damage_num").GetComponent<tk2dTextMesh>().text);
 		Assert.Contains(lost, l => l > 0);
 		Assert.All(lost, l => Assert.True(l == 0 || l >= enemy.damage * (1 - s) * k - 0.1f && l <= enemy.damage * (1 + s) * k * (1 + c) + 0.1f, l + ""));
 		Assert.False(hero.fightingManager.fightingIsBegin);

@@ -17,7 +17,7 @@ public class WeaponsChecker  {
 		float speed = Convert.ToInt32(Character.getInstance().model.specs.getDataValue("speed"));
 		float dext = Convert.ToInt32(Character.getInstance().model.specs.getDataValue("dexterity"));
 		float strength = Convert.ToInt32(Character.getInstance().model.specs.getDataValue("strength"));
-		float bonusFactor = float.Parse(Character.getInstance().model.specs.getDataValue("weapon_bonus_factor"));
+		float bonusFactor = float.Parse(Character.getInstance().model.specs.getDataValue("weapon_bonus_factor"), System.Globalization.CultureInfo.InvariantCulture);
 
 		Dictionary<string, string> weaponConfig = InventoryItemsConfigsBase.getI.getConfigForItem(weaponName_in);
 		float damageMin = float.Parse(weaponConfig["damage_min"]);
@@ -55,9 +55,9 @@ public class WeaponsChecker  {
 
 		if (guildCnt == conditionCnt) {
 			if (conditionCnt == 2) {
-				bonusFactor = float.Parse(Character.getInstance().model.specs.getDataValue("double_weapon_factor"));
+				bonusFactor = float.Parse(Character.getInstance().model.specs.getDataValue("double_weapon_factor"), System.Globalization.CultureInfo.InvariantCulture);
 			} else if (conditionCnt == 3) {
-				bonusFactor = float.Parse(Character.getInstance().model.specs.getDataValue("tripple_weapon_factor"));
+				bonusFactor = float.Parse(Character.getInstance().model.specs.getDataValue("tripple_weapon_factor"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			float bonus = bonusDamage * bonusFactor;

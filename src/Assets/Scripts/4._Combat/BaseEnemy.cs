@@ -57,7 +57,7 @@ public class BaseEnemy : BaseInteractiveComponent {
 		damage = float.Parse(data.getDataValue("damage"));
 		experience = Convert.ToInt32(data.getDataValue("experience"));
 		zonesPercents = Array.ConvertAll(data.getDataValue("zones_percents").Split(';'), float.Parse);
-		zonesDamageMods = Array.ConvertAll(data.getDataValue("zones_damage_mods").Split(';'), float.Parse);
+		zonesDamageMods = Array.ConvertAll(data.getDataValue("zones_damage_mods").Split(';'), s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
 
 		if (state.StartsWith("dead")) {
 			isDead = true;

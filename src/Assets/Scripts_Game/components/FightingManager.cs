@@ -245,7 +245,7 @@ public class FightingManager : MonoBehaviour {
 
             if (rnd.Next(0, 101) < float.Parse(RandomGenerationAssistant.getI.getRandomGenerationVar("enemy_crit_percent"))) {
                 (enemy_in as BaseEnemy).addInfoText(LanguageManager.Instance.GetTextValue("powerful_blow"));
-                damage += damage * float.Parse(RandomGenerationAssistant.getI.getRandomGenerationVar("enemy_crit_koeff"));
+                damage += damage * float.Parse(RandomGenerationAssistant.getI.getRandomGenerationVar("enemy_crit_koeff"), System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (SettingsManager.getI.passivePerk == "PASSIVE_PERK_4") {
