@@ -425,10 +425,16 @@ public class GameUI_PC : MonoBehaviour {
 	}
 	
 	void OnApplicationFocus(bool focusStatus) {
-		MasterAudio.UnpauseEverything();
+		if (focusStatus)
+			MasterAudio.UnpauseEverything();
+		else
+			MasterAudio.PauseEverything();
 	}
 	
 	void OnApplicationPause(bool pauseStatus) {
-		MasterAudio.PauseEverything();
+		if (pauseStatus)
+			MasterAudio.PauseEverything();
+		else
+			MasterAudio.UnpauseEverything();
 	}
 }

@@ -16,6 +16,7 @@ public class Test : MonoBehaviour
 
 	private void loadMainMenu()
 	{
+		base.enabled = false;
 		Application.LoadLevelAsync("load_main_menu_scene");
 	}
 

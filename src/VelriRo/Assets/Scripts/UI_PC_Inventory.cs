@@ -64,6 +64,7 @@ public class UI_PC_Inventory : MonoBehaviour
 
 		NotificationCenter.getI.removeCallback("inventoryClear", clear);
 		NotificationCenter.getI.removeCallback("inventoryLayoutItems", layoutItems);
+		NotificationCenter.getI.removeCallback("inventoryItemSelected", onInventoryItemSelected);
 		NotificationCenter.getI.removeCallback("eat", eat);
 
 	}
@@ -605,6 +606,7 @@ public class UI_PC_Inventory : MonoBehaviour
 	{
 		if (descriptionText != string.Empty)
 		{
+			descriptionDescription.gameObject.SetActive(true);
 			descriptionDescription.color = new Color(120f/255, 195f/255, 120f/255);
 			descriptionDescription.text = LanguageManager.Instance.GetTextValue("InventoryItemDescription: " + descriptionText);
 			descriptionDescription.Commit();
@@ -638,6 +640,7 @@ public class UI_PC_Inventory : MonoBehaviour
 		selectedItem = null;
 		refreshSelectedItem();
 		
+		clear();
 		layoutItems();
 	}
 

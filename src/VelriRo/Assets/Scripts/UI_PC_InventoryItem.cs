@@ -22,7 +22,7 @@ public class UI_PC_InventoryItem : MonoBehaviour
 
 	public Dictionary<string, string> currentItemConfig;
 
-	int lastClickTime;
+	double lastClickTime;
 	
 	DbObject _model;
 	public DbObject model
@@ -89,6 +89,7 @@ public class UI_PC_InventoryItem : MonoBehaviour
 	{
 		if(getDateTicksInSeconds() - lastClickTime <= 1){
 			NotificationCenter.getI.postNotification("userInventoryItem", gameObject); 
+			lastClickTime = 0;
 		}else{
 			lastClickTime = getDateTicksInSeconds();
 			isSelected = true;
@@ -97,9 +98,9 @@ public class UI_PC_InventoryItem : MonoBehaviour
 				NotificationCenter.getI.postNotification("inventoryItemSelected", this);
 		}
 	}
-	int getDateTicksInSeconds(){
+	double getDateTicksInSeconds(){
 		DateTime epochStart = new DateTime(2000, 1, 1, 8, 0, 0, DateTimeKind.Utc);
-		int cur_time = (int)(DateTime.UtcNow - epochStart).TotalSeconds;
+		double cur_time = (DateTime.UtcNow - epochStart).TotalSeconds;
 		return cur_time;
 	}
 	public void changeIcon(string iconName_in)

@@ -36,6 +36,7 @@ public class UI_PC_DictaphoneController : MonoBehaviour {
 	}
 	
 	void playNewRecord(object sender_in) {
+		stop();
 		refresh();
 		
 		currentRecord = knownRecords.Count;
