@@ -27,9 +27,9 @@ public static class Program
 			Console.WriteLine("> " + line.Trim());
 			if (cmd[0] == "quit") break;
 			else if (cmd[0] == "click") Click(cmd.Length > 1 ? cmd[1] : "");
-			else if (cmd[0] == "key") { Headless.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), cmd[1], true)); Frame(); }
+			else if (cmd[0] == "key" && cmd.Length > 1 && Enum.TryParse(cmd[1], true, out KeyCode key)) { Headless.PressKey(key); Frame(); }
 			else if (cmd[0] == "type") Type(cmd.Length > 1 ? cmd[1] : "");
-			else if (cmd[0] == "wait") { float end = Time.time + float.Parse(cmd[1], System.Globalization.CultureInfo.InvariantCulture); while (Time.time < end - 1e-4f) Frame(); }
+			else if (cmd[0] == "wait" && cmd.Length > 1 && float.TryParse(cmd[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds)) { float end = Time.time + seconds; while (Time.time < end - 1e-4f) Frame(); }
 			else Console.WriteLine("commands: click <object path>, key <KeyCode>, type <text input path> <text>, wait <seconds>, quit");
 		}
 		Headless.ClearScene();
