@@ -63,8 +63,15 @@ public class BossJobTests
 		// Right at the first choice kills the hero; the boss starts again with the hero on its left.
 		Assert.Equal(new[] { "LR", "C died" }, new[] { Step("center"), Step("right") });
 		Assert.True(AtLeft(hero));
-		// Left, then right twice: the head is struck, the boss hurt (one head left), then dead; the door opens.
-		Assert.Equal(new[] { "LR", "C", "LR", "C hit", "LR" }, new[] { Step("center"), Step("left"), Step("center"), Step("right"), Step("center") });
+		// Left (taken while the hero still walks to the centre: one walk), then right twice: the head is struck, the boss hurt
+		// (one head left), then dead; the door opens.
+		Click(B("center_click_area"));
+		Run(6, () => B("left_click_area").activeSelf && B("right_click_area").activeSelf);
+		Assert.True(hero.pathfinder.isMoving);
+		Func<int> ended = Count("charactersEndMoving");
+		Assert.Equal("C", Step("left"));
+		Assert.Equal(1, ended());
+		Assert.Equal(new[] { "LR", "C hit", "LR" }, new[] { Step("center"), Step("right"), Step("center") });
 		Assert.Equal("1_head", boss.head.initialSkinName);
 		Assert.Equal(" hit", Step("right"));
 		Assert.Equal(new[] { "death", "death" }, new[] { boss.head.AnimationName, boss.leftPart.AnimationName });

@@ -78,6 +78,10 @@ public class Pathfinder : MonoBehaviour
         }
         else
         {
+            if(isMoving)
+            {
+                StopCoroutine("moving");
+            }
             targetWayPoint = targetWaypointPreSet;
         }
 
@@ -156,6 +160,10 @@ public class Pathfinder : MonoBehaviour
         }
 
         movingPath = currentWayPoint.GetComponent<WayPoint>().findWay(targetWayPoint, floorNumberStart, floorNumberEnd);
+        if(movingPath == null || movingPath.Count == 0)
+        {
+            return false;
+        }
         if(movingPath.Contains(nextPoint))
         {
             currentWayPoint = tempCurrentWayPoint;
@@ -246,7 +254,7 @@ public class Pathfinder : MonoBehaviour
 
                 yield return Time.deltaTime;
             }
-            currentWayPoint = targetWayPoint;
+            targetWayPoint = currentWayPoint;
             isMoving = false;
             if(onMovingEnded != null)
                 onMovingEnded(this);

@@ -21,6 +21,8 @@ public class WayPoint : MonoBehaviour
 	public void addTempWaypoint(GameObject tempWaypoint_in)
 	{
 		tempWaypoint_in.GetComponent<WayPoint>().onDestroy_evnt += onTempWaypointDestroy;
+		if (connectedWaypoints == null)
+			parseConnectedWaypoints();
 		connectedWaypoints.Add(tempWaypoint_in);
 	}
 	
