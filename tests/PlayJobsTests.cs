@@ -130,6 +130,15 @@ public class PlayJobsTests
 		Assert.Equal(f98.Find("room_left/waypoint").gameObject, hero.pathfinder.currentWayPoint);
 		Assert.Equal(f98.Find("room_left/waypoint").position, hero.transform.position);
 		Assert.Equal(new[] { "floor_98", "room_left" }, new[] { hero.model.floor_name, hero.model.room_name });
+
+		// The halls' top waypoint with a spare slot: each side of a floor's link goes to its own last slot.
+		Headless.ClearScene();
+		Scenes.load_house_scene();
+		WayPoint top = Scenes.Find("Level/Floor/other_waypoints/point_hall_top").GetComponent<WayPoint>();
+		top.connectedPoints = new[] { top.connectedPoints[0], null, null };
+		Run(0.5f);
+		level = GameObject.Find("Level").transform;
+		Assert.Same(level.Find("floor_99/other_waypoints/point_hall_top").gameObject, level.Find("Home/waypoint_out").GetComponent<WayPoint>().connectedPoints[1]);
 	}
 
 	[Fact]

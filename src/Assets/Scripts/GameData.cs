@@ -58,7 +58,7 @@ public class GameData : MonoBehaviour
 			{
 				WayPoint currentFloorWaypoint = floorObj.transform.Find("other_waypoints").Find("point_hall_top").GetComponent<WayPoint>();
 				currentFloorWaypoint.connectedPoints.SetValue(prevFloorWaypoint, currentFloorWaypoint.connectedPoints.Length - 1);
-				prevFloorWaypoint.GetComponent<WayPoint>().connectedPoints.SetValue(currentFloorWaypoint.gameObject, currentFloorWaypoint.connectedPoints.Length - 1);
+				prevFloorWaypoint.GetComponent<WayPoint>().connectedPoints.SetValue(currentFloorWaypoint.gameObject, prevFloorWaypoint.GetComponent<WayPoint>().connectedPoints.Length - 1);
 			}
 			//-20 - for correct lift visibility
 			floorObj.transform.position = floorObj.transform.position + new Vector3(0, 0, -20);
