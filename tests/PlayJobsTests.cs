@@ -171,6 +171,10 @@ public class PlayJobsTests
 	public void Job06_SearchObjectsForLoot()
 	{
 		Character hero = House("", () => Known(99, "left", "right", "center"), "99/left/wardrobe", "99/right/paper", "99/center/-");
+		// An item without an interactive component, before the wardrobe.
+		Transform left = Scenes.Find("Level/floor_99/room_left/items").transform;
+		Scenes.C<RoomObject>(left.gameObject, "no_component");
+		left.Find("wardrobe").parent = left;
 		Walk(hero, "floor_99/room_left");
 		int items = Db.fetch("character_inventory").Cast<DbObject>().Sum(r => int.Parse(r.getDataValue("count")));
 		List<string> said = Talk();
@@ -306,6 +310,15 @@ public class PlayJobsTests
 		Assert.False(hero.fightingManager.fightingIsBegin);
 		Assert.Equal("floor_98", hero.model.floor_name);
 		Assert.False(enemy.isDead);
+
+		// Back, the enemy killed: the room, shown and hidden again meanwhile, is cleared once.
+		Fight(hero, "enemy_1");
+		Func<int> cleared = Count("noEnemyInRoom");
+		hero.model.setAnySpec("speed", "100");
+		enemy.health = 1;
+		Hit(enemy);
+		Assert.True(enemy.isDead);
+		Assert.Equal(1, cleared());
 	}
 
 	[Fact]

@@ -62,6 +62,7 @@ public class AreaObjects : MonoBehaviour
                     if (!enemy.isDead)
                     {
                         isEnemies = true;
+                        enemy.onDeath_evnt -= onEnemyDeath;
                         enemy.onDeath_evnt += onEnemyDeath;
                     }
                 }
@@ -97,7 +98,8 @@ public class AreaObjects : MonoBehaviour
                     }
                 NotificationCenter.getI.postNotification(notifyString, ((Component)itemContainer.GetChild(i)).gameObject);
             }
-            item.sleep(!value);
+            if (item != null)
+                item.sleep(!value);
         }		
 
 		if (this.name == "Home"&&value)
