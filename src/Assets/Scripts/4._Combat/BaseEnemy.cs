@@ -53,11 +53,11 @@ public class BaseEnemy : BaseInteractiveComponent {
 
 		DbObject data = EnemiesManager.getI.getEnemyDataByName(this.name);
 		enemyType = data.getDataValue("enemy_type");
-		baseHealth = health = float.Parse(data.getDataValue("health"));
-		damage = float.Parse(data.getDataValue("damage"));
+		baseHealth = health = float.Parse(data.getDataValue("health"), System.Globalization.CultureInfo.InvariantCulture);
+		damage = float.Parse(data.getDataValue("damage"), System.Globalization.CultureInfo.InvariantCulture);
 		experience = Convert.ToInt32(data.getDataValue("experience"));
-		zonesPercents = Array.ConvertAll(data.getDataValue("zones_percents").Split(';'), float.Parse);
-		zonesDamageMods = Array.ConvertAll(data.getDataValue("zones_damage_mods").Split(';'), float.Parse);
+		zonesPercents = Array.ConvertAll(data.getDataValue("zones_percents").Split(';'), s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
+		zonesDamageMods = Array.ConvertAll(data.getDataValue("zones_damage_mods").Split(';'), s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
 
 		if (state.StartsWith("dead")) {
 			isDead = true;
