@@ -20,8 +20,10 @@ public class BaseLight : MonoBehaviour {
         {
             gameObject.SetActive(true);
             lightItem = GetComponent<Light>();
-            lightStrong = lightItem.intensity;
+            if (lightStrong == 0)
+                lightStrong = lightItem.intensity;
             lightItem.intensity = 0;
+            StopCoroutine("lightIn");
             StartCoroutine("lightIn");
         }
     }

@@ -19,7 +19,7 @@ public class BaseSkeletonAnimation : MonoBehaviour
     public event System.Action<BaseSkeletonAnimation> onAnimationFinished_evnt;
     public event System.Action<string> onAnimationEvent_evnt;
 
-    void onEnable()
+    void OnEnable()
     {
         play();
     }

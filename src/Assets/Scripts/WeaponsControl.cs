@@ -51,7 +51,7 @@ public class WeaponsControl : MonoBehaviour
 
         if(isWithWeaponNow)
         {
-            if(currentWeaponName != "hands")
+            if(oldWeaponName != "hands")
                 changeAttachmentWeapon(oldWeaponName);
             animationGraphix.onAnimationFinished_evnt += weaponIsOut;
             animationGraphix.changeAnimation(oldWeaponType+"_hide", false, false);

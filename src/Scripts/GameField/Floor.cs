@@ -41,8 +41,8 @@ public class Floor : MonoBehaviour
 
 
 	public void knownRoom(string roomName){
-		if (roomName == "floor_-2" || roomName == "floor_-3" 
-			|| roomName == "floor_-5" || roomName == "floor_-6" || roomName == "floor_-7")
+		if (name == "floor_-2" || name == "floor_-3" 
+			|| name == "floor_-5" || name == "floor_-6" || name == "floor_-7")
 			return;
 		DbObject floor = DbManager.instance.getDataFromTable("floors", "name", "floor_" + index);
 		floor.setDataValue(roomName + "_known", "True");

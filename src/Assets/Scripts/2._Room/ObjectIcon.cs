@@ -16,6 +16,7 @@ public class ObjectIcon : MonoBehaviour {
 
         showPosition = transform.position;
         transform.position += new Vector3(0, -150, 0);
+        StopCoroutine("moveUp");
         StartCoroutine("moveUp");
     }
 

@@ -34,7 +34,9 @@ public class AttackZones : MonoBehaviour {
         for (int i = 0; i < transform.FindChild(currentZone).FindChild("zones").childCount; i++) {
             tk2dUIItem zone = transform.FindChild(currentZone).FindChild("zones").GetChild(i).GetComponent<tk2dUIItem>();
             zone.OnDownUIItem += zoneTouched;
+            zone.OnHoverOverUIItem -= zoneHoverOver;
             zone.OnHoverOverUIItem += zoneHoverOver;
+            zone.OnHoverOutUIItem -= zoneHoverOut;
             zone.OnHoverOutUIItem += zoneHoverOut;
             zone.transform.FindChild("damage_num").GetComponent<tk2dTextMesh>().text = (modifiers[i] * min).ToString() + " - " + (modifiers[i] * max).ToString();
             zone.transform.FindChild("damage_num").GetComponent<tk2dTextMesh>().Commit();

@@ -142,7 +142,6 @@ public class RoomTrigger : MonoBehaviour
     public void triggerExitHandler()
     {
         charIsHere = false;
-        closeDoor();
 
         if (linkedRoom.transform.FindChild("inactive"))
         {

@@ -293,7 +293,7 @@ public class Boss :MonoBehaviour
 
 	void onLeftPartAttacked (AnimationState state, int trackIndex, int loopCount)
 	{
-		leftPart.state.Complete -= onHeadAttacked;
+		leftPart.state.Complete -= onLeftPartAttacked;
 		leftPart.loop = true;
 		leftPart.AnimationName = "idle";
 		leftPart.Reset ();
