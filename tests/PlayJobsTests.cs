@@ -134,6 +134,15 @@ public class PlayJobsTests
 		Assert.Equal(f98.Find("room_left/waypoint").gameObject, hero.pathfinder.currentWayPoint);
 		Assert.Equal(f98.Find("room_left/waypoint").position, hero.transform.position);
 		Assert.Equal(new[] { "floor_98", "room_left" }, new[] { hero.model.floor_name, hero.model.room_name });
+
+		// The halls' top waypoint with a spare slot: each side of a floor's link goes to its own last slot.
+		Headless.ClearScene();
+		Scenes.load_house_scene();
+		WayPoint top = Scenes.Find("Level/Floor/other_waypoints/point_hall_top").GetComponent<WayPoint>();
+		top.connectedPoints = new[] { top.connectedPoints[0], null, null };
+		Run(0.5f);
+		level = GameObject.Find("Level").transform;
+		Assert.Same(level.Find("floor_99/other_waypoints/point_hall_top").gameObject, level.Find("Home/waypoint_out").GetComponent<WayPoint>().connectedPoints[1]);
 	}
 
 	[Fact]
@@ -166,6 +175,10 @@ public class PlayJobsTests
 	public void Job06_SearchObjectsForLoot()
 	{
 		Character hero = House("", () => Known(99, "left", "right", "center"), "99/left/wardrobe", "99/right/paper", "99/center/-");
+		// An item without an interactive component, before the wardrobe.
+		Transform left = Scenes.Find("Level/floor_99/room_left/items").transform;
+		Scenes.C<RoomObject>(left.gameObject, "no_component");
+		left.Find("wardrobe").parent = left;
 		Walk(hero, "floor_99/room_left");
 		int items = Db.fetch("character_inventory").Cast<DbObject>().Sum(r => int.Parse(r.getDataValue("count")));
 		List<string> said = Talk();
@@ -306,6 +319,15 @@ public class PlayJobsTests
 		Assert.False(hero.fightingManager.fightingIsBegin);
 		Assert.Equal("floor_98", hero.model.floor_name);
 		Assert.False(enemy.isDead);
+
+		// Back, the enemy killed: the room, shown and hidden again meanwhile, is cleared once.
+		Fight(hero, "enemy_1");
+		Func<int> cleared = Count("noEnemyInRoom");
+		hero.model.setAnySpec("speed", "100");
+		enemy.health = 1;
+		Hit(enemy);
+		Assert.True(enemy.isDead);
+		Assert.Equal(1, cleared());
 	}
 
 	[Fact]
@@ -325,7 +347,12 @@ public class PlayJobsTests
 		Assert.True(six.isActive);
 
 		BaseEnemy four = Scenes.Find("Level/floor_98/room_center/enemies/enemy_4").GetComponent<BaseEnemy>();
+		// Its data read on a comma-decimal locale.
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		four.sleep(false);
+		System.Globalization.CultureInfo.CurrentCulture = culture;
+		Assert.Equal(new[] { 1, 1.5f, 2.5f }, four.zonesDamageMods);
 		float native = four.damage;
 		HashSet<float> dealt = new HashSet<float>();
 		for (int i = 0; i < 60; i++) { four.attack(true); dealt.Add(four.damage); }
