@@ -54,6 +54,8 @@ public class WorldJobsTests
 	public void Job11_Lift()
 	{
 		Character hero = House("98/center", () => { Power(98, "True", "True"); Power(97, "False", "True"); Power(96, "True", "True"); });
+		Walk(hero, "floor_98/room_left");
+		Walk(hero, "floor_98/room_center");
 		float food = hero.model.food;
 		Click("Level/floor_98/lift");
 		Run(1);
@@ -68,6 +70,8 @@ public class WorldJobsTests
 		Assert.Equal("room_center", hero.model.room_name);
 		Assert.InRange(hero.model.food, food + 2 * hero.model.hungeFactor, food + hero.model.hungeFactor);
 		Assert.Equal(Scenes.Find("Level/floor_96/room_center/waypoint").transform.position.y, hero.transform.position.y);
+		Walk(hero, "floor_98/room_center");
+		Assert.Equal("floor_98", hero.model.floor_name);
 	}
 
 	[Fact]

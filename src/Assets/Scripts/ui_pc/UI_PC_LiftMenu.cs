@@ -48,6 +48,7 @@ public class UI_PC_LiftMenu : MonoBehaviour {//put on Modal/lift_menu
 				? GameObject.Find("Home").transform.FindChild("waypoint").gameObject
 				: GameObject.Find("Level").transform.FindChild(floorName).GetComponent<Floor>().getWaypointByRoomName("room_center");
 			hero.setCurrentWayPoint(waypoint);
+			hero.pathfinder.targetWayPoint = waypoint;
 			hero.transform.position = waypoint.transform.position;
 			hero.model.floor_name = floorName;
 			hero.model.room_name = targetNum == HOME ? string.Empty : "room_center";

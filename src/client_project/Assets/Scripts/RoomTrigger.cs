@@ -142,6 +142,7 @@ public class RoomTrigger : MonoBehaviour
     public void triggerExitHandler()
     {
         charIsHere = false;
+        closeDoor();
 
         if (linkedRoom.transform.FindChild("inactive"))
         {
