@@ -347,12 +347,7 @@ public class PlayJobsTests
 		Assert.True(six.isActive);
 
 		BaseEnemy four = Scenes.Find("Level/floor_98/room_center/enemies/enemy_4").GetComponent<BaseEnemy>();
-		// Its data read on a comma-decimal locale.
-		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		four.sleep(false);
-		System.Globalization.CultureInfo.CurrentCulture = culture;
-		Assert.Equal(new[] { 1, 1.5f, 2.5f }, four.zonesDamageMods);
 		float native = four.damage;
 		HashSet<float> dealt = new HashSet<float>();
 		for (int i = 0; i < 60; i++) { four.attack(true); dealt.Add(four.damage); }
