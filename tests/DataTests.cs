@@ -10,7 +10,6 @@ using static TestGame;
 public class DataTests
 {
 	static string[] Names(string table, string field = "name") => Db.fetch(table).Cast<DbObject>().Select(r => r.getDataValue(field)).ToArray();
-	static string Pref(string k) => PlayerPrefs.GetString(k);
 
 	[Fact]
 	public void Job01_SaveGameStorage()
@@ -43,20 +42,23 @@ public class DataTests
 		Db.flush(true);
 		Assert.Equal(1, new XmlDocumentLoaded(file).Count("//character_inventory/record[@identity='mop' and @count='5']"));
 		Db.Update();
-		Assert.Equal("_bak", Pref("end_save_name"));
+		Assert.Equal(inventory + 1, new DbManager().fetch("character_inventory").Count);
 		Db.clearTable("character_inventory");
 		Assert.Empty(Db.fetch("character_inventory"));
 		Db.flush(true);
 		Assert.Equal(0, new XmlDocumentLoaded(Path.Combine(dir, "Db_bak.xml")).Count("//character_inventory/record"));
 		Assert.Contains("mop", File.ReadAllText(file));
 		Db.Update();
-		Assert.Equal("", Pref("end_save_name"));
+		Assert.Empty(new DbManager().fetch("character_inventory"));
 
 		XmlDocument outside = Default;
 		outside.SelectSingleNode("//character/record/@food").Value = "7";
+		outside.SelectSingleNode("//character_inventory/record").Attributes.RemoveNamedItem("count");
 		Db.loadWithOutsideSaves(outside.OuterXml);
 		Assert.Equal("7", Row("character").getDataValue("food"));
-		Assert.Equal(7, (int)new XmlDocumentLoaded(file).Num("//character/record/@food"));
+		Assert.Equal("7", (new DbManager().fetch("character")[0] as DbObject).getDataValue("food"));
+		Db.addEqualCriteria("count", "1");
+		Assert.Equal(inventory - 1, Db.fetch("character_inventory").Count);
 
 		Db.deleteAllUserData();
 		Assert.Equal(Def("//character/record/@food"), Row("character").getDataValue("food"));
@@ -68,7 +70,6 @@ public class DataTests
 		XmlDocument d = new XmlDocument();
 		public XmlDocumentLoaded(string f) { d.Load(f); }
 		public int Count(string x) => d.SelectNodes(x).Count;
-		public float Num(string x) => float.Parse(d.SelectSingleNode(x).Value);
 	}
 
 	[Fact]

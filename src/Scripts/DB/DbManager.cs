@@ -185,7 +185,7 @@ public class DbManager
 
 				if (_distinctField != string.Empty)
 				{
-					string distinctValue = recordNode.attributes[_distinctField];
+					string distinctValue = recordNode.attributes.ContainsKey(_distinctField) ? recordNode.attributes[_distinctField] : null;
 
 					if (!distinctStack.Contains(distinctValue))
 					{
@@ -207,7 +207,7 @@ public class DbManager
 
 					foreach (string key in keys)
 					{
-						string currentRecord = recordNode.attributes[key];
+						string currentRecord = recordNode.attributes.ContainsKey(key) ? recordNode.attributes[key] : null;
 
 						if (currentRecord != null && currentRecord == (string)_equalCriteriaParams[key])
 						{
@@ -333,11 +333,12 @@ public class DbManager
 	{
 		if (isSaveEnd) {
 
+			EndName = endName;
 			if(EndName == string.Empty) {
-				EndName = "_bak";
+				endName = "_bak";
 			}
 			else {
-				EndName = string.Empty;
+				endName = string.Empty;
 			}
 
 			isSaveEnd = false;
