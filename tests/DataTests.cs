@@ -213,7 +213,7 @@ public class DataTests
 		});
 		Assert.Single(log.Split('\n'), l => l.Trim() == "authenticate");
 		Db.addEqualCriteria("is_unlocked", "True");
-		Assert.Empty(Db.fetch("achievements"));
+		Assert.Equal(new[] { "achievement_1", "achievement_2" }, Names("achievements", "id"));
 
 		XmlDocument old = Default;
 		old.DocumentElement.RemoveChild(old.SelectSingleNode("//achievements"));

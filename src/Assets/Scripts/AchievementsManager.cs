@@ -48,7 +48,6 @@ public class AchievementsManager : MonoBehaviour
 			{
 				authenticate();
 			}
-			return;
 		}
 		switch(Application.platform)
 		{
@@ -61,6 +60,7 @@ public class AchievementsManager : MonoBehaviour
 		}
 		DbObject achievementInDb = DbManager.instance.getDataFromTable("achievements", "id", achievementName);
 		achievementInDb.setDataValue("is_unlocked", "True");
+		DbManager.instance.save(achievementInDb);
 	}
 	
 	private void achievementUnlockedOnIOS(string achievementName)
