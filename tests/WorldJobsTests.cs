@@ -323,6 +323,10 @@ public class WorldJobsTests
 		Run(1.1f);
 		Press(win.basketIcon);
 		Press(win.documentIcon);
+		Press(win.closeBtn);
+		open("windows_95");
+		Run(1.1f);
+		Press(win.documentIcon);
 		Assert.True(win.printDialog.activeSelf);
 		Press(win.printDialog.transform.Find("print_btn").GetComponent<tk2dUIItem>());
 		Assert.False(Modal("windows_95").activeInHierarchy);

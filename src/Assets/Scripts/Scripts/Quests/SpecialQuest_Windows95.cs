@@ -78,6 +78,7 @@ public class SpecialQuest_Windows95 : Quest
 		myComputerIcon.gameObject.SetActive(false);
 		basketIcon.gameObject.SetActive(false);
 		documentIcon.gameObject.SetActive(false);
+		if(printDialog.activeSelf) closePrintDialog();
 		printDialog.SetActive(false);
 	}
 	
