@@ -18,6 +18,7 @@ public class SpecialQuest_ChangeMan : Quest
     public tk2dUIItem closeBtn;
     public tk2dUIItem askBtn;
     public GameObject dialogObj;
+    System.Random rnd = new System.Random();
     // Use this for initialization
     void Awake()
     {
@@ -74,7 +75,6 @@ public class SpecialQuest_ChangeMan : Quest
     {
         DbManager.instance.addEqualCriteria("storage", "Inventory");
         System.Collections.ArrayList items = DbManager.instance.fetch("game_items");
-        System.Random rnd = new System.Random();
         int id = rnd.Next(0, items.Count);
         DbObject item = items[id] as DbObject;
         if (item.getDataValue("type") == "upgrades" || item.getDataValue("type") == string.Empty || item.getDataValue("type") == "special"

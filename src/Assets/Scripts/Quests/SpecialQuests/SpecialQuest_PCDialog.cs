@@ -167,7 +167,7 @@ public class SpecialQuest_PCDialog : Quest
     {
 
         dialog.text += "\n\n"+LanguageManager.Instance.GetTextValue("Quest PC press any key");
-        dialog.maxChars = dialog.text.Length - 1;
+        dialog.maxChars = dialog.text.Length;
         dialog.Commit();
         questIsEnded = true;
     }
