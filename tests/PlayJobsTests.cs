@@ -226,6 +226,8 @@ public class PlayJobsTests
 		Key(KeyCode.Escape);
 		Run(0.5f);
 		Assert.False(Scenes.Find("UI/Modal/Inventory").activeSelf);
+		InvItem weapon = new GameObject("weapon").AddComponent<InvWeaponItem>();
+		Assert.False(weapon.use());
 	}
 
 	static float Var(string name) => float.Parse(Def("//random_generation_vars/record[@name='" + name + "']/@value"), System.Globalization.CultureInfo.InvariantCulture);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class InvWeaponItem : InvItem
 {
-	public virtual bool use()
+	public override bool use()
 	{
 		return false;
 	}
