@@ -238,12 +238,12 @@ public class RandomLootGenerator {
 		
 		if(!RandomGenerationAssistant.getI.checkItemSizeForContainer(result,objName))
 		{
-			result = getRandomLootName(numOfCategory,floorNum,objName);
+			return getRandomLootName(numOfCategory,floorNum,objName);
 		}
 		
 		if(lastAddedLoot.Contains(result) && rnd.Next(0,101) < percentsForAddedLoot[4 - lastAddedLoot.IndexOf(result)])
 		{
-			result = getRandomLootName(numOfCategory,floorNum,objName);
+			return getRandomLootName(numOfCategory,floorNum,objName);
 		}
 		
 		lastAddedLoot.Add(result);
