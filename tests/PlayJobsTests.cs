@@ -333,10 +333,44 @@ public class PlayJobsTests
 
 	static string[] Slots(UI_PC_Craft craft, Func<CraftSlot, bool> which) => Enumerable.Range(1, 4).Select(i => craft.transform.Find("ingredient_" + i).GetComponent<CraftSlot>()).Where(which).Select(c => c.selectedIdentity).ToArray();
 
+	// The mobile inventory (Inventory, which the PC host does not build): the objects it looks up and its item prefab, opened.
+	static GameObject MobileInventory()
+	{
+		GameObject icon = new GameObject("InvItem");
+		Scenes.C<tk2dSprite>(icon, "Content"); Scenes.C<tk2dTextMesh>(icon, "counter"); Scenes.Obj(icon, "SelectedBack"); Scenes.C<tk2dUIItem>(icon); Scenes.C<InvItem>(icon);
+		Headless.RegisterPrefab("InvItem", icon);
+		GameObject g = new GameObject("MobileInventory");
+		g.SetActive(false);
+		foreach (string p in new[] { "CloseInvButton", "InventoryList/ScrollableArea/Content/ITEMS", "ItemInfo/no_item_text", "ItemInfo/info_content/UseButton", "modal_center_anchor", "close_button_anchor" }) Scenes.Obj(g, p);
+		foreach (string t in new[] { "ItemInfo/info_content/name_txt", "ItemInfo/info_content/item_param" }) Scenes.C<tk2dTextMesh>(g, t);
+		foreach (string t in new[] { "tap_inventory", "tap_info", "tap_craft", "tap_journal" }) Scenes.C<tk2dUIItem>(g, t);
+		Scenes.C<tk2dSprite>(g, "ItemInfo/info_content/icon"); Scenes.C<tk2dSprite>(g, "craft/result/result_icon"); Scenes.C<EventSounds>(g);
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject s = Scenes.Obj(g, "craft/ingredient_" + i);
+			foreach (string t in new[] { "item_info/info_content/item_param", "item_info/info_content/item_skills", "item_info/info_content/name_txt" }) Scenes.C<tk2dTextMesh>(s, t);
+			Scenes.C<tk2dSprite>(s, "ingredient_icon"); Scenes.C<tk2dSprite>(s, "warning"); Scenes.C<tk2dSprite>(s, "plus").SetSprite("Number"); Scenes.Obj(s, "plus/+"); Scenes.C<tk2dUIItem>(s); Scenes.C<CraftSlot>(s);
+		}
+		g.AddComponent<Inventory>();
+		g.SetActive(true);
+		Run(0.05f);
+		return g;
+	}
+
 	[Fact]
 	public void Job08_CraftingAndHomeUpgrades()
 	{
 		Character hero = House();
+		// The mobile inventory: both bandages placed for small_med + bandage leave none to place again, and craft nothing.
+		hero.model.addInventoryItem("bandage");
+		Transform inv = MobileInventory().transform, list = inv.Find("InventoryList/ScrollableArea/Content/ITEMS");
+		Func<InvItem> bandage = () => list.Cast<Transform>().Select(t => t.GetComponent<InvItem>()).FirstOrDefault(n => n.model.getDataValue("identity") == "bandage");
+		for (int i = 1; i <= 2; i++) { Press(bandage().GetComponent<tk2dUIItem>()); Press(inv.Find("craft/ingredient_" + i).GetComponent<tk2dUIItem>()); }
+		Assert.Null(bandage());
+		NotificationCenter.getI.postNotification("craftItems", null);
+		Assert.Equal(new[] { 0, 2 }, new[] { Has("normal_med"), Has("bandage") });
+		inv.gameObject.SetActive(false);
+
 		foreach (string i in new[] { "nails", "scotch", "wood", "nails", "f1_apple" }) hero.model.addInventoryItem(i, 1);
 		Click("Level/Home/table");
 		Assert.True(Scenes.Find("UI/Modal/Inventory/InventoryList").activeInHierarchy);
@@ -360,8 +394,7 @@ public class PlayJobsTests
 		Assert.Equal(new[] { 0, 0 }, new[] { Has("nails"), Has("wood") });
 		Assert.Null(Db.getDataFromTable("craft", "result_identity", "table_2"));
 		Assert.Equal("True", Db.getDataFromTable("craft", "result_identity", "table_3").getDataValue("is_known"));
-		Assert.Equal("table_" + (int.Parse(table) + 1), Scenes.Find("Level/Home/table").GetComponent<tk2dSprite>().CurrentSprite.name);
-	}
+		Assert.Equal("table_" + (int.Parse(table) + 1), Scenes.Find("Level/Home/table").GetComponent<tk2dSprite>().CurrentSprite.name);	}
 
 	[Fact]
 	public void CraftNeedsHomeWhereMarked()

@@ -113,7 +113,7 @@ public class Inventory : MonoBehaviour {
 			if (config.getDataValue("storage") != itemsFilter)
                 continue;
 				
-			if(_preparedItems.IndexOf(item.getDataValue("identity")) >= 0 && int.Parse(item.getDataValue("count")) == 1 && Character.getInstance().model.floor_name == "Home")
+			if(System.Linq.Enumerable.Count(_preparedItems.ToArray(), p => (string)p == item.getDataValue("identity")) >= int.Parse(item.getDataValue("count")) && Character.getInstance().model.floor_name == "Home")
 				continue;
 
             GameObject invItem = Instantiate(invItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
@@ -272,10 +272,10 @@ public class Inventory : MonoBehaviour {
 		DbObject currentRecipe = null;
 		for(int i=0;i<recipesCount;i++) {
 			DbObject recipe = (DbObject)recipes[i];
-			string dataToCompare = string.Empty;
+			ArrayList dataToCompare = new ArrayList();
 			int recipeIngredientsCount = 0;
 			for(int j=1;j<=4;j++) {
-				dataToCompare += recipe.getDataValue("identity_"+j)+"_";
+				dataToCompare.Add(recipe.getDataValue("identity_"+j));
 				if(recipe.getDataValue("identity_"+j) != string.Empty)
 					recipeIngredientsCount++;
 			}
@@ -283,8 +283,10 @@ public class Inventory : MonoBehaviour {
 			int scoreResult = 0;
 			for(int j=0;j<itemsCount;j++) {
 				string itemIdentity = (string)_preparedItems[j];
-				if(dataToCompare.Contains(itemIdentity))
+				if(dataToCompare.Contains(itemIdentity)) {
+					dataToCompare.Remove(itemIdentity);
 					scoreResult++;
+				}
 			}
 			if(scoreResult == recipeIngredientsCount && recipeIngredientsCount == itemsCount) {
 				result = recipe.getDataValue("result_identity");
