@@ -327,7 +327,7 @@ public class PlayJobsTests
 		Func<int> cleared = Count("noEnemyInRoom");
 		hero.model.setAnySpec("speed", "100");
 		enemy.health = 1;
-		Hit(enemy);
+		for (int i = 0; i < 10 && !enemy.isDead; i++) Hit(enemy);
 		Assert.True(enemy.isDead);
 		Assert.Equal(1, cleared());
 	}

@@ -53,7 +53,7 @@ public class WorldJobsTests
 	[Fact]
 	public void Job11_Lift()
 	{
-		Character hero = House("98/center", () => { Power(98, "True", "True"); Power(97, "False", "True"); Power(96, "True", "True"); });
+		Character hero = House("98/center", () => { Power(98, "True", "True"); Power(97, "False", "True"); Power(96, "True", "True"); }, "98/left/-", "97/center/-", "96/center/-");
 		Walk(hero, "floor_98/room_left");
 		Walk(hero, "floor_98/room_center");
 		float food = hero.model.food;
