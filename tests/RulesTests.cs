@@ -12,11 +12,13 @@ public class RulesTests
 	static string[] Values(string xpath) => Default.SelectNodes(xpath).Cast<XmlNode>().Select(a => a.Value).ToArray();
 	static float F(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
+	// On a system whose decimal separator is a comma (de-DE).
 	[Fact]
 	public void LootByCategorySizeAndUniqueContainers()
 	{
 		Fresh();
 		Character hero = Hero();
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		string category = RandomGenerationAssistant.getI.categoryNameByFloorID(50);
 		string[] weapons = Values("//weapon_in_categories/record[@" + category + "!='0']/@name");
 		for (int i = 0; i < 30; i++)
@@ -27,6 +29,7 @@ public class RulesTests
 		for (int i = 0; i < 200; i++)
 			loot.AddRange(RandomLootGenerator.getI.getLootForObject("nightstand", 50).Cast<string>());
 		Assert.Contains(loot, l => Item(l, "type") != "weapon");
+		Assert.True(loot.Count(l => Item(l, "type") == "food") < loot.Count / 2);
 		Assert.All(loot, l => Assert.True(Item(l, "size") == "s" || Item(l, "storage") == "journal", l));
 		string[] inCategory = new[] { "food", "medical", "weapon", "material", "others" }.SelectMany(t => Values("//" + t + "_in_categories/record[@" + category + "!='0']/@name")).ToArray();
 		Assert.All(loot, l => Assert.True(inCategory.Contains(l) || Item(l, "type") == "storyline", l));

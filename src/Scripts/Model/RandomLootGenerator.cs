@@ -61,34 +61,34 @@ public class RandomLootGenerator {
 		}
 		isDataSynchronized = true;
 		DbObject genDbLoot = (DbObject)DbManager.instance.fetch("random_generation_loot")[0];
-		startUniqueCategoryPercents = float.Parse(genDbLoot.getDataValue("unique_percent"));
-		uniqueCategoryPercentsCompensation = float.Parse(genDbLoot.getDataValue("unique_compensation"));
+		startUniqueCategoryPercents = float.Parse(genDbLoot.getDataValue("unique_percent"), System.Globalization.CultureInfo.InvariantCulture);
+		uniqueCategoryPercentsCompensation = float.Parse(genDbLoot.getDataValue("unique_compensation"), System.Globalization.CultureInfo.InvariantCulture);
 		
-		E = float.Parse(genDbLoot.getDataValue("empty_percent"));
+		E = float.Parse(genDbLoot.getDataValue("empty_percent"), System.Globalization.CultureInfo.InvariantCulture);
 		E = E * SavesManager.getI.currentDifficultyKoeff;
-		e =  float.Parse(genDbLoot.getDataValue("empty_compensation"));
+		e =  float.Parse(genDbLoot.getDataValue("empty_compensation"), System.Globalization.CultureInfo.InvariantCulture);
 		e = e * SavesManager.getI.currentDifficultyKoeff;
 		
 		categoriesPercents =
 		new float[]
 		{
-			float.Parse(genDbLoot.getDataValue("food_percent")),
-			float.Parse(genDbLoot.getDataValue("medical_percent")),
-			float.Parse(genDbLoot.getDataValue("weapon_percent")),
-			float.Parse(genDbLoot.getDataValue("material_percent")),
-			float.Parse(genDbLoot.getDataValue("others_percent")),
-			float.Parse(genDbLoot.getDataValue("storyline_percent"))
+			float.Parse(genDbLoot.getDataValue("food_percent"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("medical_percent"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("weapon_percent"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("material_percent"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("others_percent"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("storyline_percent"), System.Globalization.CultureInfo.InvariantCulture)
 		};
 		
 		categoriesKoeff =
 		new float[]
 		{
-			float.Parse(genDbLoot.getDataValue("food_koeff")),
-			float.Parse(genDbLoot.getDataValue("medical_koeff")),
-			float.Parse(genDbLoot.getDataValue("weapon_koeff")),
-			float.Parse(genDbLoot.getDataValue("material_koeff")),
-			float.Parse(genDbLoot.getDataValue("others_koeff")),
-			float.Parse(genDbLoot.getDataValue("storyline_koeff"))
+			float.Parse(genDbLoot.getDataValue("food_koeff"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("medical_koeff"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("weapon_koeff"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("material_koeff"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("others_koeff"), System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(genDbLoot.getDataValue("storyline_koeff"), System.Globalization.CultureInfo.InvariantCulture)
 		};
 	}
 	
