@@ -299,7 +299,7 @@ public class PlayJobsTests
 	[Fact]
 	public void ExtraMoveAndRunningAway()
 	{
-		Character hero = House("", null, "99/center/enemy_1", "99/left/-", "99/right/-");
+		Character hero = House("", null, "99/center/enemy_1", "99/left/-", "99/right/-", "98/center/-");
 		BaseEnemy enemy = Fight(hero, "enemy_1");
 		hero.model.setAnySpec("speed", "100");
 		float health = hero.model.health;

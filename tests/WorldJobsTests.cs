@@ -267,6 +267,7 @@ public class WorldJobsTests
 			.Concat(Db.fetch("journal").Cast<DbObject>().Select(r => r.getDataValue("identity"))).ToArray();
 
 		Db.clearTable("character_inventory");
+		hero.model.getInventory();
 		SpecialQuest_ChangeMan trade = open("change_man").GetComponent<SpecialQuest_ChangeMan>();
 		string need = trade.needItem.getDataValue("identity"), have = trade.haveItem.getDataValue("identity");
 		Assert.True(trade.haveNotBtn.gameObject.activeSelf);
