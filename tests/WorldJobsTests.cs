@@ -324,6 +324,7 @@ public class WorldJobsTests
 		Run(0.1f);
 		Assert.Equal("used", State(98, "last_pc"));
 
+		Db.clearTable("journal");
 		SpecialQuest_Windows95 win = open("windows_95").GetComponent<SpecialQuest_Windows95>();
 		Run(1.1f);
 		Press(win.basketIcon);
