@@ -3,8 +3,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Zallelia.Dbtool.Client.Util;
-using Zallelia.Dbtool.Client;
+using Daedalic.Dbtool.Client.Util;
+using Daedalic.Dbtool.Client;
 
 public class Pathfinder : MonoBehaviour
 {

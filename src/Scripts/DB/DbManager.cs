@@ -411,7 +411,7 @@ public class DbManager
 		string targetPath;
 		if ( Application.platform == RuntimePlatform.WindowsPlayer ) {
 			targetPath = System.Environment.GetFolderPath (System.Environment.SpecialFolder.LocalApplicationData) +
-																"/Zallelia Entertainment GmbH/Skyhill/Savegames";
+																"/Daedalic Entertainment GmbH/Skyhill/Savegames";
 		}
 		else {
 			targetPath = persistentDataPath + "/Savegames";
