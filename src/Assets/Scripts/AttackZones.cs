@@ -41,8 +41,7 @@ public class AttackZones : MonoBehaviour {
             zone.transform.FindChild("damage_num").GetComponent<tk2dTextMesh>().text = (modifiers[i] * min).ToString() + " - " + (modifiers[i] * max).ToString();
             zone.transform.FindChild("damage_num").GetComponent<tk2dTextMesh>().Commit();
 
-            float num = percents[i];
-            zone.transform.FindChild("percents_num").GetComponent<tk2dTextMesh>().text = num + "%";
+            zone.transform.FindChild("percents_num").GetComponent<tk2dTextMesh>().text = percents[i] + "%";
             zone.transform.FindChild("percents_num").GetComponent<tk2dTextMesh>().Commit();
         }
     }

@@ -4,7 +4,7 @@ public class Bed : BaseInteractiveComponent {
 	protected override void createClickZone() {
 		base.createClickZone();
 		clickZone.cursorState = "sleep";
-		((MonoBehaviour)this.clickZone).GetComponent<UI_PC_ClickZone>().specialActionState = "sleep";
+		this.clickZone.GetComponent<UI_PC_ClickZone>().specialActionState = "sleep";
 	}
 
 	public override void action() {

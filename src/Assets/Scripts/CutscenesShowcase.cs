@@ -134,8 +134,8 @@ public class CutscenesShowcase : MonoBehaviour
 
     private void checkIfPhone()
     {
-        float a = tk2dCamera.inst.TargetResolution.x/tk2dCamera.inst.TargetResolution.y;
-        isPhone = a>1.5f;
+        float aspectRatio = tk2dCamera.inst.TargetResolution.x/tk2dCamera.inst.TargetResolution.y;
+        isPhone = aspectRatio>1.5f;
     }
 
     private void destroyOthers()

@@ -168,7 +168,7 @@ public class GameUI_PC : MonoBehaviour {
 		
 		NotificationCenter.getI.postNotification("hideWeaponsChanger", this);
 		
-		transform.FindChild ("Modal").FindChild ("attack_zones").GetComponent<UI_PC_AttackZones>().configurate((object)enemy_in as BaseEnemy);
+		transform.FindChild ("Modal").FindChild ("attack_zones").GetComponent<UI_PC_AttackZones>().configurate(enemy_in as BaseEnemy);
 	}
 	
 	void hideAttackZonesUI (Object attackUI) {

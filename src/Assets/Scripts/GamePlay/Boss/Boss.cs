@@ -25,14 +25,14 @@ public class Boss :MonoBehaviour
 
 	public EventSounds evntSounds;
 
-	int state = 0;
+	int state = (int) BossState.start;
 	LevelViewer levelViewer;
 
 	private int State {
 		get { return state; }
 		set {
 			if (dourFromBoss != null)
-				dourFromBoss.isActive = (value == 8); // if death state active, set door as active
+				dourFromBoss.isActive = (value == (int) BossState.death); // if death state active, set door as active
 			state = value;
 		}
 	}
@@ -100,7 +100,7 @@ public class Boss :MonoBehaviour
 			charAttack ();
 			break;
 		// hit all
-		case 8:
+		case (int) BossState.death:
 			charAttack ();
 			break;
 		}
@@ -238,7 +238,7 @@ public class Boss :MonoBehaviour
 			break;
 		case 7:
 			Character.getInstance().isLockedForMoving = false;
-			State = 8;
+			State = (int) BossState.death;
 			Character.getInstance().pathfinder.findPath( null,transform.FindChild ("right_waypoint").gameObject);
 			Character.getInstance().walk ();
 			leftClickArea.gameObject.SetActive (false);
@@ -352,7 +352,7 @@ public class Boss :MonoBehaviour
 		centerPart.loop = false;
 		centerTwoPart.loop = false;
 
-		if (State == 8) {
+		if (State == (int) BossState.death) {
 
 			head.AnimationName = "death";
 			centerPart.AnimationName = "death";
@@ -375,7 +375,7 @@ public class Boss :MonoBehaviour
 	}
 
 	void afterAttack(){
-		if (State == 8) {
+		if (State == (int) BossState.death) {
 			Character.getInstance().isNearEnemy = false;
 			Character.getInstance().eventSounds.ReceiveEvent("gameplay");
 			Character.getInstance().changeState("idle");
