@@ -31,7 +31,7 @@ public class InteractiveElectricityShield : BaseInteractiveComponent
 
 	private void randomNeed()
 	{
-		string[] array = new string[]
+		string[] repairItems = new string[]
 		{
 			"wires",
 			"scotch",
@@ -40,8 +40,7 @@ public class InteractiveElectricityShield : BaseInteractiveComponent
 			"generator"
 		};
 		System.Random random = new System.Random();
-		int num = random.Next(0, 5);
-		this.state = this.state + "_" + array[num];
+		this.state = this.state + "_" + repairItems[random.Next(0, 5)];
 	}
 
 	public override void action()
@@ -93,45 +92,45 @@ public class InteractiveElectricityShield : BaseInteractiveComponent
 
 	private void setFloorsLocked(bool isLocked)
 	{
-		int value = System.Convert.ToInt32(base.transform.parent.parent.parent.name.Substring(6));
+		int floorNum = System.Convert.ToInt32(base.transform.parent.parent.parent.name.Substring(6));
 		for (int i = 0; i < 5; i++)
 		{
-			if (value - i <= 1)
+			if (floorNum - i <= 1)
 			{
 				break;
 			}
-			Transform transform = GameObject.Find("Level").transform.FindChild("floor_" + (value - i));
-			DbManager.instance.addEqualCriteria("name", transform.name);
+			Transform floor = GameObject.Find("Level").transform.FindChild("floor_" + (floorNum - i));
+			DbManager.instance.addEqualCriteria("name", floor.name);
 			DbObject dbObject = DbManager.instance.fetch("floors")[0] as DbObject;
 			dbObject.setDataValue("shield_enabled", !isLocked);
 			DbManager.instance.save(dbObject);
-			transform.FindChild("lift").GetComponent<Lift>().refresh();
-			transform.GetComponent<Floor>().checkElectrecity(null);
+			floor.FindChild("lift").GetComponent<Lift>().refresh();
+			floor.GetComponent<Floor>().checkElectrecity(null);
 		}
 		this.checkIfAllRepaired();
 	}
 
 	private void checkIfAllRepaired()
 	{
-		bool flag = true;
-		System.Collections.ArrayList arrayList = DbManager.instance.fetch("floors");
-		for (int i = 0; i < arrayList.Count; i++)
+		bool allRepaired = true;
+		System.Collections.ArrayList floors = DbManager.instance.fetch("floors");
+		for (int i = 0; i < floors.Count; i++)
 		{
-			if ((arrayList[i] as DbObject).getDataValue("name") == "Home")
+			if ((floors[i] as DbObject).getDataValue("name") == "Home")
 			{
 				continue;
 			}
-			if ((arrayList[i] as DbObject).getDataValue("name") == "floor_1")
+			if ((floors[i] as DbObject).getDataValue("name") == "floor_1")
 			{
 				continue;
 			}
-			if ((arrayList[i] as DbObject).getDataValue("shield_enabled") == "False")
+			if ((floors[i] as DbObject).getDataValue("shield_enabled") == "False")
 			{
-				flag = false;
+				allRepaired = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allRepaired)
 		{
 			AchievementsManager.getI.achievementUnlocked("achievement_2");
 		}

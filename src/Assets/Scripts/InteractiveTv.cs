@@ -11,12 +11,12 @@ public class InteractiveTv : BaseInteractiveComponent
 	{
 		base.configurate(dbObject_in, isKnownRoom);
 		this.tvAnimation = base.transform.FindChild("tv_animation").GetComponent<SkeletonAnimation>();
-		string text = this.state;
-		if (text != null)
+		string currentState = this.state;
+		if (currentState != null)
 		{
-			if (!(text == "used"))
+			if (!(currentState == "used"))
 			{
-				if (text == "not_used")
+				if (currentState == "not_used")
 				{
 					this.isActive = true;
 				}

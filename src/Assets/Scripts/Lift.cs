@@ -46,8 +46,7 @@ public class Lift : MonoBehaviour
 
 	private void Start()
 	{
-		tk2dUIItem tk2dUIItem = base.gameObject.GetComponent<tk2dUIItem>();
-		tk2dUIItem.OnDown += new Action(this.onClicked);
+		base.gameObject.GetComponent<tk2dUIItem>().OnDown += new Action(this.onClicked);
 		NotificationCenter.getI.addCallback("closeLiftMenu", new NotificationCenter.callback(this.liftMenuClosed));
 		this.refresh();
 		base.StartCoroutine("slowUpdate");
@@ -175,19 +174,18 @@ public class Lift : MonoBehaviour
 		{
 			return;
 		}
-		Hashtable hashtable = LiftsManager.getI.checkLiftIsEnabled(this.floorNum);
-		if ((bool)hashtable["is_enabled"])
+		Hashtable liftState = LiftsManager.getI.checkLiftIsEnabled(this.floorNum);
+		if ((bool)liftState["is_enabled"])
 		{
 			this.isEnabled = true;
 		}
 		else
 		{
-			this.byElectricity = (bool)hashtable["by_electricity"];
+			this.byElectricity = (bool)liftState["by_electricity"];
 			this.isEnabled = false;
 			if (!this.byElectricity)
 			{
-				tk2dUIItem tk2dUIItem = base.gameObject.GetComponent<tk2dUIItem>();
-				tk2dUIItem.OnDown -= new Action(this.onClicked);
+				base.gameObject.GetComponent<tk2dUIItem>().OnDown -= new Action(this.onClicked);
 				this.clickZone.cursorState = "arrow";
 				if (!this.brokenImage.gameObject.activeInHierarchy)
 				{

@@ -8,12 +8,12 @@ public class QuestHolderPhone : BaseInteractiveComponent
 		base.configurate(dbObject_in, isKnownRoom);
 		base.GetComponent<EventSounds>().ReceiveEvent("phone_vibro_off");
 		base.transform.FindChild("anim").gameObject.SetActive(false);
-		string text = this.state;
-		if (text != null)
+		string currentState = this.state;
+		if (currentState != null)
 		{
-			if (!(text == "used"))
+			if (!(currentState == "used"))
 			{
-				if (text == "not_used")
+				if (currentState == "not_used")
 				{
 					this.isActive = true;
 				}

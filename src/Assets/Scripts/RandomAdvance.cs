@@ -12,9 +12,9 @@ public class RandomAdvance : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		string value = adviceList[rnd.Next(0, adviceList.Length)];
+		string advice = adviceList[rnd.Next(0, adviceList.Length)];
 		
-		adviceText.text = LanguageManager.Instance.GetTextValue("Advice") + ": " + LanguageManager.Instance.GetTextValue("Advice: " + value);
+		adviceText.text = LanguageManager.Instance.GetTextValue("Advice") + ": " + LanguageManager.Instance.GetTextValue("Advice: " + advice);
 		
 		adviceText.Commit();	
 	}

@@ -75,8 +75,7 @@ public class SpecialQuest_ChangeMan : Quest
     {
         DbManager.instance.addEqualCriteria("storage", "Inventory");
         System.Collections.ArrayList items = DbManager.instance.fetch("game_items");
-        int id = rnd.Next(0, items.Count);
-        DbObject item = items[id] as DbObject;
+        DbObject item = items[rnd.Next(0, items.Count)] as DbObject;
         if (item.getDataValue("type") == "upgrades" || item.getDataValue("type") == string.Empty || item.getDataValue("type") == "special"
             || item.getDataValue("type") == "others" )
         {

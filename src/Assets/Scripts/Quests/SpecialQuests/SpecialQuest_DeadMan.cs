@@ -57,8 +57,7 @@ public class SpecialQuest_DeadMan : Quest
     {
         string[] loot = { "chocolate", "door_locker_2_item", "any_storyline", "knuckles", "coin" };
         System.Random rnd = new System.Random();
-        int id = rnd.Next(0, loot.Length);
-        string result = loot[id];
+        string result = loot[rnd.Next(0, loot.Length)];
         if (result == "any_storyline")
         {
             result = JournalManager.getI.getNextJournalItem();

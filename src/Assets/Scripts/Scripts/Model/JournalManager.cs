@@ -54,8 +54,7 @@ public class JournalManager {
 		{
 			return resultStr;
 		}
-		int rndNum = rnd.Next(0,availableJournalItemsNamesList.Count);
-		resultStr = availableJournalItemsNamesList[rndNum].ToString();
+		resultStr = availableJournalItemsNamesList[rnd.Next(0,availableJournalItemsNamesList.Count)].ToString();
 		return resultStr;
 	}
 }
