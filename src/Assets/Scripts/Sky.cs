@@ -9,18 +9,18 @@ public class Sky : MonoBehaviour
 
 	private void Update()
 	{
-		float num = this.house.transform.position.y * 0.05f;
-		if (num < 0f)
+		float skyOffset = this.house.transform.position.y * 0.05f;
+		if (skyOffset < 0f)
 		{
-			num = 0f;
+			skyOffset = 0f;
 		}
-		if (num + base.transform.position.y > 1770f)
+		if (skyOffset + base.transform.position.y > 1770f)
 		{
-			num = 1770f - base.transform.position.y;
+			skyOffset = 1770f - base.transform.position.y;
 		}
-		if (this.skyInside.transform.localPosition.y != num)
+		if (this.skyInside.transform.localPosition.y != skyOffset)
 		{
-			this.skyInside.transform.localPosition = new Vector3(this.skyInside.transform.localPosition.x, num, this.skyInside.transform.localPosition.z);
+			this.skyInside.transform.localPosition = new Vector3(this.skyInside.transform.localPosition.x, skyOffset, this.skyInside.transform.localPosition.z);
 		}
 		if (this.sunrise.position.y != this.firstFloor.position.y)
 		{

@@ -9,8 +9,8 @@ public class SuperSecretEndingItem : BaseInteractiveComponent
 		{
 			return;
 		}
-		DbObject dbObject = DbManager.instance.fetch("settings")[0] as DbObject;
-		if (dbObject.getDataValue("difficulty") == "4")
+		DbObject settings = DbManager.instance.fetch("settings")[0] as DbObject;
+		if (settings.getDataValue("difficulty") == "4")
 		{
 			AchievementsManager.getI.achievementUnlocked("achievement_14");
 		}
@@ -18,7 +18,7 @@ public class SuperSecretEndingItem : BaseInteractiveComponent
 		{
 			AchievementsManager.getI.achievementUnlocked("achievement_25");
 		}
-		DbManager.instance.save(dbObject);
+		DbManager.instance.save(settings);
 		DbManager.instance.flush(Application.isPlaying);
 		PerksManager.getI.getNewPerks();
 		CutscenesManager.getI.cutsceneForShow = "end_4";

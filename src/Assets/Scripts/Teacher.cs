@@ -18,12 +18,12 @@ public class Teacher : MonoBehaviour
 		this.teachRight.SetActive(false);
 		NotificationCenter.getI.addCallback("areaClicked", new NotificationCenter.callback(this.roomClicked));
 		DbManager.instance.addEqualCriteria("name", "floor_99");
-		DbObject dbObject = DbManager.instance.fetch("floors")[0] as DbObject;
-		if (dbObject.getDataValue("center_known") == "True")
+		DbObject floor = DbManager.instance.fetch("floors")[0] as DbObject;
+		if (floor.getDataValue("center_known") == "True")
 		{
 			this.roomCenterClicked();
 		}
-		if (dbObject.getDataValue("left_known") == "True" || dbObject.getDataValue("right_known") == "True")
+		if (floor.getDataValue("left_known") == "True" || floor.getDataValue("right_known") == "True")
 		{
 			this.roomSideClicked();
 		}
@@ -31,8 +31,7 @@ public class Teacher : MonoBehaviour
 
 	private void roomClicked(object sender_in)
 	{
-		GameObject gameObject = sender_in as GameObject;
-		string name = gameObject.name;
+		string name = (sender_in as GameObject).name;
 		if (name != null)
 		{
 			if (!(name == "room_center"))

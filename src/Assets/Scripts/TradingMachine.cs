@@ -37,7 +37,7 @@ public class TradingMachine : BaseInteractiveComponent
 		string itemName = string.Empty;
 		if (base.GetComponent<tk2dSprite>().CurrentSprite.name.Contains("medic"))
 		{
-			string[] array = new string[]
+			string[] items = new string[]
 			{
 				"small_med",
 				"bandage",
@@ -45,12 +45,11 @@ public class TradingMachine : BaseInteractiveComponent
 				"antibiotics"
 			};
 			System.Random random = new System.Random();
-			int num = random.Next(0, array.Length);
-			itemName = array[num];
+			itemName = items[random.Next(0, items.Length)];
 		}
 		if (base.GetComponent<tk2dSprite>().CurrentSprite.name.Contains("food"))
 		{
-			string[] array2 = new string[]
+			string[] items = new string[]
 			{
 				"water",
 				"chocolate",
@@ -59,22 +58,20 @@ public class TradingMachine : BaseInteractiveComponent
 				"milk",
 				"overdue_milk"
 			};
-			System.Random random2 = new System.Random();
-			int num2 = random2.Next(0, array2.Length);
-			itemName = array2[num2];
+			System.Random random = new System.Random();
+			itemName = items[random.Next(0, items.Length)];
 		}
 		if (base.GetComponent<tk2dSprite>().CurrentSprite.name.Contains("tech"))
 		{
-			string[] array3 = new string[]
+			string[] items = new string[]
 			{
 				"glue",
 				"scotch",
 				"rag",
 				"mechanism"
 			};
-			System.Random random3 = new System.Random();
-			int num3 = random3.Next(0, array3.Length);
-			itemName = array3[num3];
+			System.Random random = new System.Random();
+			itemName = items[random.Next(0, items.Length)];
 		}
 		Character.getInstance().model.removeInventoryItem("coin");
 		Character.getInstance().addLostItemInfo("coin");

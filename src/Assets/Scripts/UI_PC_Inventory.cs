@@ -379,9 +379,9 @@ public class UI_PC_Inventory : MonoBehaviour
 		}
 		return result;
 	}
-	void swapInventoryItems(UI_PC_InventoryItem cursorItem_in, UI_PC_InventoryItem tartegItem_in)
+	void swapInventoryItems(UI_PC_InventoryItem cursorItem_in, UI_PC_InventoryItem targetItem_in)
 	{
-		Character.getInstance().model.swapInventoryItems(cursorItem_in.model.getDataValue("identity"), tartegItem_in.model.getDataValue("identity"));
+		Character.getInstance().model.swapInventoryItems(cursorItem_in.model.getDataValue("identity"), targetItem_in.model.getDataValue("identity"));
 		
 		clear();
 		layoutItems();

@@ -18,9 +18,9 @@ public class UI_PC_LiftMenu : MonoBehaviour {//put on Modal/lift_menu
 	void OnEnable() {
 		floors = new List<int>();
 		foreach (DbObject floor in DbManager.instance.fetch("floors")) {
-			int num = floorNum(floor.getDataValue("name"));
-			if (num == HOME || (num != 1 && (bool)LiftsManager.getI.checkLiftIsEnabled(num)["is_enabled"])) {
-				floors.Add(num);
+			int floorNumber = floorNum(floor.getDataValue("name"));
+			if (floorNumber == HOME || (floorNumber != 1 && (bool)LiftsManager.getI.checkLiftIsEnabled(floorNumber)["is_enabled"])) {
+				floors.Add(floorNumber);
 			}
 		}
 		floors.Sort();

@@ -120,7 +120,7 @@ public class UI_PC_FightingItem : MonoBehaviour {
 				Dictionary<string,string> weaponStats = WeaponsChecker.getI.getDamageForWeapon(this.currentItem);
 				this.itemDescription.text = LanguageManager.Instance.GetTextValue("Damage") +  ": " + float.Parse(weaponStats["damage_min"]) + " - " + float.Parse(weaponStats["damage_max"]);
 				this.itemDescription.Commit();
-				if (!(bool)System.Convert.ToBoolean(weaponStats["skill_condition"])){
+				if (!System.Convert.ToBoolean(weaponStats["skill_condition"])){
 					this.transform.FindChild("half_damage").gameObject.SetActive(true);
 				} else {
 					if (weaponStats["bonus"] != "0"){
