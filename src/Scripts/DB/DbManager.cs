@@ -100,9 +100,7 @@ public class DbManager
 
 		}
 
-		DbObject obj = new DbObject(tableName, dataRecord, index);
-
-		return obj;
+		return new DbObject(tableName, dataRecord, index);
 	}
 
 	private CustomXMLNode createNodeFromDbObject(DbObject obj)
@@ -383,9 +381,7 @@ public class DbManager
 
 		for (int i = rowsToDelete.Count - 1; i >= 0; i--)
 		{
-			DbObject obj = rowsToDelete[i] as DbObject;
-
-			delete(obj);
+			delete(rowsToDelete[i] as DbObject);
 		}
 	}
 

@@ -51,9 +51,7 @@ public class DbObject
 	{
 		if (_data.ContainsKey(key))
 		{
-			string dictValue = _data[key];
-
-			return dictValue;
+			return _data[key];
 		}
 
 		return string.Empty;

@@ -54,7 +54,7 @@ public class AreaClick : MonoBehaviour
 	void onHoverOver()
 	{
 		if(unknownLayer != null && unknownLayer.gameObject.activeInHierarchy) {
-			((Component)unknownLayer.transform.FindChild("hover")).gameObject.SetActive(true);
+			unknownLayer.transform.FindChild("hover").gameObject.SetActive(true);
 		} else {
 			inactiveLayer.color = new Color(255f, 255f, 255f, 0.3f);
 		}
@@ -63,7 +63,7 @@ public class AreaClick : MonoBehaviour
 	void onHoverOut()
 	{
 		if(unknownLayer != null && unknownLayer.gameObject.activeInHierarchy) {
-			((Component)unknownLayer.transform.FindChild("hover")).gameObject.SetActive(false);
+			unknownLayer.transform.FindChild("hover").gameObject.SetActive(false);
 		} else {
 			inactiveLayer.color = new Color(255f, 255f, 255f, 130/255.0f);
 		}
@@ -76,7 +76,7 @@ public class AreaClick : MonoBehaviour
 		{
 			problem = talkingTextOnLocked;
 
-			if (character.pathfinder.currentWayPoint == ((Component)transform.parent.FindChild("room_center").FindChild("waypoint")).gameObject
+			if (character.pathfinder.currentWayPoint == transform.parent.FindChild("room_center").FindChild("waypoint").gameObject
 			    || (character.pathfinder.currentWayPoint.name != "waypoint" 
 			    && !character.pathfinder.currentWayPoint.transform.parent.name.Contains("room")))
 			{
@@ -87,11 +87,11 @@ public class AreaClick : MonoBehaviour
 
 				if (problem == "MONSTER_STOPPER_PHRASE")
 				{
-					if (System.Convert.ToInt32(((Component)transform.parent).name.Substring(6)) >= System.Convert.ToInt32(character.model.floor_name.Substring(6)))
+					if (System.Convert.ToInt32(transform.parent.name.Substring(6)) >= System.Convert.ToInt32(character.model.floor_name.Substring(6)))
 					{
 						NotificationCenter.getI.postNotification ("clickedLockedRoom", this);
 						if (character.pathfinder.isMoving) {
-							NotificationCenter.getI.postNotification ("areaClicked", ((Component)transform.parent.FindChild ("room_center")).gameObject);
+							NotificationCenter.getI.postNotification ("areaClicked", transform.parent.FindChild ("room_center").gameObject);
 						}
 						
 						character.onMovingEnded(null);
@@ -103,7 +103,7 @@ public class AreaClick : MonoBehaviour
 					NotificationCenter.getI.postNotification("clickedLockedRoom", this);
 					character.pathfinder.OnChangedRoomEnentHandler += OnMovingEnded;
 					if (character.pathfinder.isMoving) {
-						NotificationCenter.getI.postNotification("areaClicked", ((Component)transform.parent.FindChild("room_center")).gameObject);
+						NotificationCenter.getI.postNotification("areaClicked", transform.parent.FindChild("room_center").gameObject);
 					}
 					character.model.room_name = "room_center";
 					character.onMovingEnded(null);
@@ -172,7 +172,7 @@ public class AreaClick : MonoBehaviour
 		{
 			problem = talkingTextOnLocked;
 
-			if (character.pathfinder.currentWayPoint == ((Component)transform.parent.FindChild("room_center").FindChild("waypoint")).gameObject
+			if (character.pathfinder.currentWayPoint == transform.parent.FindChild("room_center").FindChild("waypoint").gameObject
 			    || (character.pathfinder.currentWayPoint.name != "waypoint" 
 			    && !character.pathfinder.currentWayPoint.transform.parent.name.Contains("room")))
 			{
@@ -187,7 +187,7 @@ public class AreaClick : MonoBehaviour
 
 					if (character.pathfinder.isMoving)
 					{
-						NotificationCenter.getI.postNotification ("areaClicked", ((Component)transform.parent.FindChild ("room_center")).gameObject);
+						NotificationCenter.getI.postNotification ("areaClicked", transform.parent.FindChild ("room_center").gameObject);
 					}
 
 					character.onMovingEnded (null);
@@ -213,14 +213,14 @@ public class AreaClick : MonoBehaviour
 			return true;
 		}
 
-		bool flag = false;
+		bool isLockedByMonster = false;
 
 		if (this.enemyFloorNum <= System.Convert.ToInt32(character.model.floor_name.Substring(6))) {
-			flag = true;
+			isLockedByMonster = true;
 		}
 
 
-		return flag;
+		return isLockedByMonster;
 	}
 
 
@@ -229,6 +229,6 @@ public class AreaClick : MonoBehaviour
 	{
 		talkingTextOnLocked = talkingText_in;
 		this.isLocked = isLocked_in;
-		((Component)transform.parent).GetComponent<Floor> ().configurateRoom (this.gameObject.name.Substring (5), isLocked);
+		transform.parent.GetComponent<Floor> ().configurateRoom (this.gameObject.name.Substring (5), isLocked);
 	}
 }

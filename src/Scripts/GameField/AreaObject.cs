@@ -21,16 +21,16 @@ public class AreaObjects : MonoBehaviour
 		Transform floorTransform = GameObject.Find ("Level").transform.FindChild (floorName);
 
 		if (floorTransform != null) {
-			return ((Component)floorTransform.FindChild (roomName)).GetComponent<AreaObjects> ();
+			return floorTransform.FindChild (roomName).GetComponent<AreaObjects> ();
 		} else {
 			return null;
 		}
     }
     public static bool IsIncludeEnemy(string roomName, string floorName)
     {
-        AreaObjects retVal = getAreaByName(roomName, floorName);
-        retVal.checkAllEnemies(retVal.transform.FindChild("enemies"));
-        return retVal.enemies != null && retVal.enemies.Count > 0;
+        AreaObjects area = getAreaByName(roomName, floorName);
+        area.checkAllEnemies(area.transform.FindChild("enemies"));
+        return area.enemies != null && area.enemies.Count > 0;
     }
     public void setObjectsVisible(bool value) 
 	{
@@ -39,12 +39,12 @@ public class AreaObjects : MonoBehaviour
         bool isEnemies = false;
         //first we check all enemy and checking is exist any living enemy
         Transform enemyContainer = this.transform.FindChild("enemies");
-        int counter = enemyContainer.childCount;
-        if (counter > 0)
+        int enemiesCount = enemyContainer.childCount;
+        if (enemiesCount > 0)
         {
-            for (int i = 0; i < counter; i++)
+            for (int i = 0; i < enemiesCount; i++)
             {
-                BaseEnemy enemy = ((Component)enemyContainer.GetChild(i)).GetComponent<BaseEnemy>();
+                BaseEnemy enemy = enemyContainer.GetChild(i).GetComponent<BaseEnemy>();
                 if(enemy.isActive==true)
                 {
                     if (value == true)
@@ -58,7 +58,7 @@ public class AreaObjects : MonoBehaviour
                         enemy.isChecked = false;
                     }
                     enemy.sleep(!value);
-                    NotificationCenter.getI.postNotification(notifyString, ((Component)enemy).gameObject);
+                    NotificationCenter.getI.postNotification(notifyString, enemy.gameObject);
                     if (!enemy.isDead)
                     {
                         isEnemies = true;
@@ -80,11 +80,11 @@ public class AreaObjects : MonoBehaviour
                 NotificationCenter.getI.postNotification("noEnemyInRoom", this);
         }
         Transform itemContainer = this.transform.FindChild("items");
-        int counter2 = itemContainer.childCount;
-        for (int i = 0; i < counter2; i++)
+        int itemsCount = itemContainer.childCount;
+        for (int i = 0; i < itemsCount; i++)
         {
-            BaseInteractiveComponent item = ((Component)itemContainer.GetChild(i)).gameObject.GetComponent<BaseInteractiveComponent>();
-            if(((Component)itemContainer.GetChild(i)).gameObject.GetComponent<RoomObject>().enabled==true && item != null && item.isActive==true)
+            BaseInteractiveComponent item = itemContainer.GetChild(i).gameObject.GetComponent<BaseInteractiveComponent>();
+            if(itemContainer.GetChild(i).gameObject.GetComponent<RoomObject>().enabled==true && item != null && item.isActive==true)
             {    
                 if (value == true)
                 {
@@ -96,7 +96,7 @@ public class AreaObjects : MonoBehaviour
                         item.isChecked = false;
                         item.nonActive_evnt -= onObjectNoneActive;
                     }
-                NotificationCenter.getI.postNotification(notifyString, ((Component)itemContainer.GetChild(i)).gameObject);
+                NotificationCenter.getI.postNotification(notifyString, itemContainer.GetChild(i).gameObject);
             }
             if (item != null)
                 item.sleep(!value);
@@ -110,7 +110,7 @@ public class AreaObjects : MonoBehaviour
         enemies = new ArrayList();
         for (int i = 0; i < enemiesContainer_in.childCount; i++)
         {
-            BaseEnemy  enemy = ((Component)enemiesContainer_in.GetChild(i)).gameObject.GetComponent<BaseEnemy>();
+            BaseEnemy  enemy = enemiesContainer_in.GetChild(i).gameObject.GetComponent<BaseEnemy>();
             if(!enemy.isDead)
                 enemies.Add(enemy);
         }
@@ -126,12 +126,12 @@ public class AreaObjects : MonoBehaviour
 	{
 		if(this.name != "room_center") return;
 		if(transform.parent.FindChild("no_electricity") == null) return;
-		((Component)transform.parent.FindChild("no_electricity").FindChild("warning")).GetComponent<SkeletonAnimation>().AnimationName = value ? "animation" : "no_animation";
+		transform.parent.FindChild("no_electricity").FindChild("warning").GetComponent<SkeletonAnimation>().AnimationName = value ? "animation" : "no_animation";
 
 	}
 
     private void onObjectNoneActive(BaseInteractiveComponent interactiveObject_in)
     {
-        NotificationCenter.getI.postNotification("hideIconForItem", ((Component)interactiveObject_in).gameObject);
+        NotificationCenter.getI.postNotification("hideIconForItem", interactiveObject_in.gameObject);
     }
 }

@@ -17,13 +17,13 @@ public class Floor : MonoBehaviour
 
 	public void configurateRoom(string roomName_in, bool isLocked_in)
     {
-        ((Component)transform.FindChild("room_" + roomName_in)).GetComponent<AreaClick>().isLocked = isLocked_in;
+        transform.FindChild("room_" + roomName_in).GetComponent<AreaClick>().isLocked = isLocked_in;
     }
 
 
 	public GameObject getWaypointByRoomName(string roomName){
 		if(isFirstFloor || isSuperSecretFloor)
-			return ((Component)transform.FindChild("waypoint")).gameObject;
+			return transform.FindChild("waypoint").gameObject;
 		GameObject waypoint = null;
 		switch(roomName){
 		case "room_left":
@@ -63,8 +63,8 @@ public class Floor : MonoBehaviour
 				noElectricity.transform.parent = this.transform;
 				noElectricity.transform.localPosition = Vector3.zero;
 				noElectricity.name = "no_electricity";
-				((Component)noElectricity.transform.FindChild("floor_num")).GetComponent<tk2dTextMesh>().text = index.ToString();
-				((Component)noElectricity.transform.FindChild("floor_num")).GetComponent<tk2dTextMesh>().Commit();
+				noElectricity.transform.FindChild("floor_num").GetComponent<tk2dTextMesh>().text = index.ToString();
+				noElectricity.transform.FindChild("floor_num").GetComponent<tk2dTextMesh>().Commit();
 			}
 		}else{
 

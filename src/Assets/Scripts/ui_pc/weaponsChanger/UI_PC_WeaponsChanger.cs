@@ -150,9 +150,9 @@ public class UI_PC_WeaponsChanger : MonoBehaviour
 
 	private void onFightingItemChanged(UI_PC_FightingItem fightingItem_in)
 	{
-		UI_PC_FightingItem otheFightingrItem = (fightingItem_in == itemFirst) ? itemSecond : itemFirst;
-		if (fightingItem_in.currentItem == otheFightingrItem.currentItem) {
-			otheFightingrItem.setItem(string.Empty);
+		UI_PC_FightingItem otherFightingItem = (fightingItem_in == itemFirst) ? itemSecond : itemFirst;
+		if (fightingItem_in.currentItem == otherFightingItem.currentItem) {
+			otherFightingItem.setItem(string.Empty);
 		}
 
 		if (Character.getInstance().model.current_weapon == "hands" && !Character.getInstance().isNearEnemy) {
