@@ -850,7 +850,7 @@ public static class Scenes
 			Sprite(g, "");
 			C<RoomObject>(g);
 			if (name == "StaticDecor") continue;
-			C<DropGeneragor>(g);
+			C<DropGenerator>(g);
 			C<EventSounds>(g);
 			if (name == "Enemy")
 			{

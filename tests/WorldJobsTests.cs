@@ -577,7 +577,7 @@ public class WorldJobsTests
 		Character hero = House("99/left", () => { Set("dictaphone", "isKnown", "True", 0); Set("dictaphone", "en", "2", 0); Set("dictaphone", "en", "2", 1); }, "99/left/wardrobe");
 		UI_PC_DictaphoneController player = Scenes.Find("UI/dictaphone").GetComponent<UI_PC_DictaphoneController>();
 		Assert.Equal("1/1", player.counterText.text);
-		Scenes.Find("Level/floor_99/room_left/items/wardrobe").GetComponent<DropGeneragor>().getDrop("audio_tape_2");
+		Scenes.Find("Level/floor_99/room_left/items/wardrobe").GetComponent<DropGenerator>().getDrop("audio_tape_2");
 		Run(2);
 		Assert.Equal("True", Row("dictaphone", 1).getDataValue("isKnown"));
 		Assert.Equal("2/2", player.counterText.text);

@@ -92,7 +92,7 @@ public class BaseEnemy : BaseInteractiveComponent {
 			return;
 		}
 
-		GetComponent<DropGeneragor>().getDrop("NOTHING");
+		GetComponent<DropGenerator>().getDrop("NOTHING");
 		isActive = false;
 		state = state.Replace("_not_used", string.Empty);
 		clickZone.cursorState = "arrow";

@@ -68,7 +68,7 @@ public class Bird : BaseInteractiveComponent {
 		AchievementsManager.getI.achievementUnlocked("achievement_9");
 
 		clickZone.cursorState = "arrow";
-		GetComponent<DropGeneragor>().getDrop("NOTHING");
+		GetComponent<DropGenerator>().getDrop("NOTHING");
 		isActive = false;
 		state = "used";
 

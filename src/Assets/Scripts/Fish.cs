@@ -40,7 +40,7 @@ public class Fish : BaseInteractiveComponent {
 		if (!isChecked)
 			return;
 
-		GetComponent<DropGeneragor>().getDrop("NOTHING");
+		GetComponent<DropGenerator>().getDrop("NOTHING");
 		isActive = false;
 		state = "used";
 

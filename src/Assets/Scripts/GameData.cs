@@ -241,7 +241,7 @@ public class GameData : MonoBehaviour
 			interComp.floorNum = needleIndex;
 			interComp.configurate(objData, floorIsChecked);
 			interComp.floorNum = needleIndex;
-			DropGeneragor dropGenerator = obj.GetComponent<DropGeneragor>();
+			DropGenerator dropGenerator = obj.GetComponent<DropGenerator>();
 			if(dropGenerator != null)
 				dropGenerator.setConfig(needleIndex);
 		}

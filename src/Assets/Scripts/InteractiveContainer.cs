@@ -51,7 +51,7 @@ public class InteractiveContainer : BaseInteractiveComponent {
 		if (!isChecked)
 			return;
 
-		GetComponent<DropGeneragor>().getDrop("NOTHING");
+		GetComponent<DropGenerator>().getDrop("NOTHING");
 		isActive = false;
 		state = "used";
 

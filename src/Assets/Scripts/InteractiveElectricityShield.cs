@@ -40,7 +40,7 @@ public class InteractiveElectricityShield : BaseInteractiveComponent
 			"generator"
 		};
 		System.Random random = new System.Random();
-		this.state = this.state + "_" + repairItems[random.Next(0, 5)];
+		this.state = this.state + "_" + repairItems[random.Next(0, repairItems.Length)];
 	}
 
 	public override void action()

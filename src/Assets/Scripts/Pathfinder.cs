@@ -20,7 +20,7 @@ public class Pathfinder : MonoBehaviour
     public event Action<Dictionary<string, string>> checkFloorAndWaypoint;
     public event Action<Pathfinder> onMovingEnded;
 	event Action onChangedRoom;
-	public event Action OnChangedRoomEnentHandler
+	public event Action OnChangedRoomEventHandler
 	{
 		add
 		{

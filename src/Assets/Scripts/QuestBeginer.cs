@@ -48,15 +48,15 @@ public class QuestBeginer : BaseInteractiveComponent
 		}
 		else if (sender_in is SpecialQuest_ChangeMan)
 		{
-			base.GetComponent<DropGeneragor>().getDrop(((SpecialQuest_ChangeMan)sender_in).haveItem.getDataValue("identity"));
+			base.GetComponent<DropGenerator>().getDrop(((SpecialQuest_ChangeMan)sender_in).haveItem.getDataValue("identity"));
 		}
 		else if (sender_in is SpecialQuest_DeadMan)
 		{
-			base.GetComponent<DropGeneragor>().getDrop(((SpecialQuest_DeadMan)sender_in).randomLoot());
+			base.GetComponent<DropGenerator>().getDrop(((SpecialQuest_DeadMan)sender_in).randomLoot());
 		}
 		else
 		{
-			base.GetComponent<DropGeneragor>().getDrop("NOTHING");
+			base.GetComponent<DropGenerator>().getDrop("NOTHING");
 		}
 		this.isActive = false;
 		this.state = "used";

@@ -75,6 +75,6 @@ public class TradingMachine : BaseInteractiveComponent
 		}
 		Character.getInstance().model.removeInventoryItem("coin");
 		Character.getInstance().addLostItemInfo("coin");
-		base.GetComponent<DropGeneragor>().getDrop(itemName);
+		base.GetComponent<DropGenerator>().getDrop(itemName);
 	}
 }

@@ -89,8 +89,8 @@ public class UI_PC_Inventory : MonoBehaviour
 		{
 			DbObject item = allInventoryItems[i] as DbObject;
 
-			string itemType = item.getDataValue("identity");
-			DbObject itemConfig = GameItemsDataManager.getI.getDataForItemWithName(itemType);
+			string itemIdentity = item.getDataValue("identity");
+			DbObject itemConfig = GameItemsDataManager.getI.getDataForItemWithName(itemIdentity);
 			if(itemConfig.getDataValue("storage") != itemsFilter)
 			{
 				Object.Destroy(inventoryItems[inventoryItems.Count-1] as GameObject);

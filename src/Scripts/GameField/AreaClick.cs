@@ -101,7 +101,7 @@ public class AreaClick : MonoBehaviour
 				{
 					character.isMovingDelayNow = false;
 					NotificationCenter.getI.postNotification("clickedLockedRoom", this);
-					character.pathfinder.OnChangedRoomEnentHandler += OnMovingEnded;
+					character.pathfinder.OnChangedRoomEventHandler += OnMovingEnded;
 					if (character.pathfinder.isMoving) {
 						NotificationCenter.getI.postNotification("areaClicked", transform.parent.FindChild("room_center").gameObject);
 					}
@@ -119,7 +119,7 @@ public class AreaClick : MonoBehaviour
 
 	void OnMovingEnded()
 	{
-		character.pathfinder.OnChangedRoomEnentHandler -= OnMovingEnded;
+		character.pathfinder.OnChangedRoomEventHandler -= OnMovingEnded;
 		character.pathfinder.currentWayPoint = character.pathfinder.targetWayPoint;
 		character.pathfinder.movingPath.Clear();
 	}

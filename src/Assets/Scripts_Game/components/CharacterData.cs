@@ -331,11 +331,11 @@ public class CharacterData : MonoBehaviour {
     }
 
     public void addJournalItem(string identity) {
-        DbObject dbInventoryItem = new DbObject("journal");
-        dbInventoryItem.setDataValue("identity", identity);
-        dbInventoryItem.setDataValue("is_new", true);
-        getJournalItems().Add(dbInventoryItem);
-        DbManager.instance.insert(dbInventoryItem, false);
+        DbObject dbJournalItem = new DbObject("journal");
+        dbJournalItem.setDataValue("identity", identity);
+        dbJournalItem.setDataValue("is_new", true);
+        getJournalItems().Add(dbJournalItem);
+        DbManager.instance.insert(dbJournalItem, false);
         _journalItems =  DbManager.instance.fetch("journal");
     }
 

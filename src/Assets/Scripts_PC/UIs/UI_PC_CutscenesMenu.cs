@@ -12,11 +12,11 @@ public class UI_PC_CutscenesMenu : MonoBehaviour {//put in Display/CutscenesMenu
     
     void Start() {
         closeButton.OnUp 		+= close;
-        startOne.OnUpUIItem 	+= onCutsceneButtonClosed;
-        endOne.OnUpUIItem	 	+= onCutsceneButtonClosed;
-        endTwo.OnUpUIItem 		+= onCutsceneButtonClosed;
-		endThree.OnUpUIItem		+= onCutsceneButtonClosed;
-		endFour.OnUpUIItem		+= onCutsceneButtonClosed;
+        startOne.OnUpUIItem 	+= onCutsceneButtonClicked;
+        endOne.OnUpUIItem	 	+= onCutsceneButtonClicked;
+        endTwo.OnUpUIItem 		+= onCutsceneButtonClicked;
+		endThree.OnUpUIItem		+= onCutsceneButtonClicked;
+		endFour.OnUpUIItem		+= onCutsceneButtonClicked;
 		refresh();
     }
 
@@ -28,7 +28,7 @@ public class UI_PC_CutscenesMenu : MonoBehaviour {//put in Display/CutscenesMenu
 		setCutsceneEnabled(endFour, DbManager.instance.getDataFromTable("cutscenes", "name", "end_3").getDataValue("is_unlocked") == "Truely");
     }
 
-    void onCutsceneButtonClosed(tk2dUIItem itemClicked) {
+    void onCutsceneButtonClicked(tk2dUIItem itemClicked) {
         //show cutscene
         CutscenesManager.getI.cutsceneForShow = itemClicked.name;
         CutscenesManager.getI.isShowcaseMode = true;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 
-public class DropGeneragor : MonoBehaviour
+public class DropGenerator : MonoBehaviour
 {    
     private int floorNum=0;    
     private string dropListName=String.Empty;    
