@@ -6,12 +6,12 @@ public class SimpleInterativeObject : BaseInteractiveComponent
 	public override void configurate(DbObject DbObject_in, bool isKnownRoom)
 	{
 		base.configurate(DbObject_in, isKnownRoom);
-		string text = this.state;
-		if (text != null)
+		string currentState = this.state;
+		if (currentState != null)
 		{
-			if (!(text == "used"))
+			if (!(currentState == "used"))
 			{
-				if (text == "not_used")
+				if (currentState == "not_used")
 				{
 					this.isActive = true;
 				}
@@ -52,12 +52,12 @@ public class SimpleInterativeObject : BaseInteractiveComponent
 	public override void checkState()
 	{
 		base.checkState();
-		string text = this.state;
-		if (text != null)
+		string currentState = this.state;
+		if (currentState != null)
 		{
-			if (!(text == "used"))
+			if (!(currentState == "used"))
 			{
-				if (text == "not_used")
+				if (currentState == "not_used")
 				{
 					this.isActive = true;
 				}
