@@ -113,13 +113,6 @@ public class Inventory : MonoBehaviour {
 			if (config.getDataValue("storage") != itemsFilter)
                 continue;
 				
-			if(System.Linq.Enumerable.Count(_preparedItems.ToArray(), p => (string)p == item.getDataValue("identity")) >= int.Parse(item.getDataValue("count")) && Character.getInstance().model.floor_name == "Home")
-				continue;
-
-            GameObject invItem = Instantiate(invItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-            
-            invItem.transform.FindChild("Content").gameObject.GetComponent<tk2dSprite>().SetSprite(config.getDataValue("sprite"));
-			
 			int currentCounterItem = int.Parse(item.getDataValue("count"));
 			
 			for(int c=_preparedItems.Count,a=0;a<c;a++)
@@ -127,6 +120,13 @@ public class Inventory : MonoBehaviour {
 				if((string)_preparedItems[a] == item.getDataValue("identity"))
 					currentCounterItem--;
 			}
+			
+			if(currentCounterItem <= 0 && Character.getInstance().model.floor_name == "Home")
+				continue;
+
+            GameObject invItem = Instantiate(invItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            
+            invItem.transform.FindChild("Content").gameObject.GetComponent<tk2dSprite>().SetSprite(config.getDataValue("sprite"));
 			
 			if (currentCounterItem > 1) {
 				invItem.transform.FindChild("counter").gameObject.SetActive(true);
